@@ -1,0 +1,160 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Security.Claims;
+using System.Threading.Tasks;
+using Com.OneSignal;
+using Norvezo.DAO;
+using Norvezo.Helper;
+using Norvezo.Model;
+using Norvezo.Util;
+using Norvezo.Views;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using XLabs.Ioc;
+using XLabs.Platform.Services;
+
+namespace Norvezo
+{
+    public partial class App : Application, IAsyncDataListener<Model.Event>, IAsyncDataListener<Participant>
+    {
+        private string _eventId = null;
+        public const string APP_TITLE = "TELRIREL Connect";
+        public const string EVENT_ID = "4";
+        public const string FEED_URL = "abfoficial";
+        public const string FACEBOOK_PAGE_ID = "403668043069752";
+        public const string BASE_API_URL = "https://eventosapi.ralbenia.com/api";
+        public const string BASE_IMAGE_URL = "https://eventosapi.ralbenia.com";
+        public const string BASE_LOGIN_API_URL = "https://conta.api.ralbenia.com";
+
+        public const string FORMAT_TIME = "HH:mm";
+        public const string FORMAT_DATE = "dd/MM/yyyy";
+        public const string FORMAT_DATETIME = "yyyy-MM-dd HH:mm:ss";
+        public const string FORMAT_DATETIME_STRING = "dd/MM/yyyy HH:mm";
+        public const string GoogleMapsKey = "YOUR_GOOGLE_MAPS_API_KEY";
+        public App(string eventId)
+        {
+            _eventId = eventId;
+            var db = new DbHelper();
+
+            InitializeComponent();
+
+            var network = XLabs.Ioc.Resolver.Resolve<INetwork>();
+            HasInternetConnection = network.InternetConnectionStatus() != NetworkStatus.NotReachable;
+            network.ReachabilityChanged += Network_ReachabilityChanged;
+
+            OneSignal.Current.StartInit("YOUR_ONESIGNAL_APP_ID")
+              .EndInit();
+
+            AppNavigation = new NavigationPage(new Views.SessionLoaderView());
+            MainPage = AppNavigation;
+            ParticipantDAO participantDao = new ParticipantDAO(this);
+            if (!string.IsNullOrEmpty(Settings.SessionToken))
+            {
+                Task.Run(() =>
+                {
+                    participantDao.LoadDetail(Settings.SessionToken);
+                });
+            }
+            else
+            {
+                StartLogin();
+            }
+        }
+
+        private void StartAppLogged()
+        {
+            if (string.IsNullOrEmpty(_eventId))
+            {
+                Device.BeginInvokeOnMainThread(() =>
+                {
+                    MainPage = new Views.MainTabbedView();
+                });
+            }
+            else
+            {
+                NorveZoDAO _eventDao = new NorveZoDAO(this);
+                _eventDao.LoadDetail(int.Parse(_eventId));
+            }
+
+        }
+
+        public void StartAppLogged(string eventId)
+        {
+            _eventId = eventId;
+            if (_eventId != null)
+            {
+                NorveZoDAO _eventDao = new NorveZoDAO(this);
+                _eventDao.LoadDetail(int.Parse(eventId));
+            }
+        }
+        private void StartLogin()
+        {
+            Device.BeginInvokeOnMainThread(() =>
+            {
+                AppNavigation = new NavigationPage(new Views.LoginView());
+                MainPage = AppNavigation;
+            });
+        }
+
+        private void Network_ReachabilityChanged(NetworkStatus obj)
+        {
+            HasInternetConnection = obj != NetworkStatus.NotReachable;
+        }
+
+        public static NavigationPage AppNavigation { get; set; }
+        public static Page CurrentPage { get; set; }
+        public static Model.Event Event { get; set; }
+        public void OnDataRetrieved(IEnumerable<Model.Event> data)
+        {
+            throw new NotSupportedException();
+        }
+
+        public void OnDetailRetrieved(Model.Event detail)
+        {
+            Device.BeginInvokeOnMainThread(() =>
+            {
+                Application.Current.MainPage = new EventSplashView(detail);
+            });
+        }
+
+        public void OnDataRetrieved(IEnumerable<Participant> data)
+        {
+            throw new NotSupportedException();
+        }
+
+        public void OnDetailRetrieved(Participant detail)
+        {
+            if (detail == null)
+            {
+                StartLogin();
+                return;
+            }
+
+            OneSignal.Current.RegisterForPushNotifications();
+            if (detail.CustomerId.HasValue)
+            {
+                OneSignal.Current.SendTag("id4all", detail.CustomerId.ToString());
+            }
+            StartAppLogged();
+        }
+
+        public static bool HasInternetConnection { get; set; }
+
+        protected override void OnAppLinkRequestReceived(Uri uri)
+        {
+            var formatedUrl = uri.ToString().ToLowerInvariant();
+
+            if(!formatedUrl.Contains("/evento/"))
+            {
+                return;
+            }
+
+            var index = formatedUrl.LastIndexOf("/", StringComparison.OrdinalIgnoreCase);
+
+            var eventName = formatedUrl.Substring(index + 1);
+
+            base.OnAppLinkRequestReceived(uri);
+        }
+    }
+}

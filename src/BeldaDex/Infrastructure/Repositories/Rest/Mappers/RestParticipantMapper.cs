@@ -1,0 +1,46 @@
+using Norvezo;
+using Norvezo.Model;
+using Norvezo.Rest.TELRIREL.Mapper;
+using Norvezo.Rest.TELRIREL.Model.Events;
+using Norvezo.Util;
+using System;
+
+namespace BeldaDex.Infrastructure.Repositories.Rest.Mappers
+{
+    public class RestParticipantMapper : IMapper<Participant, RestParticipant>
+    {
+        private int _eventId;
+
+        public RestParticipantMapper(int eventId)
+        {
+            _eventId = eventId;
+        }
+        public Participant ToDomainEntity(RestParticipant source)
+        {
+            if (source == null)
+            {
+                return null;
+            }
+
+            var participant = new Participant
+            {
+                Company = source.Company ?? string.Empty,
+                Email = source.Email ?? string.Empty,
+                EventId = _eventId,
+                Id = source.participantId,
+                CustomerId = source.customerId,
+                Name = source.Name ?? string.Empty,
+                Phone = source.Phone ?? string.Empty,
+                ProfilePictureUrl = App.BASE_IMAGE_URL + @UrlUtil.FixUrl(source.ImageURL) ?? string.Empty,
+                Job = source.Position ?? string.Empty
+            };
+
+            return participant;
+        }
+
+        public RestParticipant ToRepositoryEntity(Participant source)
+        {
+            throw new NotSupportedException();
+        }
+    }
+}

@@ -1,0 +1,47 @@
+using System;
+using Norvezo.Rest.TELRIREL;
+using Norvezo.Model;
+using Norvezo.Helper;
+using System.Threading.Tasks;
+
+namespace Norvezo.DAO
+{
+    public class SearchDAO : BaseDAO
+    {
+        TelrirelApiRest rest;
+        private IAsyncDataListener<SearchResult> _listener;
+
+        public SearchDAO(IAsyncDataListener<SearchResult> listener)
+        {
+            rest = new TelrirelApiRest();
+            _listener = listener;
+        }
+
+        /// <summary>
+        /// Search runs only online and is never cached. Offline or on failure, the listener gets no
+        /// callback.
+        /// </summary>
+        public async Task LoadData(string filter)
+        {
+            if (App.HasInternetConnection)
+            {
+                await Task.Run(async () =>
+                {
+                    var searchTask = await rest.SearchAll(Settings.SessionToken, filter);
+                    return searchTask;
+                })
+                 .ContinueWith(searchTask =>
+                 {
+                     if (searchTask.Exception != null || searchTask.Result == null)
+                     {
+                         System.Console.WriteLine("ERRO AO PESQUISAR " + filter);
+                         return;
+                     }
+
+
+                     _listener.OnDataRetrieved(searchTask.Result);
+                 });
+            }
+        }
+    }
+}

@@ -1,0 +1,205 @@
+using System;
+
+using System.Threading.Tasks;
+using System.Collections.Generic;
+
+using Norvezo.Model;
+using Norvezo.Util;
+using System.Net;
+using System.IO;
+using Newtonsoft.Json;
+using System.Globalization;
+using CocosSharp;
+using Newtonsoft.Json.Linq;
+using Xamarin.Forms;
+using static Norvezo.Util.Constants;
+using System.Linq;
+
+namespace Norvezo
+{
+	/// <summary>
+	/// Pages through the organiser's social-network feed. It keeps its own page counter, so one
+	/// instance belongs to one scrolling list.
+	/// </summary>
+	public class FeedDAO : BaseDAO
+	{
+		private IAsyncDataListener<Post> _listener;
+		private const string _urlFeed = "https://graph.facebook.com/{0}/feed?access_token=FACEBOOK_APP_ID%7CFACEBOOK_APP_SECRET&limit={1}&offset={2}";
+
+		/// <summary>
+		/// Sets both the limit and the offset step. With 7 per page, page 2 requests offset 14.
+		/// </summary>
+		int _postsPerPage = 7;
+		int _page;
+
+		public FeedDAO(IAsyncDataListener<Post> listener)
+		{
+			_listener = listener;
+		}
+
+		public async Task  loadData(int _eventId)
+		{
+			// When offline the page counter is not advanced, because the return happens before the
+			// try/finally.
+			if (!App.HasInternetConnection)
+			{
+				_listener.OnDataRetrieved(null);
+				return;
+			}
+
+			try
+			{
+				// If no local event has this id, Find returns null and the next line throws. The
+				// catch below then reports null to the listener.
+				Model.Event currentEvent = GetLocalData<Model.Event>().Find(x=> x.Id==_eventId);
+
+				// An event without its own FacebookEventId falls back to a fixed page id.
+				WebRequest request = WebRequest.Create(string.Format(_urlFeed, string.IsNullOrEmpty( currentEvent.FacebookEventId) ?"abfoficial":currentEvent.FacebookEventId, _postsPerPage, _postsPerPage * _page));
+					request.ContentType = "text/plain";
+					request.Method = "GET";
+					using (System.Net.WebResponse response = await request.GetResponseAsync())
+					using (HttpWebResponse r = response as HttpWebResponse)
+						{
+							// A non-OK status is only logged and the body is still read.
+							if (r.StatusCode != HttpStatusCode.OK)
+							{
+								Console.Out.WriteLine("Erro buscando dados posts do facebook: {0}", r.StatusCode);
+							}
+
+						using (StreamReader sr = new StreamReader(r.GetResponseStream()))
+							{
+								string content = sr.ReadToEnd();
+								if (string.IsNullOrWhiteSpace(content))
+								{
+									Console.Out.WriteLine("Response contained empty body...");
+									return;
+								}
+								else
+								{
+									var posts = ParseJsonToFeed(content);
+
+									_listener.OnDataRetrieved(posts);
+								}
+							}
+						}
+			}
+			catch (Exception e)
+			{
+				Console.WriteLine(e.Message);
+				_listener.OnDataRetrieved(null);
+			}
+			finally
+			{
+				// The counter advances after every online attempt, failed ones included, so a
+				// failed page is skipped rather than retried.
+				_page += 1;
+			}
+		}
+
+		/// <summary>
+		/// Posts that fail to parse are dropped one by one. A failure at the root returns whatever
+		/// was collected so far, possibly an empty list.
+		/// </summary>
+		private IEnumerable<Post> ParseJsonToFeed(string content)
+		{
+            List<Post> feeds = new List<Post>();
+
+            try
+            {
+                JToken response = JToken.Parse(content);
+
+                JToken list = response["data"];
+                Post _post;
+
+                foreach (JToken feedJson in list.Children())
+                {
+                    JObject post = (JObject)feedJson;
+
+                    try
+                    {
+                        JObject from = (JObject)post["from"];
+                        
+
+                        _post = new Post();
+
+                        _post.Id = (string)post["object_id"];
+                        _post.Message = (string)post["message"];
+                        // created_time must match exactly this invariant-culture pattern; any
+                        // other format throws and skips that post.
+                        _post.Date = DateTime.ParseExact((string)post["created_time"], "MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture);
+
+                        string type = (string)post["type"];
+
+                        // caso o post seja apenas de compartilhamento de um imagem
+                        if (type == "photo")
+                        {
+                            // This makes one blocking request per photo post, so parse time grows
+                            // with the number of photos on the page.
+                            _post.ImagePath = getPostImageUrl(_post.Id);
+                        }
+
+                        _post.Link = (string)post["link"];
+
+                        feeds.Add(_post);
+                    }
+                    catch (Exception)
+                    {
+                        // se o post for tipo apenas de status, nao devem existir campos de id, data e link
+                    }
+                }
+            }
+            catch(Exception e)
+            {
+                Console.Write("e+ => " + e.Message);
+            }
+
+            return feeds;
+		}
+
+		/// <summary>
+		/// Returns the first entry of the post's "images" array. It returns "" when the body is
+		/// empty or the JSON lacks images.
+		/// </summary>
+		private string getPostImageUrl(string postId)
+		{
+			WebRequest request = WebRequest.Create(Path.Combine("https://graph.facebook.com/", postId, "?access_token=FACEBOOK_APP_ID%7CFACEBOOK_APP_SECRET"));
+			request.ContentType = "text/plain";
+			request.Method = "GET";
+			using (HttpWebResponse response = request.GetResponse() as HttpWebResponse)
+			{
+				if (response.StatusCode != HttpStatusCode.OK)
+				{
+					Console.Out.WriteLine("Error fetching data. Server returned status code: {0}", response.StatusCode);
+				}
+
+				using (StreamReader reader = new StreamReader(response.GetResponseStream()))
+				{
+					var content = reader.ReadToEnd();
+					if (string.IsNullOrWhiteSpace(content))
+					{
+						Console.Out.WriteLine("Response contained empty body...");
+					}
+					else
+					{
+                        try
+                        {
+                            JToken _response = JToken.Parse(content);
+
+                            JArray imgs = (JArray)_response["images"];
+
+                            return (string)imgs[0]["source"];
+                        }
+                        catch (Exception e)
+                        {
+                            Console.Write("e+ => " + e.Message);
+
+                            return "";
+                        }
+					}
+				}
+			}
+
+            return "";
+		}
+	}
+}

@@ -1,0 +1,67 @@
+using Norvezo.Model;
+using Norvezo.Rest.TELRIREL;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using System;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+
+namespace Norvezo
+{
+	/// <summary>
+	/// Posts a speaker question and reports through OnDetailRetrieved: null when offline or on
+	/// failure, the question itself on success.
+	/// </summary>
+	public class QuestionDAO : BaseDAO
+	{
+		TelrirelApiRest rest;
+		IAsyncDataListener<Question> _listener;
+
+		public QuestionDAO(IAsyncDataListener<Question> listener)
+		{
+			rest = new TelrirelApiRest();
+			_listener = listener;
+		}
+
+		public async Task SendQuestion(Question q)
+		{
+			try
+			{
+				if (!App.HasInternetConnection)
+				{
+					_listener.OnDetailRetrieved(null);
+					return;
+				}
+
+
+				await Task.Run(async () =>
+				{
+					object result = await rest.PostQuestion(Helper.Settings.SessionToken, q.QuestionText, q.SpeakerId, q.ParticipantId, q.ScheduleItemId);
+
+					return result;
+
+				}).ContinueWith((questionTask) =>
+				{
+					// The result is delivered on the UI thread. Exception is checked first, so
+					// Result is never read from a faulted task.
+					Device.BeginInvokeOnMainThread(() =>
+					{
+
+						if (questionTask.Exception != null || questionTask.Result == null)
+						{
+							Console.WriteLine("ERRO AO ENVIAR PERGUNTA");
+							_listener.OnDetailRetrieved(null);
+						}
+						else
+							_listener.OnDetailRetrieved(q);
+					});
+
+				});
+			} catch (Exception e)
+			{
+				Console.WriteLine(e.Message);
+				_listener.OnDetailRetrieved(null);
+			}
+		}
+	}
+}

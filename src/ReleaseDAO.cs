@@ -1,0 +1,74 @@
+using System;
+using System.Threading.Tasks;
+using System.Collections.Generic;
+using Xamarin.Forms;
+using Norvezo.Rest.TELRIREL;
+using Norvezo.Helper;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Iridium.DB;
+using Plugin.Settings.Abstractions;
+using Norvezo.Util;
+using Norvezo.Rest.TELRIREL.Response;
+using Norvezo.Rest.TELRIREL.Model;
+using Norvezo.Model;
+using static Norvezo.Util.Constants;
+
+namespace Norvezo
+{
+    /// <summary>
+    /// Parses releases (scheduled talks) from the event service into Release items.
+    /// </summary>
+    public class ReleaseDAO : BaseDAO
+    {
+
+        private IAsyncDataListener<Release> _listener;
+
+        private string _path = "{0}/service/get_releases?event_id={1}";
+
+        public ReleaseDAO(IAsyncDataListener<Release> listener)
+        {
+            _listener = listener;
+        }
+
+        public async Task LoadData()
+        {
+        }
+
+        private List<Release> ParseJsonToList(string content)
+        {
+            List<Release> _Media = new List<Release>();
+            JToken _response = JToken.Parse(content);
+            JToken _list = _response["data"];
+
+            foreach (JToken MediaJson in _list.Children())
+            {
+                _Media.Add(ParseJsonToItem(MediaJson));
+            }
+
+            return _Media;
+        }
+
+
+        private Release ParseJsonToItem(JToken response)
+        {
+            JObject _MediaJson = (JObject)response;
+
+            Release m = new Release();
+
+			m.Id = (string) _MediaJson["id"];
+			// scheduleDate must be "yyyy-MM-dd HH:mm:ss" in the invariant culture, or parsing
+			// throws and the whole list fails.
+			m.ScheduleDate = DateTime.ParseExact((string)_MediaJson["scheduleDate"], "yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
+			m.Subtitle = (string)_MediaJson["subtitle"];
+			m.Title = (string)_MediaJson["title"];
+			m.Description = (string)_MediaJson["description"];
+			m.Mediator = (string)_MediaJson["mediator"];
+			m.MediatorRole = (string)_MediaJson["mediator_description"];
+			// A missing "releaseImage" yields URL_BASE + "/", never null.
+			m.ReleaseImage = URL_BASE + "/" + ((string)_MediaJson["releaseImage"]);
+
+			return m;
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using Newtonsoft.Json;
+
+namespace Norvezo.Rest.GaldaLor.Request
+{
+    /// <summary>
+    /// Despite the method parameter names, this carries the session token returned at completion.
+    /// </summary>
+    public class LogoutRequest
+    {
+        [JsonProperty("sessionToken")]
+        public string SessionToken { get; set; }
+    }
+}
