@@ -4,7 +4,6 @@ using Norvezo.Helper;
 using Norvezo.Rest.TELRIREL;
 using Norvezo.Model;
 using Newtonsoft.Json.Linq;
-using Norvezo.Droid;
 using System.Net;
 using System.IO;
 
@@ -46,7 +45,7 @@ namespace Norvezo
                     return;    
                 }
 
-                HttpWebRequest request = WebRequest.Create(string.Format(_path, "https://eventosapi.example/api")) as HttpWebRequest;
+                HttpWebRequest request = WebRequest.Create(string.Format(_path, App.BASE_API_URL)) as HttpWebRequest;
                 request.ContentType = "text/plain";
                 request.Method = "GET";
                 using (HttpWebResponse response = await request.GetResponseAsync() as HttpWebResponse)

@@ -43,7 +43,7 @@ namespace Norvezo
         {
             Event = detail;
             OnPropertyChanged(nameof(Event.About));
-            OnPropertyChanged(nameof(Event.LogoImage));
+            OnPropertyChanged(nameof(Event.LogoUriString));
             OnPropertyChanged(nameof(AllowSubscrition));
         }
 

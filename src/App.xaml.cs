@@ -23,9 +23,18 @@ namespace Norvezo
         public const string EVENT_ID = "4";
         public const string FEED_URL = "abfoficial";
         public const string FACEBOOK_PAGE_ID = "403668043069752";
-        public const string BASE_API_URL = "https://eventosapi.ralbenia.com/api";
-        public const string BASE_IMAGE_URL = "https://eventosapi.ralbenia.com";
-        public const string BASE_LOGIN_API_URL = "https://conta.api.ralbenia.com";
+        // The servers' addresses; each can be set from an environment variable, so a run can
+        // point the app at this machine.
+        public static string BASE_API_URL = Setting("NORVEZO_API_URL", "https://eventosapi.ralbenia.com/api");
+        public static string BASE_IMAGE_URL = Setting("NORVEZO_IMAGE_URL", "https://eventosapi.ralbenia.com");
+        public static string BASE_LOGIN_API_URL = Setting("NORVEZO_LOGIN_API_URL", "https://conta.api.ralbenia.com");
+        public static string FEED_GRAPH_URL = Setting("NORVEZO_FEED_URL", "https://graph.facebook.com");
+        public static string FEED_ACCESS_TOKEN = Setting("NORVEZO_FEED_TOKEN", "FACEBOOK_APP_ID%7CFACEBOOK_APP_SECRET");
+
+        private static string Setting(string name, string defaultValue)
+        {
+            return Environment.GetEnvironmentVariable(name) ?? defaultValue;
+        }
 
         public const string FORMAT_TIME = "HH:mm";
         public const string FORMAT_DATE = "dd/MM/yyyy";

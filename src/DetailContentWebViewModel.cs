@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Norvezo.Model;
-using Norvezo.Properties;
 using Norvezo.Util;
 using Xamarin.Forms;
 

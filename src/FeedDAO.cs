@@ -24,7 +24,7 @@ namespace Norvezo
 	public class FeedDAO : BaseDAO
 	{
 		private IAsyncDataListener<Post> _listener;
-		private const string _urlFeed = "https://graph.facebook.com/{0}/feed?access_token=FACEBOOK_APP_ID%7CFACEBOOK_APP_SECRET&limit={1}&offset={2}";
+		private static string _urlFeed => App.FEED_GRAPH_URL + "/{0}/feed?access_token=" + App.FEED_ACCESS_TOKEN + "&limit={1}&offset={2}";
 
 		/// <summary>
 		/// Sets both the limit and the offset step. With 7 per page, page 2 requests offset 14.
@@ -162,7 +162,7 @@ namespace Norvezo
 		/// </summary>
 		private string getPostImageUrl(string postId)
 		{
-			WebRequest request = WebRequest.Create(Path.Combine("https://graph.facebook.com/", postId, "?access_token=FACEBOOK_APP_ID%7CFACEBOOK_APP_SECRET"));
+			WebRequest request = WebRequest.Create(Path.Combine(App.FEED_GRAPH_URL + "/", postId, "?access_token=" + App.FEED_ACCESS_TOKEN));
 			request.ContentType = "text/plain";
 			request.Method = "GET";
 			using (HttpWebResponse response = request.GetResponse() as HttpWebResponse)

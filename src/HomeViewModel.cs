@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Norvezo.DAO;
-using Norvezo.Listeners;
 using Norvezo.Model;
 using Norvezo.Services;
 using Norvezo.Views;
@@ -438,6 +437,21 @@ namespace Norvezo
             }
         }
 
+        /// <summary>
+        /// Whether any activity of the schedule is still to start.
+        /// </summary>
+        public bool HasScheduleSoon => ScheduleFull.Any(x => x.ScheduleDate > DateTime.Now);
+
+        public bool IsFinished => Event != null && Event.EndDate < DateTime.Now;
+
+        /// <summary>
+        /// The chosen day's schedule, grouped by date as the other schedule lists group theirs.
+        /// </summary>
+        public ObservableCollection<Grouping<string, ScheduleItem>> GroupedEvents =>
+            new ObservableCollection<Grouping<string, ScheduleItem>>(ScheduleFiltered
+                .GroupBy(schedule => schedule.ScheduleDateString)
+                .Select(scheduleGroup => new Grouping<string, ScheduleItem>(scheduleGroup.Key, scheduleGroup)));
+
         public ObservableCollection<ScheduleItem> ScheduleFull
         {
             get
@@ -798,6 +812,7 @@ namespace Norvezo
                 {
                     ScheduleFiltered.Add(s);
                 }
+                OnPropertyChanged(nameof(GroupedEvents));
         }
 
         private List<string> GetDatesFromSchedule(IEnumerable<ScheduleItem> data)

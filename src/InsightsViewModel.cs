@@ -75,7 +75,7 @@ namespace Norvezo
                 return;
             }
 
-            var detailPage = new DetailContentWebView(SelectedItem.Url, "Insight");
+            var detailPage = new DetailContentWebView(SelectedItem.Url, "Insight", 0);
             App.AppNavigation.PushAsync(detailPage);
 
             // Re-entering the setter with null stops at the null check in GoToInsight, so no

@@ -75,7 +75,7 @@ namespace Norvezo
                             (loginResponse.LackingAccountData == null ||
                             loginResponse.LackingAccountData.Count == 0))
                         {
-                            Application.Current.MainPage.Navigation.PushAsync(new ChallengeView(new Customer(), loginResponse.LoginToken));
+                            Application.Current.MainPage.Navigation.PushAsync(new ChallengeView(new Customer(), loginResponse.LoginToken, false));
                         }
                         else
                         {

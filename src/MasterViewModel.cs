@@ -35,7 +35,7 @@ namespace Norvezo
 
 		public MasterViewModel()
 		{
-            ParticipantDAO participantDAO = new ParticipantDAO();
+            ParticipantDAO participantDAO = new ParticipantDAO(null);
             User = participantDAO.GetLocalDetail<Participant>(Settings.CurrentParticipant);
 
             // Menu updates arrive as messages from HomeViewModel; Unsubscribe must be called to

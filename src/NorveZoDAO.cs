@@ -90,7 +90,11 @@ namespace Norvezo
                 localEvent.MenuItems = GetLocalData<MenuItem>().Where(x => x.EventId == eventId).ToList();
                 localEvent.Banners = GetLocalData<Norvezo.Model.Banner>().Where(x => x.EventId == eventId).ToList();
                 localEvent.Surveys = GetLocalData<Survey>().Where(x => x.EventId == eventId).ToList();
-                _listener.OnDetailRetrieved(localEvent);
+                // An event not yet cached reads as a new empty Event: only a cached one is shown.
+                if (localEvent.Id == eventId)
+                {
+                    _listener.OnDetailRetrieved(localEvent);
+                }
             }
             catch (Exception e)
             {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Norvezo.Model;
 using Xamarin.Forms;
-using Xamarin.Forms.Platform.Android;
 
 namespace Norvezo
 {

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.IO;
+using Newtonsoft.Json.Linq;
 
 namespace Norvezo
 {
@@ -173,6 +175,33 @@ namespace Norvezo
             }
             catch (Exception) {
                 return null;
+            }
+        }
+
+        /// <summary>
+        /// Reads the floor's graph from the map data file that ships with the app: booths carry
+        /// their booth key as auxId, corridor points none; each edge is walkable both ways.
+        /// </summary>
+        private void LoadMap()
+        {
+            vertices = new Dictionary<int, Vertex>();
+            edges = new List<Edge>();
+            using (var stream = typeof(PathHelper).Assembly.GetManifestResourceStream("Norvezo.Resources.map.json"))
+            using (var reader = new StreamReader(stream))
+            {
+                var map = JObject.Parse(reader.ReadToEnd());
+                foreach (var v in map["vertices"])
+                {
+                    var vertex = new Vertex((int)v["id"], (float)v["x"], (float)v["y"], (string)v["booth"]);
+                    vertices[vertex.id] = vertex;
+                }
+                foreach (var e in map["edges"])
+                {
+                    Vertex a = vertices[(int)e[0]], b = vertices[(int)e[1]];
+                    int weight = e.Count() > 2 ? (int)e[2] : 1;
+                    edges.Add(new Edge(a, b, weight));
+                    edges.Add(new Edge(b, a, weight));
+                }
             }
         }
     }

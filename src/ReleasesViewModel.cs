@@ -16,19 +16,19 @@ namespace Norvezo
 	public class ReleasesViewModel:BaseViewModel,IAsyncDataListener<ScheduleItem>
 	{
 		private readonly EventScheduleDAO _eventDao;
+		private readonly int _eventId;
         [XmlIgnore]
         public ICommand TryAgain { get;private set; }
 		public ReleasesViewModel(int _eventId)
 		{
 			_eventDao = new EventScheduleDAO(this);
+			this._eventId = _eventId;
 
             TryAgain = new Command(()=> {
             	IsOffline = false;
                 LoadEvents();
             });
 
-			// SelectedEvent is still null when the constructor runs, so LoadEvents reads its Id
-			// before any selection exists.
 			LoadEvents();
 		}
 
@@ -50,7 +50,7 @@ namespace Norvezo
 			StartLoading();
 
 			// Loading runs off the UI thread; results arrive later through OnDataRetrieved.
-			Task.Run(() => _eventDao.LoadData(SelectedEvent.Id));
+			Task.Run(() => _eventDao.LoadDataByEvent(_eventId));
 		}
 
 		public ObservableCollection<Grouping<string, ScheduleItem>> GroupedEvents

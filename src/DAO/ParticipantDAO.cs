@@ -36,9 +36,12 @@ namespace Norvezo.DAO
             {
                 Model.Participant participant = await rest.GetParticipant(sessionToken, _eventId);
                 // The participant id is kept in settings so that later offline loads and message
-                // calls can find this participant.
-                Settings.CurrentParticipant = participant.Id;
-                Persist(participant);
+                // calls can find this participant. A failed load hands the listener null.
+                if (participant != null)
+                {
+                    Settings.CurrentParticipant = participant.Id;
+                    Persist(participant);
+                }
                 listener.OnDetailRetrieved(participant);
             }
             else

@@ -87,13 +87,14 @@ namespace Norvezo.Droid
 
             string action = null;
 
-            if (Intent.Action != null)
+            // The launcher's MAIN action carries no event; any other action is an event id.
+            if (Intent.Action != null && Intent.Action != Intent.ActionMain)
             {
                 action = Intent.Action;
             }
 
-			// The launch intent's action, if any, is handed to the shared app.
-			LoadApplication(new App(action: action));
+			// The launch intent's event id, if any, is handed to the shared app.
+			LoadApplication(new App(eventId: action));
 		}
 
 		protected override void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data)

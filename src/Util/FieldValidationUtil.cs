@@ -2,7 +2,7 @@ using System.Net.Mail;
 
 namespace Norvezo.Util
 {
-    public class FieldValidationUtil
+    public static class FieldValidationUtil
     {
         /// <summary>
         /// Null or empty gives false. Otherwise the test is whether MailAddress parses the input
@@ -30,7 +30,7 @@ namespace Norvezo.Util
         /// replaced by the one at the same index. Any character not listed passes through
         /// unchanged.
         /// </summary>
-        public static string RemoverAcentos(string texto)
+        public static string RemoverAcentos(this string texto)
         {
             var comAcentos = "ÄÅÁÂÀÃäáâàãÉÊËÈéêëèÍÎÏÌíîïìÖÓÔÒÕöóôòõÜÚÛüúûùÇç";
             var semAcentos = "AAAAAAaaaaaEEEEeeeeIIIIiiiiOOOOOoooooUUUuuuuCc";

@@ -8,7 +8,6 @@ using Norvezo.DAO;
 using System.Globalization;
 using Norvezo.Util;
 using System.Linq;
-using Norvezo.Model.Core;
 using Norvezo.Model;
 using Norvezo.Rest.GaldaLor.Model;
 using System.Threading.Tasks;

@@ -5,7 +5,6 @@ using Norvezo.ViewModel;
 using Norvezo.Views;
 using Xamarin.Forms;
 using Norvezo.DAO;
-using Norvezo.Model.Core;
 using System.Threading.Tasks;
 
 namespace Norvezo.ViewModel

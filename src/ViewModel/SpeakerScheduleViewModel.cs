@@ -11,7 +11,6 @@ namespace Norvezo.ViewModel
 {
     using DAO;
     using Util;
-    using ViewModel.SpeakerScheduleTemplate;
 
     /// <summary>
     /// Shows one speaker's schedule grouped by event; choosing an item opens the question screen.

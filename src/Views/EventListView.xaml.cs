@@ -1,5 +1,4 @@
 using Norvezo.Model;
-using Norvezo.Utilities;
 using Norvezo.ViewModel;
 using System;
 using Xamarin.Forms;

@@ -1,6 +1,5 @@
 using Norvezo.Model;
 using Norvezo.ViewModel;
-using Norvezo.Views.Items;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

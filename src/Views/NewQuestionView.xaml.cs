@@ -1,5 +1,4 @@
 using Norvezo.Model;
-using Norvezo.Views.TermsOfUse;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using CocosSharp;
 using Norvezo.Controls;
 using Norvezo.Controls.Cocos;
+using Norvezo.Util;
 using Color = Xamarin.Forms.Color;
 
 

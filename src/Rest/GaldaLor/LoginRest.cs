@@ -28,8 +28,8 @@ namespace Norvezo.Rest.GaldaLor
         public LoginRest()
         {
             var handler = new HttpLoggingHandler(null);
-            var httpClient = new HttpClient(handler) { BaseAddress = new Uri("https://conta.api.4all.com") };
-            m_client = RestService.For<ILoginGaldaLorService>(httpClient);
+            var httpClient = new HttpClient(handler) { BaseAddress = new Uri(App.BASE_LOGIN_API_URL) };
+            m_client = RestService.For<ILoginGaldaLorService>(httpClient, new RefitSettings { ContentSerializer = new NewtonsoftJsonContentSerializer() });
         }
 
         public async Task<LoginResponse> StartLogin(string identifier, IList<string> requiredAccountData)

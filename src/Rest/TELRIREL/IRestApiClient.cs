@@ -7,10 +7,11 @@ using Norvezo.Rest.TELRIREL.Model.Schedule;
 using Norvezo.Rest.TELRIREL.Model.Search;
 using Norvezo.Rest.TELRIREL.Response;
 using Newtonsoft.Json.Linq;
-using Refit;
 
 namespace Norvezo.Rest.TELRIREL
 {
+    using Refit;
+
     /// <summary>
     /// Every request sends a JSON content type; the question call overrides it to add a UTF-8
     /// charset.

@@ -1,14 +1,16 @@
 using Norvezo.Rest.GaldaLor.Request;
 using Norvezo.Rest.GaldaLor.Response;
-using Refit;
 using System.Threading.Tasks;
 
 namespace Norvezo.Rest.GaldaLor.Contract
 {
+    using Refit;
+
     /// <summary>
     /// Paths are relative to the HttpClient base address. Every call posts JSON with a literal
     /// "Authorization: bearer" header.
     /// </summary>
+    [Headers("Accept: application/json")]
     public interface ILoginGaldaLorService
     {
         [Post("/v2/api/login/start")]

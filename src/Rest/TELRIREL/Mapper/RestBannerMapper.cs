@@ -20,7 +20,7 @@ namespace Norvezo.Rest.TELRIREL.Mapper
                 ImageUrl =
                     string.IsNullOrEmpty(source.ImageURL)
                         ? string.Empty
-                        : "https://events-api.example" + UrlUtil.FixUrl(source.ImageURL),
+                        : App.BASE_IMAGE_URL + UrlUtil.FixUrl(source.ImageURL),
                 Name = source.Name
             };
             return banner;

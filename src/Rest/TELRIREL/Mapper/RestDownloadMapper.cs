@@ -33,7 +33,7 @@ namespace Norvezo.Rest.TELRIREL.Mapper
                 FileType = source.FileType,
                 Created = source.Created,
                 AvailableAll = source.AvailableAll,
-                Url = string.Format("{0}/material/download/{1}/{2}", "https://events-api.example", _eventId, source.MaterialId)
+                Url = string.Format("{0}/material/download/{1}/{2}", App.BASE_IMAGE_URL, _eventId, source.MaterialId)
             };
         }
 

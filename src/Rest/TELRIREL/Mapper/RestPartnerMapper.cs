@@ -33,7 +33,7 @@ namespace Norvezo.Rest.TELRIREL.Mapper
                 IsExhibitor = source.IsExhibitor == 1,
                 IsSponsor = source.IsSponsor == 1,
                 Local = source.Local,
-                LogoPictureUrl =  string.IsNullOrEmpty(source.ImageUrl) ? string.Empty : "https://events-api.example" + UrlUtil.FixUrl(source.ImageUrl),
+                LogoPictureUrl =  string.IsNullOrEmpty(source.ImageUrl) ? string.Empty : App.BASE_IMAGE_URL + UrlUtil.FixUrl(source.ImageUrl),
                 Name = source.Name,
                 QrCode = source.Qrcode,
                 SiteUrl = source.Site,

@@ -18,7 +18,7 @@ namespace Norvezo.Rest.TELRIREL.Mapper
             {
                 Id = source.Id,
                 Description = source.Description,
-                ImageURL = string.IsNullOrEmpty(source.ImageURL) ? null : "https://events-api.example" + UrlUtil.FixUrl(source.ImageURL),
+                ImageURL = string.IsNullOrEmpty(source.ImageURL) ? null : App.BASE_IMAGE_URL + UrlUtil.FixUrl(source.ImageURL),
                 Title = source.Title
             };
 

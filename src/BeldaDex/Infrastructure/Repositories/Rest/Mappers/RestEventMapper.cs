@@ -1,9 +1,9 @@
 using System;
 using Norvezo;
-using Norvezo.Config;
 using Norvezo.Model;
 using Norvezo.Rest.TELRIREL.Mapper;
 using Norvezo.Rest.TELRIREL.Model.Events;
+using Norvezo.Rest.TELRIREL.Model.Schedule;
 using Norvezo.Util;
 
 namespace BeldaDex.Infrastructure.Repositories.Rest.Mappers
