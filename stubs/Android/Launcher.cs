@@ -27,6 +27,7 @@ namespace Norvezo.Droid
                 return 1;
             }
 
+            Console.WriteLine(Launcher.Help);
             string line;
             while (!launcher.QuitRequested && (line = Console.ReadLine()) != null)
             {
@@ -36,7 +37,7 @@ namespace Norvezo.Droid
                     continue;
                 }
 
-                if (line == "quit" && !launcher.HasPendingChoice)
+                if (line == "quit")
                 {
                     launcher.Stop();
                     return 0;
@@ -60,6 +61,8 @@ namespace Norvezo.Droid
     {
         static readonly object s_gate = new object();
         static Launcher s_current;
+
+        public const string Help = "Commands: tap N | type N text | back | quit (N is a line number on the screen; an alert is answered by the next line)";
 
         static readonly TimeSpan DefaultQuiet = TimeSpan.FromMilliseconds(200);
         static readonly TimeSpan DefaultMax = TimeSpan.FromSeconds(15);
@@ -136,7 +139,16 @@ namespace Norvezo.Droid
                 s_current = launcher;
             }
 
-            launcher.Boot();
+            try
+            {
+                launcher.Boot();
+            }
+            catch
+            {
+                launcher.Stop();
+                throw;
+            }
+
             return launcher;
         }
 

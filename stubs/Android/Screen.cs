@@ -35,7 +35,7 @@ namespace Norvezo.Droid
             public Action<string> Text;
         }
 
-        const string Help = "Commands: tap N | type N text | back | quit (N is a line number on the screen)";
+        const string Help = Launcher.Help;
 
         readonly Launcher _launcher;
         readonly UiLoop _loop;
@@ -122,6 +122,33 @@ namespace Norvezo.Droid
 
         public void Render()
         {
+            string text;
+            try
+            {
+                text = Build();
+            }
+            catch (Exception e)
+            {
+                // A view that fails to show (a bad template or binding) would crash the phone; here
+                // the screen says so once and goes on.
+                _lines = new List<Line>();
+                text = "=== (the screen failed: " + e.GetType().Name + ": " + e.Message + ") ===" + System.Environment.NewLine;
+                if (text != _printed)
+                {
+                    Console.Error.WriteLine("The screen failed: " + e);
+                }
+            }
+
+            if (text != _printed)
+            {
+                Volatile.Write(ref _printed, text);
+                _launcher.Write(text);
+                _loop.Touch();
+            }
+        }
+
+        string Build()
+        {
             var main = App?.MainPage;
             if (main != null)
             {
@@ -172,13 +199,7 @@ namespace Norvezo.Droid
                 DescribeChoice(_choices[0]);
             }
 
-            var text = _text.ToString();
-            if (text != _printed)
-            {
-                Volatile.Write(ref _printed, text);
-                _launcher.Write(text);
-                _loop.Touch();
-            }
+            return _text.ToString();
         }
 
         static void EnablePlatform(Page page)
@@ -392,6 +413,10 @@ namespace Norvezo.Droid
             if (list.IsRefreshing)
             {
                 Add("ListView: refreshing");
+            }
+            else if (list.IsPullToRefreshEnabled && list.RefreshAllowed)
+            {
+                Add("ListView: pull to refresh", tap: () => list.BeginRefresh());
             }
 
             var items = ((ITemplatedItemsView<Cell>)list).TemplatedItems;
