@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using System.Windows.Input;
 using Norvezo.Model;
 using Norvezo.Util;
@@ -21,10 +22,11 @@ namespace Norvezo
         public AboutViewModel()
         {
             NorveZoDAO _eventDao = new NorveZoDAO(this);
+            Task.Run(() => _eventDao.LoadDetail(App.Event?.Id ?? 0));
             SignupCommand = new Command(() =>
             {
                 App.AppNavigation.PushAsync(
-                    new Views.DetailContentWebView(DetailContentWebViewModel.REGISTRATION, "Inscrições", 0));
+                    new Views.DetailContentWebView(DetailContentWebViewModel.REGISTRATION, "Inscrições", Event.Id));
             });
             SocialCommand = new Command(() =>
             {

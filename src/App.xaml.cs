@@ -123,7 +123,7 @@ namespace Norvezo
         {
             Device.BeginInvokeOnMainThread(() =>
             {
-                Application.Current.MainPage = new EventSplashView(detail);
+                Application.Current.MainPage = new NavigationPage(new EventSplashView(detail));
             });
         }
 
@@ -162,6 +162,7 @@ namespace Norvezo
             var index = formatedUrl.LastIndexOf("/", StringComparison.OrdinalIgnoreCase);
 
             var eventName = formatedUrl.Substring(index + 1);
+            StartAppLogged(eventName);
 
             base.OnAppLinkRequestReceived(uri);
         }

@@ -23,8 +23,9 @@ namespace Norvezo
         public DetailContentWebViewModel(string path, string title, int _eventId)
         {
             _eventDao = new NorveZoDAO(this);
-            Task.Run(() => _eventDao.LoadDetail(_eventId));
             this._path = path;
+            // Without an event (callers pass 0) the path is a plain URL: it shows at once.
+            if (_eventId == 0) LoadUrl(); else Task.Run(() => _eventDao.LoadDetail(_eventId));
             TryAgain = new Command(() =>
             {
                 IsOffline = false;

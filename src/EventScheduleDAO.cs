@@ -49,8 +49,7 @@ namespace Norvezo
 
         public async Task LoadDataByEvent(int eventId)
         {
-            // Read before the fetch because the speaker rows written below copy this event's Id
-            // and Name.
+            // Read before the fetch because the speaker rows written below copy this event's Name.
             Norvezo.Model.Event _event = GetLocalDetail<Event>(eventId);
 
             List<ScheduleItem> schedule = GetLocalData<ScheduleItem>().Where(x => x.EventObjectId == eventId).ToList();
@@ -83,9 +82,7 @@ namespace Norvezo
                     {
                         foreach (var item in schedule)
                         {
-                            // Every link row is deleted, not only those for this event, so other
-                            // events' schedules lose their speakers until reloaded.
-                            foreach (var speaker in scheduleSpeakers)
+                            foreach (var speaker in scheduleSpeakers.Where(x => x.ScheduleItemId == item.Id))
                             {
                                 Delete(speaker);
                             }
@@ -104,7 +101,7 @@ namespace Norvezo
                                 // since later Persist calls overwrite the same row.
                                 speaker.ActivityId = item.Id;
                                 speaker.ActivityName = item.Title;
-                                speaker.EventId = _event.Id;
+                                speaker.EventId = eventId;
                                 speaker.EventName = _event.Name;
 
                             }
@@ -184,6 +181,7 @@ namespace Norvezo
             Device.BeginInvokeOnMainThread(() => 
             {
                 ScheduleItem localScheduleItem = GetLocalDetail<ScheduleItem>(scheduleItemId);
+                if (localScheduleItem.Id != scheduleItemId) return;
                 var localScheduleSpeakers = GetLocalData<Norvezo.Model.ScheduleSpeakers>().Where(x => x.ScheduleItemId == scheduleItemId);
                 foreach (var localScheduleSpeaker in localScheduleSpeakers)
                 {

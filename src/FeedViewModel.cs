@@ -36,10 +36,11 @@ namespace Norvezo
                 LoadFeed();
             });
 
-            // Refresh empties the list and swaps in a new DAO, but starts no load itself.
+            // Refresh empties the list and swaps in a new DAO, which starts again from the first page.
             RefreshCommand = new Command(() => {
                 Posts.Clear();
                 _feedDao = new FeedDAO(this);
+                LoadFeed();
             });
 
             
@@ -75,9 +76,8 @@ namespace Norvezo
 
             Task.Run(() =>
             {
-                // Always requests offset 0; results are appended to Posts, so loading again
-                // without clearing adds the same posts a second time.
-                return _feedDao.loadData(0);
+                // The DAO pages on its own; results are appended to Posts.
+                return _feedDao.loadData(App.Event?.Id ?? 0);
             });
         }
 

@@ -79,6 +79,7 @@ namespace Norvezo
         public HomeViewModel(EventLoadListener listener, int eventId)
         {
             _eventId = eventId;
+            Helper.Settings.CurrentEvent = eventId;
 
             // Loading starts here and is stopped by OnDetailRetrieved for the event and by the
             // schedule callback, whichever arrives.
@@ -501,13 +502,15 @@ namespace Norvezo
             StopLoading();
             _listener.OnEventLoaded(detail);
             Event = detail;
+            // The event on screen, for the pages that take none (feed, about).
+            if (detail != null) App.Event = detail;
 
             if (detail != null)
             {
                 // A long About is cut to its first 80 characters plus "...". For example, 120
                 // characters show as 80 + "..." with HasMore set, and ToggleAbout then shows the
                 // rest.
-                if (Event.About.Length > 80)
+                if (Event.About != null && Event.About.Length > 80)
                 {
                     About = Event.About.Substring(0, 80) + "...";
                     HasMore = true;
@@ -522,6 +525,7 @@ namespace Norvezo
                 // changes.
                 OnPropertyChanged(nameof(HasMapImage));
                 OnPropertyChanged(nameof(HasRegisterUrl));
+                OnPropertyChanged(nameof(IsFinished));
                 MessagingCenter.Send(this, "EVENT_LOADED", detail);
                 
                 // Downloads and news are fetched only once a non-null event has loaded.

@@ -229,8 +229,12 @@ namespace Norvezo
             float yOffset = 0;
             CCRect rect;
          
-            // Top-left quadrant is not tested, so taps on it select nothing.
-            if (mapFrame2.BoundingBoxTransformedToWorld.ContainsPoint(touch.Location))
+            if (mapFrame1.BoundingBoxTransformedToWorld.ContainsPoint(touch.Location))
+            {
+                rect = mapFrame1.BoundingBoxTransformedToWorld;
+                xOffset = 0;
+                yOffset = quadrantHeight;
+            } else if (mapFrame2.BoundingBoxTransformedToWorld.ContainsPoint(touch.Location))
             {
                 rect = mapFrame2.BoundingBoxTransformedToWorld;
                 xOffset = quadrantWidth;

@@ -76,7 +76,7 @@ namespace Norvezo
                 // twice.
                 if (CurrentMenuItems.Where(x => x.Target == typeof(DownloadsView)).Count() == 0)
                 {
-                    CurrentMenuItems.Add(new MenuItem { MenuTitle = "Downloads", Target = typeof(DownloadsView), MenuIconResource = "ic_download_white", Order = MENU_SOCIAL_FEED });
+                    CurrentMenuItems.Add(new MenuItem { MenuTitle = "Downloads", Target = typeof(DownloadsView), MenuIconResource = "ic_download_white", Order = MENU_SOCIAL_FEED, Args = new object[] { e.First().EventId } });
 
                     // A new collection is assigned because ObservableCollection cannot sort in
                     // place; the view rebinds through SetProperty.
@@ -95,7 +95,7 @@ namespace Norvezo
             CurrentMenuItems.Clear();
 
             // Home and About are always present, whatever the event enables.
-            CurrentMenuItems.Add(new MenuItem { MenuTitle = "Início", Target = typeof(HomeView), MenuIconResource = "ic_home_white", Order = 0 });
+            CurrentMenuItems.Add(new MenuItem { MenuTitle = "Início", Target = typeof(HomeView), MenuIconResource = "ic_home_white", Order = 0, Args = new object[] { selectedEvent.Id } });
             CurrentMenuItems.Add(new MenuItem { MenuTitle = "Sobre o Evento", Target = typeof(AboutView), MenuIconResource = "ic_telrirel_white", Order = 1 });
 
             foreach (var item in menu)
@@ -103,10 +103,10 @@ namespace Norvezo
                 switch (item.MenuId)
                 {
                     case MENU_SCHEDULE:
-                        CurrentMenuItems.Add(new MenuItem { MenuTitle = string.IsNullOrEmpty(item.MenuTitle) ? "Agenda" : item.MenuTitle, Target = typeof(ScheduleView), MenuIconResource = "ic_calendar_white", Order = 2 });
+                        CurrentMenuItems.Add(new MenuItem { MenuTitle = string.IsNullOrEmpty(item.MenuTitle) ? "Agenda" : item.MenuTitle, Target = typeof(ScheduleView), MenuIconResource = "ic_calendar_white", Order = 2, Args = new object[] { selectedEvent.Id } });
                         break;
                     case MENU_SPEAKERS:
-                        CurrentMenuItems.Add(new MenuItem { MenuTitle = string.IsNullOrEmpty(item.MenuTitle) ? "Palestrantes" : item.MenuTitle, Target = typeof(SpeakersListView), MenuIconResource = "ic_speaker_white", Order = 4 });
+                        CurrentMenuItems.Add(new MenuItem { MenuTitle = string.IsNullOrEmpty(item.MenuTitle) ? "Palestrantes" : item.MenuTitle, Target = typeof(SpeakersListView), MenuIconResource = "ic_speaker_white", Order = 4, Args = new object[] { null, selectedEvent.Id } });
                         break;
                     case MENU_FAVORITES:
                         CurrentMenuItems.Add(new MenuItem { MenuTitle = string.IsNullOrEmpty(item.MenuTitle) ? "Favoritos" : item.MenuTitle, Target = typeof(FavoritesView), MenuIconResource = "ic_star_empty_white", Order = 3 });
@@ -116,23 +116,23 @@ namespace Norvezo
                         // ShowParticipants.
                         if (selectedEvent.ShowParticipants)
                         {
-                            CurrentMenuItems.Add(new MenuItem { MenuTitle = string.IsNullOrEmpty(item.MenuTitle) ? "Participantes" : item.MenuTitle, Target = typeof(ParticipantsView), MenuIconResource = "ic_person_white", Order = 9 });
+                            CurrentMenuItems.Add(new MenuItem { MenuTitle = string.IsNullOrEmpty(item.MenuTitle) ? "Participantes" : item.MenuTitle, Target = typeof(ParticipantsView), MenuIconResource = "ic_person_white", Order = 9, Args = new object[] { selectedEvent.Id } });
                         }
                         break;
                     case MENU_SPONSORS:
-                        CurrentMenuItems.Add(new MenuItem { MenuTitle = string.IsNullOrEmpty(item.MenuTitle) ? "Patrocinadores" : item.MenuTitle, Target = typeof(SponsorsView), MenuIconResource = "ic_card_white", Order = 8 });
+                        CurrentMenuItems.Add(new MenuItem { MenuTitle = string.IsNullOrEmpty(item.MenuTitle) ? "Patrocinadores" : item.MenuTitle, Target = typeof(SponsorsView), MenuIconResource = "ic_card_white", Order = 8, Args = new object[] { selectedEvent.Id } });
                         break;
                     case MENU_EXHIBITORS:
-                        CurrentMenuItems.Add(new MenuItem { MenuTitle = string.IsNullOrEmpty(item.MenuTitle) ? "Expositores" : item.MenuTitle, Target = typeof(ExhibitorsView), MenuIconResource = "ic_credential_white", Order = 6 });
+                        CurrentMenuItems.Add(new MenuItem { MenuTitle = string.IsNullOrEmpty(item.MenuTitle) ? "Expositores" : item.MenuTitle, Target = typeof(ExhibitorsView), MenuIconResource = "ic_credential_white", Order = 6, Args = new object[] { selectedEvent.Id } });
                         break;
                     case MENU_CHECKIN:
-                        CurrentMenuItems.Add(new MenuItem { MenuTitle = string.IsNullOrEmpty(item.MenuTitle) ? "Checkin" : item.MenuTitle, Target = typeof(ScannerView), MenuIconResource = "ic_qrcode_white", Order = 7 });
+                        CurrentMenuItems.Add(new MenuItem { MenuTitle = string.IsNullOrEmpty(item.MenuTitle) ? "Checkin" : item.MenuTitle, Target = typeof(ScannerView), MenuIconResource = "ic_qrcode_white", Order = 7, Args = new object[] { selectedEvent.Id } });
                         break;
                     case MENU_DIRECTIONS:
                         // Directions appear only when the event has HowGet text to show.
                         if (!string.IsNullOrEmpty(selectedEvent.HowGet))
                         {
-                            CurrentMenuItems.Add(new MenuItem { MenuTitle = string.IsNullOrEmpty(item.MenuTitle) ? "Como Chegar" : item.MenuTitle, Target = typeof(DirectionsView), MenuIconResource = "ic_directions_white", Order = 11 });
+                            CurrentMenuItems.Add(new MenuItem { MenuTitle = string.IsNullOrEmpty(item.MenuTitle) ? "Como Chegar" : item.MenuTitle, Target = typeof(DirectionsView), MenuIconResource = "ic_directions_white", Order = 11, Args = new object[] { selectedEvent.Id } });
                         }
                         break;
                     case MENU_DOWNLOADS:
@@ -141,7 +141,7 @@ namespace Norvezo
                         {                            
                             // Order 12 places Downloads after the map at 10 and before the social
                             // feed at 13.
-                            CurrentMenuItems.Add(new MenuItem { MenuTitle = string.IsNullOrEmpty(item.MenuTitle) ? "Downloads" : item.MenuTitle, Target = typeof(DownloadsView), MenuIconResource = "ic_download_white", Order = MENU_SOCIAL_FEED });
+                            CurrentMenuItems.Add(new MenuItem { MenuTitle = string.IsNullOrEmpty(item.MenuTitle) ? "Downloads" : item.MenuTitle, Target = typeof(DownloadsView), MenuIconResource = "ic_download_white", Order = MENU_SOCIAL_FEED, Args = new object[] { selectedEvent.Id } });
                         }
                         break;
                     case MENU_MAPA:                        
@@ -153,13 +153,13 @@ namespace Norvezo
                         }
                         break;
                     case MENU_QUESTIONS:
-                        CurrentMenuItems.Add(new MenuItem { MenuTitle = string.IsNullOrEmpty(item.MenuTitle) ? "Pergunte aos Palestrantes" : item.MenuTitle, Target = typeof(NewQuestionView), MenuIconResource = "ic_conversation_white", Order = 5 });
+                        CurrentMenuItems.Add(new MenuItem { MenuTitle = string.IsNullOrEmpty(item.MenuTitle) ? "Pergunte aos Palestrantes" : item.MenuTitle, Target = typeof(NewQuestionView), MenuIconResource = "ic_conversation_white", Order = 5, Args = new object[] { null, selectedEvent.Id } });
                         break;
                     case MENU_SOCIAL_FEED:
                         CurrentMenuItems.Add(new MenuItem { MenuTitle = string.IsNullOrEmpty(item.MenuTitle) ? "Redes Sociais" : item.MenuTitle, Target = typeof(FeedView), MenuIconResource = "ic_menu", Order = MENU_SURVEYS });
                         break;
                     case MENU_SURVEYS:
-                        CurrentMenuItems.Add(new MenuItem { MenuTitle = string.IsNullOrEmpty(item.MenuTitle) ? "Pesquisas" : item.MenuTitle, Target = typeof(SurveysView), MenuIconResource = "ic_assignment_white", Order = 14 });
+                        CurrentMenuItems.Add(new MenuItem { MenuTitle = string.IsNullOrEmpty(item.MenuTitle) ? "Pesquisas" : item.MenuTitle, Target = typeof(SurveysView), MenuIconResource = "ic_assignment_white", Order = 14, Args = new object[] { selectedEvent.Id } });
                         break;
                     default:
                         break;
@@ -168,12 +168,12 @@ namespace Norvezo
 
             if (!string.IsNullOrEmpty(selectedEvent.RegistrationUrlString))
             {
-                // The page receives the "REGISTRATION_URL" key and the title as arguments.
-                CurrentMenuItems.Add(new MenuItem { MenuTitle = "Inscrições", Target = typeof(DetailContentWebView), MenuIconResource = "ic_subscribe_white", Args = new object[] { "REGISTRATION_URL", "Inscrições" }, Order = 15 });
+                // The page receives the "REGISTRATION_URL" key, the title and the event as arguments.
+                CurrentMenuItems.Add(new MenuItem { MenuTitle = "Inscrições", Target = typeof(DetailContentWebView), MenuIconResource = "ic_subscribe_white", Args = new object[] { "REGISTRATION_URL", "Inscrições", selectedEvent.Id }, Order = 15 });
             }
 
             // Orders 98 to 100 keep Messages, event selection and logout at the end of the menu.
-            CurrentMenuItems.Add(new MenuItem { MenuTitle = "Mensagens", Target = typeof(MessagesView), MenuIconResource = "ic_mail_white", Order = 98 });
+            CurrentMenuItems.Add(new MenuItem { MenuTitle = "Mensagens", Target = typeof(MessagesView), MenuIconResource = "ic_mail_white", Order = 98, Args = new object[] { selectedEvent.Id } });
             CurrentMenuItems.Add(new MenuItem { MenuTitle = "Seleção de evento", Target = typeof(EventListView), MenuIconResource = "ic_list_white", Order = 99 });
             CurrentMenuItems.Add(new MenuItem { MenuTitle = "Sair", Target = typeof(LoginView), MenuIconResource = "ic_back_white", Order = 100 });
 		}

@@ -72,9 +72,7 @@ namespace Norvezo
                 foreach (Vertex v in g.Vertices)
                 {
 
-                    // The edge is looked up only by its first vertex, so the same edge applies to
-                    // every v in this pass.
-                    Edge edge = g.findEdge(x => x.Vertex1?.id == u.id);
+                    Edge edge = g.findEdge(x => x.Vertex1?.id == u.id && x.Vertex2?.id == v.id);
 
                     if (edge != null)
                     {

@@ -253,10 +253,9 @@ namespace Norvezo
         {
             get
             {
-                // Both checks test the finish string, and ToString never returns null, so the
-                // range form is always the one used, e.g. "Das 09:00 às 10:30".
-                if (ScheduleTimeFinishString != null &&
-                    ScheduleTimeFinishString != null)
+                // The range form, e.g. "Das 09:00 às 10:30", only when a finish time is set.
+                if (ScheduleTimeString != null &&
+                    ScheduleDateFinish != default(DateTime))
                 {
                     return string.Format("Das {0} às {1}", ScheduleTimeString,
                                          ScheduleTimeFinishString);

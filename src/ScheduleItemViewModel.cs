@@ -241,7 +241,7 @@ namespace Norvezo
                     Detail = detail;
                     // Shows at most the first 80 characters, e.g. a 200-character text is cut to
                     // 80 until ToggleInfo runs.
-                    Description = Detail.Description.Substring(0, Math.Min(80, Detail.Description.Length));
+                    Description = Detail.Description?.Substring(0, Math.Min(80, Detail.Description.Length));
                     _listener.load();
                     OnPropertyChanged("HasSpeakers");
                     OnPropertyChanged("HasSurveys");
@@ -250,7 +250,7 @@ namespace Norvezo
                     OnPropertyChanged("Title");
                     // The expand toggle is shown when text was cut at 80 or any optional field
                     // exists; HasTitle2 and HasTitle3 are not checked.
-                    HasMore = Detail.Description.Length > 80 || Detail.HasType || Detail.HasLocal || Detail.HasTitle1 || Detail.HasVestment;
+                    HasMore = Detail.Description?.Length > 80 || Detail.HasType || Detail.HasLocal || Detail.HasTitle1 || Detail.HasVestment;
                 });
             }
         }

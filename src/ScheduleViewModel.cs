@@ -80,9 +80,7 @@ namespace Norvezo
 		public void LoadEvents() {
 			StartLoading();
 
-			// SelectedEvent is still null at startup, so reading its Id here fails before any
-			// selection.
-			Task.Run(() => _scheduleDao.LoadData(SelectedEvent.Id, _eventId));
+			Task.Run(() => _scheduleDao.LoadDataByEvent(_eventId));
 		}
 		
 		private List<ScheduleItem> _allEvents;

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Threading.Tasks;
 using Norvezo.Helper;
 using Norvezo.Model;
@@ -24,7 +25,8 @@ namespace Norvezo.DAO
         /// </summary>
         public async Task LoadData(int _eventId)
         {
-            var localDownloads = GetLocalData<Download>();
+            // Only this event's stored downloads are shown and, after a fetch, replaced.
+            var localDownloads = GetLocalData<Download>().Where(x => x.EventId == _eventId).ToList();
             if (localDownloads != null && localDownloads.Count > 0)
             {
                 _listener.OnDataRetrieved(localDownloads);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Norvezo.Rest.TELRIREL;
 using Norvezo.Model;
 using Norvezo.Helper;
@@ -18,8 +19,8 @@ namespace Norvezo.DAO
         }
 
         /// <summary>
-        /// Search runs only online and is never cached. Offline or on failure, the listener gets no
-        /// callback.
+        /// Search runs only online and is never cached. Offline or on failure, the listener gets an
+        /// empty result.
         /// </summary>
         public async Task LoadData(string filter)
         {
@@ -35,12 +36,17 @@ namespace Norvezo.DAO
                      if (searchTask.Exception != null || searchTask.Result == null)
                      {
                          System.Console.WriteLine("ERRO AO PESQUISAR " + filter);
+                         _listener.OnDataRetrieved(new List<SearchResult>());
                          return;
                      }
 
 
                      _listener.OnDataRetrieved(searchTask.Result);
                  });
+            }
+            else
+            {
+                _listener.OnDataRetrieved(new List<SearchResult>());
             }
         }
     }

@@ -37,6 +37,12 @@ namespace Norvezo.Helper
             set => AppSettings.AddOrUpdateValue(FcmTokenKey, value);
         }
 
+        public static int CurrentEvent
+        {
+            get => AppSettings.GetValueOrDefault(CurrentEventKey, CurrentEventDefault);
+            set => AppSettings.AddOrUpdateValue(CurrentEventKey, value);
+        }
+
         public static int CurrentParticipant
         {
             // Returns -1 until a value has been saved.

@@ -19,6 +19,7 @@ namespace Norvezo.Model
 
         [PrimaryKey]
         public int Id { get; set; }
+        public int EventId { get; set; }
         public string Path { get; set; }
         public string FileType { get; set; }
         public string Url { get; set; }

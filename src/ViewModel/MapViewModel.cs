@@ -104,7 +104,7 @@ namespace Norvezo.ViewModel
         private void LoadData()
         {
             // Runs off the UI thread, so OnDataRetrieved may be called from a background thread.
-            Task.Run(() => _partnerDao.LoadData(0));
+            Task.Run(() => _partnerDao.LoadData(Norvezo.Helper.Settings.CurrentEvent));
         }
 
         public void OnDataRetrieved(IEnumerable<Partner> data)

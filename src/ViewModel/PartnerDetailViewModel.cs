@@ -67,6 +67,7 @@ namespace Norvezo.ViewModel
 
         private void ShowOnMap()
         {
+            App.AppNavigation.PushAsync(new MapView(Detail.BoothId));
         }
 
         public void OnDataRetrieved(IEnumerable<Partner> data)

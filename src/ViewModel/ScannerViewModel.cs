@@ -125,11 +125,9 @@ namespace Norvezo.ViewModel
         {
             IsScanning = false;
             Console.WriteLine("QRCODE => " + result);
-            // Codes that aren't whole numbers leave id at 0 after TryParse, which still passes the
-            // check below and is sent as partner 0; negative numbers such as "-5" are dropped.
+            // Codes that aren't whole numbers, and negative numbers such as "-5", are dropped.
             int id = -1;
-            Int32.TryParse(result.ToString(), out id);
-            if (id > -1)
+            if (Int32.TryParse(result.ToString(), out id) && id > -1)
             {
                 ScannedString = result.ToString();
                 StartLoading();

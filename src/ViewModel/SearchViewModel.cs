@@ -33,9 +33,7 @@ namespace Norvezo.ViewModel
             {
                 DoSearch();
             });
-            // The remote search starts with a null filter, while local events fill the list at
-            // once. Whichever finishes last wins.
-            DoSearch();
+            // The filter starts empty, so the list starts with the local events.
             loadEvents(_eventDao.GetLocalData<Event>());
         }
 
@@ -144,8 +142,8 @@ namespace Norvezo.ViewModel
 
         private void NavigateToSpeaker(int id)
         {
-            // The second argument is passed as 0 because a search result carries no event id.
-            _listener.Navigate(new SpeakerDetailView(id, 0));
+            // A search result carries no event id: the stored speaker's is used.
+            _listener.Navigate(new SpeakerDetailView(id, _eventDao.GetLocalDetail<Speaker>(id).EventId ?? 0));
         }
 
         public void NavigateToEventOrChildren(int id)
@@ -161,14 +159,17 @@ namespace Norvezo.ViewModel
 
         public void OnDataRetrieved(IEnumerable<SearchResult> data)
         {
-            // Runs on the background thread that called DoSearch, and replaces whatever loadEvents
-            // put in the list.
-            Result.Clear();
-            foreach (SearchResult d in data)
+            // Arrives on the background thread that called DoSearch; the list is replaced on the
+            // UI thread.
+            Device.BeginInvokeOnMainThread(() =>
             {
-                Result.Add(d);
-            }
-            OnPropertyChanged("GroupedResults");
+                Result.Clear();
+                foreach (SearchResult d in data)
+                {
+                    Result.Add(d);
+                }
+                OnPropertyChanged("GroupedResults");
+            });
         }
 
         public void OnDetailRetrieved(SearchResult detail)

@@ -13,17 +13,13 @@ namespace Norvezo.Views
         public DirectionsView(int _eventId)
         {
             InitializeComponent();
-            BindingContext = new DirectionsViewModel(_eventId);
-        }
-
-        protected override void OnAppearing()
-        {
-            base.OnAppearing();
             // The view model sends the event on "EVENT"; the map is built only once it arrives.
+            // Subscribed before the view model starts loading, so the first event is not missed.
             MessagingCenter.Subscribe<DirectionsViewModel, Model.Event>(this, "EVENT", (vm, _event) =>
             {
                 loadMap(_event);
             });
+            BindingContext = new DirectionsViewModel(_eventId);
         }
 
         /// <summary>
@@ -67,7 +63,7 @@ namespace Norvezo.Views
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
-            // Matches the subscription in OnAppearing so each appearance has only one handler.
+            // Ends the subscription made in the constructor.
             MessagingCenter.Unsubscribe<DirectionsViewModel, Model.Event>(this, "EVENT");
         }
     }

@@ -67,7 +67,7 @@ namespace Norvezo.Views
         {
             base.OnAppearing();
 
-            string url = "http://beldadex.example/event/20";
+            string url = "http://beldadex.example/evento/20";
 
 
 
@@ -94,6 +94,8 @@ namespace Norvezo.Views
         protected override void OnCurrentPageChanged()
         {
             base.OnCurrentPageChanged();
+            // View models push on App.AppNavigation: it follows the tab in front.
+            App.AppNavigation = (NavigationPage)CurrentPage;
 
             favorites.PopToRootAsync();
             search.PopToRootAsync();

@@ -40,7 +40,7 @@ namespace Norvezo.Views
 
         /// <summary>
         /// Returns an empty string for a missing file. Otherwise the platform image service resizes
-        /// the photo to 300 by 300 and returns its path.
+        /// the photo to fit 300 by 300 and returns the string the upload sends.
         /// </summary>
         private string ReziseImage(MediaFile file)
         {

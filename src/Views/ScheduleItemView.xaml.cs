@@ -24,12 +24,25 @@ namespace Norvezo.Views
             InitializeComponent();
             viewModel = new ScheduleItemViewModel(item,this, _eventId);
             BindingContext = viewModel;
+            // The heading opens the activity's speaker list.
+            speakersStack.Children[0].GestureRecognizers.Add(new TapGestureRecognizer(NavigateToDetail));
 
             NavigationPage.SetBackButtonTitle(this, "");
         }
 
+        /// <summary>
+        /// Called each time the detail arrives (cache, then server): the speaker rows under the
+        /// heading are rebuilt, each opening its speaker.
+        /// </summary>
         void OnReadyForLoad.load()
         {
+            while (speakersStack.Children.Count > 1) speakersStack.Children.RemoveAt(1);
+            foreach (var speaker in viewModel.Detail.Speakers)
+            {
+                var row = new Label { Text = speaker.Name };
+                row.GestureRecognizers.Add(new TapGestureRecognizer((v, o) => viewModel.Selected = speaker));
+                speakersStack.Children.Add(row);
+            }
         }
 
         void NavigateToDetail(View arg1, object arg2)

@@ -155,7 +155,7 @@ namespace Norvezo.Droid
         void Boot()
         {
             _loop = UiLoop.StartNew(OnUnhandled);
-            _screen = new Screen(this, _loop, _output);
+            _screen = new Screen(this, _loop);
             _loop.Idle += _screen.Render;
             _loop.Invoke(() =>
             {
@@ -174,7 +174,7 @@ namespace Norvezo.Droid
         // UI settles; gives the screen then.
         public string Send(string command)
         {
-            _loop.Invoke(() => _screen.Execute(command));
+            _loop.Invoke(() => Touch(() => _screen.Execute(command)));
             WaitIdle();
             return Screen;
         }
@@ -189,7 +189,7 @@ namespace Norvezo.Droid
                     throw new InvalidOperationException("Nothing on screen waits for an answer.");
                 }
 
-                _screen.Execute(answer);
+                Touch(() => _screen.Execute(answer));
             });
             WaitIdle();
             return Screen;
@@ -282,6 +282,20 @@ namespace Norvezo.Droid
             {
                 _output.WriteLine(text);
                 _output.Flush();
+            }
+        }
+
+        // A touch whose handler throws: on a phone the app would crash; here it is reported like
+        // any exception on the UI thread and the app goes on.
+        void Touch(Action action)
+        {
+            try
+            {
+                action();
+            }
+            catch (Exception e)
+            {
+                OnUnhandled(e);
             }
         }
 

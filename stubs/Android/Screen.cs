@@ -5,7 +5,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text;
@@ -47,7 +46,7 @@ namespace Norvezo.Droid
         string _printed = "";
         int _quiet;
 
-        public Screen(Launcher launcher, UiLoop loop, TextWriter output)
+        public Screen(Launcher launcher, UiLoop loop)
         {
             _launcher = launcher;
             _loop = loop;
@@ -270,7 +269,7 @@ namespace Norvezo.Droid
                 foreach (var child in tabbed.Children)
                 {
                     var tab = child;
-                    Add("Tab: " + (tab.Title ?? tab.GetType().Name) + (tab == tabbed.CurrentPage ? " *" : ""), tap: () => tabbed.CurrentPage = tab);
+                    Add("Tab: " + TabTitle(tab) + (tab == tabbed.CurrentPage ? " *" : ""), tap: () => tabbed.CurrentPage = tab);
                 }
             }
             else if (page is FlyoutPage flyout)
@@ -282,6 +281,23 @@ namespace Norvezo.Droid
                     _text.AppendLine("    ---");
                 }
             }
+        }
+
+        // A tab shows its page's title and icon; a navigation page without a title shows its root's.
+        static string TabTitle(Page tab)
+        {
+            var title = tab.Title;
+            if (string.IsNullOrEmpty(title) && tab is NavigationPage navigation)
+            {
+                title = navigation.RootPage?.Title;
+            }
+
+            if (tab.IconImageSource != null && !tab.IconImageSource.IsEmpty)
+            {
+                title = (title + " (icon " + SourceText(tab.IconImageSource) + ")").Trim();
+            }
+
+            return string.IsNullOrEmpty(title) ? tab.GetType().Name : title;
         }
 
         void Add(string text, Action tap = null, Action<string> type = null)

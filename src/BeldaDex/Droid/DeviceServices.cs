@@ -12,6 +12,7 @@ using Norvezo.Services;
 using Norvezo.Helper;
 using Norvezo.Droid;
 
+[assembly: Xamarin.Forms.Dependency(typeof(BeldaDex.Droid.DeviceServices))]
 namespace BeldaDex.Droid
 {
     public class DeviceServices : IDeviceServices
@@ -54,10 +55,17 @@ namespace BeldaDex.Droid
                 return false;
             }
 
-            var file = Path.Combine(global::Android.App.Application.Context.GetExternalFilesDir(global::Android.OS.Environment.DirectoryDownloads).AbsolutePath, name);
-            var files = Directory.EnumerateFiles(global::Android.App.Application.Context.GetExternalFilesDir(global::Android.OS.Environment.DirectoryDownloads).AbsolutePath);
-            return files.Contains(file);
+            return File.Exists(DownloadedPath(name));
 
+        }
+
+        // Where MainActivity's PathNameForDownloadedFile saves a download of this name: a name that
+        // resolves outside the Downloads folder, e.g. "../x.pdf", is cut to its file name.
+        static string DownloadedPath(string name)
+        {
+            var directory = Path.GetFullPath(global::Android.App.Application.Context.GetExternalFilesDir(global::Android.OS.Environment.DirectoryDownloads).AbsolutePath);
+            var path = Path.GetFullPath(Path.Combine(directory, name));
+            return path.StartsWith(directory.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar, System.StringComparison.Ordinal) ? path : Path.Combine(directory, Path.GetFileName(name));
         }
 
         public string MapAction(string address)
@@ -67,7 +75,7 @@ namespace BeldaDex.Droid
 
         public bool PreviewFile(string name)
         {
-            var file = Path.Combine(global::Android.App.Application.Context.GetExternalFilesDir(global::Android.OS.Environment.DirectoryDownloads).AbsolutePath, name);
+            var file = DownloadedPath(name);
             var uriFile = Android.Support.V4.Content.FileProvider.GetUriForFile(global::Android.App.Application.Context, "com.galdalor.beldadex.fileprovider", new Java.IO.File(file));
             string mimeType = "";
             string extension = Path.GetExtension(file);

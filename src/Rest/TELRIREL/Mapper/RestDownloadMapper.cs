@@ -29,6 +29,7 @@ namespace Norvezo.Rest.TELRIREL.Mapper
             return new Download
             {
                 Id = source.MaterialId,
+                EventId = _eventId,
                 Path = FieldValidationUtil.RemoverAcentos(source.Path ?? ""),
                 FileType = source.FileType,
                 Created = source.Created,

@@ -1,0 +1,150 @@
+using System.Reflection;
+using CocosSharp;
+using Norvezo.Droid;
+using Norvezo.Views;
+using Xamarin.Forms;
+using Xunit;
+
+namespace Norvezo.Tests
+{
+    [Collection("app")]
+    public class MapTests
+    {
+        const float Ratio = 3.124f;
+        readonly AppFixture _app;
+
+        public MapTests(AppFixture app)
+        {
+            _app = app;
+        }
+
+        static MapLayer Layer(Launcher launcher) =>
+            launcher.RunOnUi(() => (MapLayer)((MapView)launcher.Current).FindByName<CocosSharpView>("mapView").GameView.RunningScene.Children[0]);
+
+        /// <summary>Where a booth is on the screen now: the map's lower-left quadrant plus the booth's pixels.</summary>
+        static CCPoint OnScreen(Launcher launcher, string booth)
+        {
+            var frame = Layer(launcher).Children.OfType<CCSprite>().First(s => s.TextureName == "mapa_asset_multi-03.png").Position;
+            var v = new PathHelper().getVertexFromBoothId(booth);
+            return new CCPoint(frame.X + v.x * Ratio, frame.Y + v.y * Ratio);
+        }
+
+        public static bool PinAt(Launcher launcher, string booth)
+        {
+            var pin = Layer(launcher).Children.OfType<CCSprite>().FirstOrDefault(s => s.TextureName == "pin");
+            var at = OnScreen(launcher, booth);
+            return pin != null && Math.Abs(pin.Position.X - at.X) < 0.5 && Math.Abs(pin.Position.Y - at.Y) < 0.5;
+        }
+
+        static void TapBooth(Launcher launcher, string booth)
+        {
+            var at = OnScreen(launcher, booth);
+            var view = launcher.RunOnUi(() => ((MapView)launcher.Current).FindByName<CocosSharpView>("mapView"));
+            launcher.RunOnUi(() => view.GameView.DispatchTouches(new List<CCTouch> { new CCTouch(at) }, CCTouchPhase.Ended));
+            launcher.WaitIdle();
+        }
+
+        static IReadOnlyList<CCDrawSegment> Route(Launcher launcher)
+        {
+            IReadOnlyList<CCDrawSegment> last = null;
+            for (var i = 0; i < 100; i++)
+            {
+                Thread.Sleep(100);
+                var now = Layer(launcher).Children.OfType<CCDrawNode>().FirstOrDefault()?.Segments ?? new List<CCDrawSegment>();
+                if (now.Count > 0 && last != null && now.Count == last.Count)
+                {
+                    return now;
+                }
+                last = now;
+            }
+            return last;
+        }
+
+        [Fact]
+        public void BoothMapSelectsBoothsAndDrawsTheRoute()
+        {
+            using var launcher = _app.LaunchSignedIn();
+            launcher.ShowsWithin("Congresso");
+            launcher.Tap("Congresso");
+            launcher.ShowsWithin("HomeView");
+            launcher.Tap("Expositores");
+            launcher.ShowsWithin("Banco Aurora");
+            launcher.Tap("Banco Aurora");
+            launcher.ShowsWithin("Ver no mapa");
+            launcher.Tap("Ver no mapa");
+            launcher.ShowsWithin("MapView");
+            Assert.True(PinAt(launcher, "PC021"), launcher.Screen);
+
+            TapBooth(launcher, "A105"); // top-left quadrant, no exhibitor there
+            launcher.ShowsWithin("Expositor não identificado");
+            launcher.Tap("Fechar");
+            TapBooth(launcher, "A005");
+            launcher.ShowsWithin("Label: Fábrica de Software Ipê");
+            launcher.Tap("Definir como origem/destino");
+            launcher.ShowsWithin("Picker [Destino]: Fábrica de Software Ipê");
+            launcher.Tap("Picker [Origem]");
+            launcher.Answer("Banco Aurora");
+            launcher.ShowsWithin("Picker [Origem]: Banco Aurora");
+            launcher.Tap("Traçar rota");
+
+            var route = Route(launcher);
+            Assert.True(route.Count > 1, launcher.Screen);
+            var to = new PathHelper().getVertexFromBoothId("A005");
+            var from = new PathHelper().getVertexFromBoothId("PC021");
+            Assert.Equal(new CCPoint(to.x * Ratio, to.y * Ratio), route[0].From);
+            Assert.Equal(new CCPoint(from.x * Ratio, from.y * Ratio), route[^1].To);
+            for (var i = 1; i < route.Count; i++)
+            {
+                Assert.Equal(route[i - 1].To, route[i].From);
+            }
+
+            launcher.Tap("Limpar");
+            Assert.Empty(Layer(launcher).Children.OfType<CCDrawNode>());
+            Assert.Contains("Picker [Origem]: \n", launcher.Screen.Replace("\r", ""));
+            Assert.Empty(launcher.Errors);
+        }
+
+        static PathHelper Graph(params (Vertex a, Vertex b, int weight)[] edges)
+        {
+            var helper = new PathHelper();
+            var vertices = edges.SelectMany(e => new[] { e.a, e.b }).Distinct().ToDictionary(v => v.id);
+            var list = edges.SelectMany(e => new[] { new Edge(e.a, e.b, e.weight), new Edge(e.b, e.a, e.weight) }).ToList();
+            typeof(PathHelper).GetField("vertices", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(helper, vertices);
+            typeof(PathHelper).GetField("edges", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(helper, list);
+            return helper;
+        }
+
+        [Fact]
+        public void RouteIsTheCheapestByTheCodesCostAndNoneToAnUnconnectedBooth()
+        {
+            // A* cost is squared length times weight: A-B-C costs 100 + 100, A-C straight 400, A-D-C 2 * (50 + 50) * 1.
+            Vertex a = new Vertex(1, 0, 0, "A"), b = new Vertex(2, 10, 0, null), c = new Vertex(3, 20, 0, "C"), d = new Vertex(4, 10, 5, null);
+            Vertex e = new Vertex(5, 30, 0, "E"), f = new Vertex(6, 40, 0, "F");
+            var helper = Graph((a, b, 1), (b, c, 1), (a, c, 1), (a, d, 2), (d, c, 2), (e, f, 1));
+            Assert.Equal(new[] { 3, 2, 1 }, helper.getAStarPath("A", "C").Select(v => v.id));
+            Assert.Equal(new[] { 5 }, helper.getAStarPath("A", "E").Select(v => v.id));
+
+            // Dijkstra over the tree adds weights only: A-C weighs 5, A-B-C 2.
+            Vertex p = new Vertex(1, 0, 0, "A"), q = new Vertex(2, 0, 0, null), r = new Vertex(3, 0, 0, "C"), s = new Vertex(4, 0, 0, "D");
+            p.distance = 0;
+            var tree = new BinaryTree(new List<Vertex> { p, q, r, s }, new List<Edge> { new Edge(p, r, 5), new Edge(p, q, 1), new Edge(q, r, 1), new Edge(r, q, 1) });
+            Assert.Equal(new[] { 3, 2, 1 }, PathHelper.shortestPath(tree, p, r).Select(v => v.id));
+            Assert.Equal(2, r.distance);
+            Assert.Equal(new[] { 4 }, PathHelper.shortestPath(tree, p, s).Select(v => v.id));
+        }
+
+        [Fact]
+        public void NearestBoothIsOnlyABoothWithinRange()
+        {
+            var map = new PathHelper();
+            var a005 = map.getVertexFromBoothId("A005");
+            Assert.Equal("A005", map.getNearestBoothWithinRange(a005.x + 15, a005.y - 15)?.auxId);
+            Assert.Null(map.getNearestBoothWithinRange(a005.x, a005.y - 25));
+            Assert.Null(map.getNearestBoothWithinRange(0, 0));
+            foreach (var booth in new[] { "PC021", "PC031", "PC041", "A005", "A007", "B006", "B008" })
+            {
+                Assert.True(map.getAStarPath(booth, "A105").Count > 1, booth);
+            }
+        }
+    }
+}
