@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Threading.Tasks;
 using Norvezo.Helper;
 using Norvezo.Rest.TELRIREL;
@@ -85,9 +86,8 @@ namespace Norvezo
             // The fixed Id keeps one About row, so later saves update that row.
             about.Id = "1";
             about.Title = (string) wrapper["titulo"];
-            // Throws when "imagens" is absent or empty, and the exception ends up in the catch in
-            // LoadDetail.
-            about.Image = (string) wrapper["imagens"][0];
+            // An absent or empty "imagens" leaves no image.
+            about.Image = (string) wrapper["imagens"]?.FirstOrDefault();
             about.Content = (string) wrapper["conteudo"];
 
             return about;

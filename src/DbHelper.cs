@@ -37,6 +37,10 @@ namespace Norvezo
             Database.CreateTable<Download>();
             Database.CreateTable<ScheduleSpeakers>();
             Database.CreateTable<SponsorClass>();
+            Database.CreateTable<Insight>();
+            Database.CreateTable<About>();
+            Database.CreateTable<Fable>();
+            Database.CreateTable<Release>();
         }
 
         private static StorageContext _database;

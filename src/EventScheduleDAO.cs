@@ -147,8 +147,8 @@ namespace Norvezo
                         return;
                     }
 
-                    // Nothing is deleted here, only inserted or updated, so stale links stay in
-                    // the cache.
+                    // Nothing is deleted here, only inserted or updated (a link row only when
+                    // missing), so stale links stay in the cache.
                     if (scheduleTask.Result is object && scheduleTask.Result.Count() > 0)
                     {
                         Persist(scheduleTask.Result);
@@ -159,7 +159,8 @@ namespace Norvezo
                                 Persist<Speaker>(item.Speakers);
                                 foreach (var speaker in item.Speakers)
                                 {
-                                    Persist(new Norvezo.Model.ScheduleSpeakers() { ScheduleItemId = item.Id, SpeakerId = speaker.Id });
+                                    if (!GetLocalData<Norvezo.Model.ScheduleSpeakers>().Any(x => x.ScheduleItemId == item.Id && x.SpeakerId == speaker.Id))
+                                        Persist(new Norvezo.Model.ScheduleSpeakers() { ScheduleItemId = item.Id, SpeakerId = speaker.Id });
                                 }
                             }
                         }

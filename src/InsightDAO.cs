@@ -48,8 +48,7 @@ namespace Norvezo
                 }
                 if (App.HasInternetConnection)
                 {
-                    // The event id is fixed to "4" here, not taken from the current event.
-                    WebRequest request = WebRequest.Create(string.Format(_path, URL_BASE, "4"));
+                    WebRequest request = WebRequest.Create(string.Format(_path, URL_BASE, App.EVENT_ID));
                     request.ContentType = "text/plain";
                     request.Method = "GET";
                     using (System.Net.WebResponse response = await request.GetResponseAsync())

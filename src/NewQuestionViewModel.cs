@@ -283,9 +283,9 @@ namespace Norvezo
                 {
                     if (SelectedItem != null && SelectedItem.Id > 0)
                     {
-                        // First throws when the preselected speaker is missing from the list; the
-                        // matching instance replaces the selection so the picker can match it.
-                        var speakerFromDetail = data.First(x => x.Id == SelectedItem.Id);
+                        // The matching instance replaces the selection so the picker can match it;
+                        // a speaker missing from the list stays selected as it is.
+                        var speakerFromDetail = data.FirstOrDefault(x => x.Id == SelectedItem.Id) ?? SelectedItem;
                         Speakers = data;
 
                         SelectedItem = speakerFromDetail;

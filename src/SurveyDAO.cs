@@ -6,6 +6,7 @@ using Norvezo.Rest.TELRIREL.Response;
 using Iridium.DB;
 using Newtonsoft.Json;
 using Plugin.Settings.Abstractions;
+using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 
@@ -27,8 +28,26 @@ namespace Norvezo
 
         }
 
-        public async Task LoadData()
+        /// <summary>
+        /// The event's surveys, as SurveysViewModel gets them: the stored ones, then the event's
+        /// from the server when online.
+        /// </summary>
+        public async Task LoadData(int eventId)
         {
+            _listener.OnDataRetrieved(GetLocalData<Survey>().Where(x => x.EventId == eventId).ToList());
+            if (App.HasInternetConnection)
+            {
+                try
+                {
+                    var cloudEvent = await rest.GetEvent(Settings.SessionToken, eventId);
+                    Persist<Survey>(cloudEvent.Surveys);
+                    _listener.OnDataRetrieved(cloudEvent.Surveys.ToList());
+                }
+                catch (System.Exception e)
+                {
+                    System.Console.WriteLine(e.Message);
+                }
+            }
         }
     }
 }

@@ -67,11 +67,13 @@ namespace Norvezo.Controls
 
             if (observable != null)
             {
-                // Only added items are appended to the picker. Removed items and resets are not
-                // applied, and replacing the source leaves this handler attached to the old
-                // collection.
+                // Added items are appended and a cleared source clears the picker. Removed items
+                // are not applied, and replacing the source leaves this handler attached to the
+                // old collection.
                 observable.CollectionChanged += (sender, args) =>
                 {
+                    if (args.Action == NotifyCollectionChangedAction.Reset)
+                        picker.Items.Clear();
 
                     if (args.NewItems != null)
                     {

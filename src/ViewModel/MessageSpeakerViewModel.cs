@@ -43,7 +43,7 @@ namespace Norvezo.ViewModel
             {
                 SetProperty(ref _question, value);
                 // The send icon turns blue only when there is text to send.
-                if (_question.Length > 0)
+                if (_question?.Length > 0)
                 {
                     ImageSend = "ic_send_blue";
 

@@ -24,7 +24,9 @@ namespace Norvezo.Tests
             var launcher = _app.LaunchSignedIn();
             launcher.ShowsWithin(eventTitle);
             launcher.Tap(eventTitle);
-            launcher.ShowsWithin("Ver todas as notícias");
+            // The home's news come last: then the screen stands still.
+            launcher.ShowsWithin("Publicação 7 do Norvezo");
+            launcher.WaitIdle();
             return launcher;
         }
 
@@ -107,7 +109,7 @@ namespace Norvezo.Tests
         public void AboutShowsTheEventAndOpensRegistrationAndFeed()
         {
             using var launcher = Home();
-            launcher.Tap("Sobre o evento");
+            launcher.Tap("Mais informações");
             launcher.ShowsWithin("Inscreva-se");
             Assert.Contains("Congresso Norvezo de Tecnologia", launcher.Screen);
             Assert.Contains("/images/event4", launcher.Screen);
@@ -132,7 +134,7 @@ namespace Norvezo.Tests
             launcher.ShowsWithin("Group: Palestrantes");
             var lines = launcher.Screen.Split('\n').Select(l => l.Trim()).SkipWhile(l => !l.Contains("SearchBar")).Skip(1).Where(l => l.Length > 0).ToList();
             Assert.Equal(new[] { "Group: Palestrantes", "Row: João Conceição - Palestrantes", "Group: Parceiros", "Row: Conceição Advogados - Parceiros" },
-                lines.Select(l => l.Split(". ", 2)[1]));
+                lines.Select(l => l.Split(". ", 2)[1].Trim()));
 
             launcher.Tap("João Conceição");
             launcher.ShowsWithin("SpeakerDetailView");
@@ -159,7 +161,7 @@ namespace Norvezo.Tests
             launcher.Tap("Copiar");
             launcher.Tap("Rota");
             Until(() => launcher.Opened.Any(o => o.StartsWith("OPEN geo:0,0?q=Metr")), launcher);
-            Assert.Contains("SHARE: Centro de Convenções Ralbenia, São Paulo - SP", launcher.Opened);
+            Until(() => launcher.Opened.Contains("SHARE: Centro de Convenções Ralbenia, São Paulo - SP"), launcher);
             var clip = (Android.Content.ClipboardManager)Android.App.Application.Context.GetSystemService(Android.Content.Context.ClipboardService);
             Assert.Equal("Centro de Convenções Ralbenia, São Paulo - SP", clip.PrimaryClip.ToString());
         }
@@ -167,7 +169,11 @@ namespace Norvezo.Tests
         [Fact]
         public void EventMapImageAndImagePage()
         {
-            using var launcher = Home("Feira Ralbenia");
+            using var launcher = _app.LaunchSignedIn();
+            // Event 20 has children, so its list entry opens them: its home is pushed here.
+            launcher.RunOnUi(() => launcher.Current.Navigation.PushAsync(new HomeView(20)));
+            launcher.ShowsWithin("Publicação 7 do Norvezo");
+            launcher.WaitIdle();
             launcher.Tap("Button: Mapa do Evento");
             launcher.ShowsWithin("ImageWebView");
             Assert.Contains("Image: " + _app.Url + "/images/mapa-evento20.png", launcher.Screen);

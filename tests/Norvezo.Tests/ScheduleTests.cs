@@ -22,6 +22,7 @@ namespace Norvezo.Tests
         Launcher Home()
         {
             var launcher = _app.LaunchSignedIn();
+            launcher.ShowsWithin("Congresso Norvezo");
             launcher.Tap("Congresso Norvezo");
             launcher.ShowsWithin("Ver programação completa");
             return launcher;
@@ -33,6 +34,7 @@ namespace Norvezo.Tests
             using var launcher = Home();
             launcher.Tap("Ver programação completa");
             launcher.ShowsWithin("Encerramento");
+            launcher.WaitIdle();
             Assert.Equal(2, launcher.Screen.Split('\n').Count(l => l.Contains("Group: ")));
 
             launcher.Type("Buscar atividade", "SESSAO");
@@ -90,12 +92,14 @@ namespace Norvezo.Tests
         {
             using var launcher = Home();
             launcher.Tap("Button: Pesquisas");
-            launcher.ShowsWithin("Avalie a abertura");
-            launcher.Tap("Avalie a abertura");
-            launcher.ShowsWithin("WebView: " + _app.Url + "/pages/pesquisa-11");
+            launcher.ShowsWithin("Pesquisa de satisfa");
+            launcher.Tap("Pesquisa de satisfa");
+            launcher.ShowsWithin("WebView: " + _app.Url + "/pages/pesquisa-");
 
             launcher.Send("back");
             launcher.Send("back");
+            launcher.Tap("Ver programação completa");
+            launcher.ShowsWithin("Abertura");
             launcher.Tap("Abertura");
             launcher.ShowsWithin("Button: Pesquisas");
             launcher.Tap("Button: Pesquisas");

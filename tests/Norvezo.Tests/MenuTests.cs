@@ -1,0 +1,184 @@
+using Newtonsoft.Json.Linq;
+using Norvezo.Droid;
+using Norvezo.Droid.Services;
+using Norvezo.Stubs.Server;
+using Norvezo.Views;
+using Xamarin.Forms;
+using Xunit;
+
+namespace Norvezo.Tests
+{
+    /// <summary>The side menu, push registration and the public calls no screen makes (issue 10).</summary>
+    [Collection("app")]
+    public class MenuTests
+    {
+        readonly AppFixture _app;
+
+        public MenuTests(AppFixture app)
+        {
+            _app = app;
+        }
+
+        // Signed in, then MainView made the main page for the event as the app makes its pages;
+        // the menu opened once the home has loaded the event.
+        Launcher Menu(int eventId)
+        {
+            var launcher = _app.LaunchSignedIn();
+            launcher.RunOnUi(() => Application.Current.MainPage = new MainView(eventId));
+            launcher.ShowsWithin("Label: Programação");
+            launcher.WaitIdle();
+            launcher.Tap("Menu: closed");
+            launcher.ShowsWithin("Sair");
+            return launcher;
+        }
+
+        static List<string> Entries(Launcher launcher)
+        {
+            // The open menu's rows, up to the line that ends it.
+            return launcher.Screen.Split('\n').TakeWhile(l => l.Trim() != "---").Select(l => l.Split(". ", 2))
+                .Where(p => p.Length == 2 && p[1].StartsWith("  Row: ")).Select(p => p[1].Substring(7).Trim()).ToList();
+        }
+
+        [Fact]
+        public void SideMenuListsTheEventsEntriesAndOpensThem()
+        {
+            using var launcher = Menu(4);
+            Assert.Equal(new[] { "Início", "Sobre o Evento", "Agenda", "Palestrantes", "Participantes", "Patrocinadores", "Expositores", "Check-in",
+                "Como Chegar", "Materiais", "Favoritos", "Pergunte aos Palestrantes", "Redes Sociais", "Pesquisas", "Inscrições", "Mensagens",
+                "Seleção de evento", "Sair" }, Entries(launcher));
+
+            launcher.Tap("Row: Como Chegar");
+            launcher.ShowsWithin("Centro de Convenções Ralbenia");
+            Assert.Contains("Menu: closed", launcher.Screen);
+            Assert.IsType<DirectionsView>(launcher.Current);
+
+            foreach (var entry in new[] { "Palestrantes", "Materiais", "Inscrições", "Pergunte aos Palestrantes", "Mensagens" })
+            {
+                launcher.Tap("Menu: closed");
+                launcher.Tap("Row: " + entry);
+                launcher.WaitIdle();
+                Assert.Empty(launcher.Errors);
+                Assert.DoesNotContain("MainView", launcher.Current.GetType().Name);
+            }
+            launcher.ShowsWithin("MessagesView");
+
+            launcher.Tap("Menu: closed");
+            launcher.Tap("Row: Seleção de evento");
+            launcher.ShowsWithin("EventListView");
+            Assert.IsType<NavigationPage>(Application.Current.MainPage);
+        }
+
+        [Fact]
+        public void LogoutAsksThenClearsTheSession()
+        {
+            using var launcher = Menu(4);
+            launcher.Tap("Row: Sair");
+            launcher.ShowsWithin("Deseja encerrar sua sessão?");
+            launcher.Answer("Não");
+            Assert.Equal(AppFixture.AnaSession, Helper.Settings.SessionToken);
+
+            launcher.Tap("Row: Sair");
+            launcher.Answer("Sim");
+            launcher.ShowsWithin("LoginView");
+            Assert.Equal("", Helper.Settings.SessionToken);
+            Assert.Equal(-1, Helper.Settings.CurrentParticipant);
+        }
+
+        [Fact]
+        public void MenuEntriesFollowTheEventAndDownloadsComeOnce()
+        {
+            // Event 21 lists schedule, speakers and favorites only; a material open to all adds
+            // Downloads, which event 4 (with its own Downloads entry and such a material) shows once.
+            var material = new JObject { ["MaterialId"] = 99, ["EventId"] = 21, ["Path"] = "Aberto.pdf", ["FileType"] = "pdf", ["Created"] = "2025-03-11T14:00:00", ["AvailableAll"] = true };
+            lock (StubServer.Current.Lock) StubServer.Current.Materials.Add(material);
+            try
+            {
+                using var launcher = Menu(21);
+                launcher.ShowsWithin("Row: Downloads");
+                Assert.Equal(new[] { "Início", "Sobre o Evento", "Agenda", "Favoritos", "Palestrantes", "Downloads", "Inscrições", "Mensagens", "Seleção de evento", "Sair" },
+                    Entries(launcher));
+            }
+            finally
+            {
+                lock (StubServer.Current.Lock) StubServer.Current.Materials.Remove(material);
+            }
+        }
+
+        [Fact]
+        public void ProfilePhotoFromTheMenuIsUploaded()
+        {
+            using var launcher = Menu(4);
+            launcher.Tap("Image: " + _app.Url);
+            launcher.ShowsWithin("nocache=");
+            Assert.Contains("/uploads/participante-", launcher.Screen);
+        }
+
+        [Fact]
+        public void TokenRefreshAndEventListRegisterTheDevice()
+        {
+            var before = StubServer.Current.Devices.Count;
+            using var launcher = _app.LaunchSignedIn();
+            new MyFirebaseIIDService().OnTokenRefresh();
+            Assert.False(string.IsNullOrEmpty(Helper.Settings.FcmToken));
+            // The event list registers again at its next start, now that a token is stored.
+            using var again = _app.LaunchSignedIn();
+            var end = DateTime.Now + AppFixture.Wait;
+            while (StubServer.Current.Devices.Count < before + 2 && DateTime.Now < end)
+            {
+                Thread.Sleep(50);
+            }
+            var devices = StubServer.Current.Devices.Skip(before).ToList();
+            Assert.Equal(2, devices.Count);
+            Assert.All(devices, d => Assert.Equal(Helper.Settings.FcmToken, (string)d["idPhone"]));
+            Assert.Equal(new[] { "Android", "Android" }, devices.Select(d => (string)d["phoneType"]));
+        }
+
+        sealed class Heard<T> : IAsyncDataListener<T>
+        {
+            public readonly List<IEnumerable<T>> Lists = new List<IEnumerable<T>>();
+            public T Detail;
+            public void OnDataRetrieved(IEnumerable<T> data) => Lists.Add(data);
+            public void OnDetailRetrieved(T detail) => Detail = detail;
+        }
+
+        static void Until(Func<bool> condition)
+        {
+            var end = DateTime.Now + AppFixture.Wait;
+            while (!condition() && DateTime.Now < end)
+            {
+                Thread.Sleep(50);
+            }
+            Assert.True(condition());
+        }
+
+        [Fact]
+        public void PublicCallsLoadFromTheServer()
+        {
+            using var launcher = _app.LaunchSignedIn();
+            var fables = new FablesViewModel();
+            var insights = new InsightsViewModel();
+            var releases = new ReleasesViewModel(4);
+            var about = new Heard<About>();
+            var surveys = new Heard<Survey>();
+            new AboutDAO(about).LoadDetail().Wait();
+            new SurveyDAO(surveys).LoadData(4).Wait();
+
+            Until(() => fables.Fables.Count == 2 && insights.Insights.Count == 2 && releases.GroupedEvents.Count == 2);
+            Assert.Equal("A raposa e o roteador", fables.Fables[0].Title);
+            Assert.Equal(new[] { 5, 3 }, releases.GroupedEvents.Select(g => g.Count()));
+            Assert.Equal("Sobre o Norvezo", about.Detail.Title);
+            Assert.EndsWith("/images/sobre/1.png", about.Detail.Image);
+            Assert.Equal("Pesquisa de satisfação do congresso", surveys.Lists.Last().Single().Title);
+            var stored = new Heard<About>();
+            new AboutDAO(stored).LoadDetail().Wait();
+            Assert.Equal("Sobre o Norvezo", stored.Detail.Title);
+
+            launcher.RunOnUi(() => insights.SelectedItem = insights.Insights[1]);
+            Until(() => App.AppNavigation.CurrentPage is DetailContentWebView);
+            Assert.EndsWith("/pages/insight-2", ((DetailContentWebViewModel)App.AppNavigation.CurrentPage.BindingContext).Url);
+
+            launcher.RunOnUi(() => ((App)Application.Current).StartAppLogged("4"));
+            launcher.ShowsWithin("HomeView");
+        }
+    }
+}
