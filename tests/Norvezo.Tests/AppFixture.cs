@@ -23,6 +23,8 @@ namespace Norvezo.Tests
             var home = Directory.CreateTempSubdirectory("norvezo-tests").FullName;
             Environment.SetEnvironmentVariable("NORVEZO_HOME", home);
             Environment.SetEnvironmentVariable("HOME", home);
+            // The app's store lives in the personal folder, which is ~/Documents here.
+            Directory.CreateDirectory(Path.Combine(home, "Documents"));
             Server = StubServer.Start();
             Url = Server.Urls.First().TrimEnd('/');
             App.BASE_API_URL = Url + "/api";

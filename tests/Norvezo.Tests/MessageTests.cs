@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Threading;
 using Norvezo.Stubs.Server;
@@ -22,12 +23,80 @@ namespace Norvezo.Tests
         {
             using var launcher = _app.LaunchSignedIn();
             launcher.Send("tap 4");
-            launcher.ShowsWithin("Ribeiro");
-            launcher.WaitIdle();
-            System.IO.File.WriteAllText("/tmp/h7/tab.txt", launcher.Screen);
+            // Grouped by event and activity once the server's speakers arrive.
+            launcher.ShowsWithin("Group: Feira Ralbenia de Negócios-Abertura da feira");
             launcher.Type("Buscar palestrante", "goncalves");
-            launcher.Send("tap " + launcher.Line("Buscar palestrante"));
-            System.IO.File.WriteAllText("/tmp/h7/search.txt", launcher.Screen);
+            Assert.True(SpinWait.SpinUntil(() => !launcher.Send("tap " + launcher.Line("Buscar palestrante")).Contains("Conceição"), AppFixture.Wait), launcher.Screen);
+            Assert.Equal(3, launcher.Screen.Split('\n').Count(l => l.Contains("Row:") && l.Contains("Rafael Gonçalves")));
+
+            launcher.Tap("Gonçalves | Encerramento e premiação");
+            launcher.ShowsWithin("MessageSpeakerView: Encerramento e premiação");
+            Assert.Contains("Rafael Gonçalves", launcher.Screen);
+            Assert.Empty(launcher.Errors);
+        }
+
+        [Fact]
+        public void NewQuestionAlertsUntilCompleteThenSends()
+        {
+            using var launcher = _app.LaunchSignedIn();
+            launcher.RunOnUi(() => App.AppNavigation.PushAsync(new NewQuestionView(new Speaker { Id = 1, Name = "Ana Paula Ribeiro" }, 4)));
+            launcher.ShowsWithin("NewQuestionView");
+            launcher.WaitIdle();
+            int before;
+            lock (StubServer.Current.Lock) before = StubServer.Current.Questions.Count;
+
+            launcher.Tap("Button: Enviar pergunta");
+            launcher.ShowsWithin("Por favor digite sua pergunta!");
+            launcher.Answer("OK");
+            launcher.Type("Digite sua pergunta", "Haverá gravação?");
+            launcher.Tap("Button: Enviar pergunta");
+            launcher.ShowsWithin("Selecione uma Atividade!");
+            launcher.Answer("OK");
+            launcher.Tap("Picker [Selecione a atividade]");
+            Assert.DoesNotContain("Sessão de dados", launcher.Screen);
+            launcher.Answer("Mesa redonda: cidades inteligentes");
+
+            App.HasInternetConnection = false;
+            try
+            {
+                launcher.Tap("Button: Enviar pergunta");
+                launcher.ShowsWithin("Falha ao enviar sua pergunta");
+                launcher.Answer("OK");
+            }
+            finally
+            {
+                App.HasInternetConnection = true;
+            }
+
+            launcher.Tap("Button: Enviar pergunta");
+            launcher.ShowsWithin("Pergunta enviada com sucesso!");
+            Assert.DoesNotContain("NewQuestionView", launcher.Screen);
+            lock (StubServer.Current.Lock)
+            {
+                Assert.Equal(before + 1, StubServer.Current.Questions.Count);
+                var q = StubServer.Current.Questions.Last();
+                Assert.Contains("Haverá gravação?", q.ToString());
+                Assert.Contains("405", q.ToString());
+                // Left as it was for the other tests of the store.
+                StubServer.Current.Questions.Remove(q);
+            }
+            Assert.Empty(launcher.Errors);
+        }
+
+        [Fact]
+        public void HomeMessagesIconTurnsReadOnceViewed()
+        {
+            // Message 4 (event 4) unread for Ana, whichever test ran before.
+            lock (StubServer.Current.Lock) StubServer.Current.MessageViews[4].Remove(1);
+            using var launcher = _app.LaunchSignedIn();
+            launcher.Tap("Congresso Norvezo");
+            launcher.ShowsWithin("email_icon");
+            launcher.Tap("email_icon");
+            launcher.ShowsWithin("Abertura em 30 minutos");
+            Assert.True(SpinWait.SpinUntil(() => { lock (StubServer.Current.Lock) return StubServer.Current.MessageViews[4].Contains(1); }, AppFixture.Wait));
+            launcher.Send("back");
+            launcher.ShowsWithin("ic_mail_opened");
+            Assert.Empty(launcher.Errors);
         }
     }
 }
