@@ -64,12 +64,14 @@ namespace Norvezo.Tests
         /// <summary>Taps the first numbered line of the screen that contains the text.</summary>
         public static string Tap(this Launcher launcher, string text)
         {
+            launcher.ShowsWithin(text);
             return launcher.Send("tap " + launcher.Line(text));
         }
 
         /// <summary>Types into the first numbered line that contains the text.</summary>
         public static string Type(this Launcher launcher, string line, string text)
         {
+            launcher.ShowsWithin(line);
             return launcher.Send("type " + launcher.Line(line) + " " + text);
         }
 
