@@ -39,6 +39,8 @@ namespace Norvezo.Tests
         {
             using var launcher = _app.LaunchSignedIn();
             launcher.ShowsWithin(Fair);
+            // The server's list rewrites the local store that HasChildren reads: let it settle.
+            launcher.WaitIdle(TimeSpan.FromSeconds(1), AppFixture.Wait);
             launcher.Tap(Fair);
 
             launcher.ShowsWithin("=== EventChildrenView");
@@ -100,6 +102,8 @@ namespace Norvezo.Tests
         {
             using var launcher = _app.LaunchSignedIn();
             launcher.ShowsWithin(Fair);
+            // The server's list rewrites the local store that HasChildren reads: let it settle.
+            launcher.WaitIdle(TimeSpan.FromSeconds(1), AppFixture.Wait);
             launcher.Tap(Fair);
             launcher.ShowsWithin("Row: Workshop de Inovação");
             launcher.Tap("Row: Workshop de Inovação");
