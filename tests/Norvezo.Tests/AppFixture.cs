@@ -44,7 +44,9 @@ namespace Norvezo.Tests
         public Launcher LaunchSignedIn()
         {
             var launcher = Launch(AnaSession);
-            Assert.True(launcher.WaitFor("EventListView", Wait), launcher.Screen);
+            launcher.ShowsWithin("Feira Ralbenia");
+            // The list's server load rewrites the stored events: let it finish first.
+            launcher.WaitIdle(TimeSpan.FromSeconds(1), Wait);
             return launcher;
         }
 
