@@ -2,6 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
+using System.IO;
+using System.Net;
+using System.Threading.Tasks;
 using Norvezo.Helper;
 using Iridium.DB;
 
@@ -105,6 +108,38 @@ namespace Norvezo
             list = DbHelper.Database.DataSet<T>().ToList();
 
             return list;
+        }
+
+        /// <summary>
+        /// Fetches a list page, stores it and hands it on; offline or on failure the listener gets
+        /// null.
+        /// </summary>
+        protected async Task LoadPage<T>(string url, Func<string, List<T>> parse, IAsyncDataListener<T> listener)
+        {
+            try
+            {
+                if (!App.HasInternetConnection)
+                {
+                    listener.OnDataRetrieved(null);
+                    return;
+                }
+
+                WebRequest request = WebRequest.Create(url);
+                request.ContentType = "text/plain";
+                request.Method = "GET";
+                using (WebResponse response = await request.GetResponseAsync())
+                using (StreamReader sr = new StreamReader(response.GetResponseStream()))
+                {
+                    var items = parse(sr.ReadToEnd());
+                    Persist(items);
+                    listener.OnDataRetrieved(items);
+                }
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine(e.Message);
+                listener.OnDataRetrieved(null);
+            }
         }
 
         public bool HasConnection

@@ -1,6 +1,4 @@
 using System.Threading.Tasks;
-using System.IO;
-using System.Net;
 using System.Collections.Generic;
 using Xamarin.Forms;
 using Norvezo.Rest.TELRIREL;
@@ -39,30 +37,7 @@ namespace Norvezo
         /// </summary>
         public async Task LoadData()
         {
-            try
-            {
-                if (!App.HasInternetConnection)
-                {
-                    _listener.OnDataRetrieved(null);
-                    return;
-                }
-
-                WebRequest request = WebRequest.Create(string.Format(_path, URL_BASE, App.EVENT_ID));
-                request.ContentType = "text/plain";
-                request.Method = "GET";
-                using (WebResponse response = await request.GetResponseAsync())
-                using (StreamReader sr = new StreamReader(response.GetResponseStream()))
-                {
-                    var items = ParseJsonToList(sr.ReadToEnd());
-                    Persist(items);
-                    _listener.OnDataRetrieved(items);
-                }
-            }
-            catch (System.Exception e)
-            {
-                System.Console.WriteLine(e.Message);
-                _listener.OnDataRetrieved(null);
-            }
+            await LoadPage(string.Format(_path, URL_BASE, App.EVENT_ID), ParseJsonToList, _listener);
         }
 
         /// <summary>
