@@ -90,6 +90,7 @@ namespace Norvezo
                         }
 
                         Persist(scheduleTask.Result);
+                        var links = GetLocalData<Norvezo.Model.ScheduleSpeakers>();
                         foreach (var item in scheduleTask.Result)
                         {
                             Persist<Survey>(item.Surveys);
@@ -152,6 +153,7 @@ namespace Norvezo
                     if (scheduleTask.Result is object && scheduleTask.Result.Count() > 0)
                     {
                         Persist(scheduleTask.Result);
+                        var links = GetLocalData<Norvezo.Model.ScheduleSpeakers>();
                         foreach (var item in scheduleTask.Result)
                         {
                             if (item.Speakers != null && item.Speakers.Count > 0)
@@ -159,7 +161,7 @@ namespace Norvezo
                                 Persist<Speaker>(item.Speakers);
                                 foreach (var speaker in item.Speakers)
                                 {
-                                    if (!GetLocalData<Norvezo.Model.ScheduleSpeakers>().Any(x => x.ScheduleItemId == item.Id && x.SpeakerId == speaker.Id))
+                                    if (!links.Any(x => x.ScheduleItemId == item.Id && x.SpeakerId == speaker.Id))
                                         Persist(new Norvezo.Model.ScheduleSpeakers() { ScheduleItemId = item.Id, SpeakerId = speaker.Id });
                                 }
                             }

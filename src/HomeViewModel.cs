@@ -502,11 +502,11 @@ namespace Norvezo
             StopLoading();
             _listener.OnEventLoaded(detail);
             Event = detail;
-            // The event on screen, for the pages that take none (feed, about).
-            if (detail != null) App.Event = detail;
 
             if (detail != null)
             {
+                // The event on screen, for the pages that take none (feed, about).
+                App.Event = detail;
                 // A long About is cut to its first 80 characters plus "...". For example, 120
                 // characters show as 80 + "..." with HasMore set, and ToggleAbout then shows the
                 // rest.

@@ -70,20 +70,7 @@ namespace Norvezo.Droid
 
 			// Downloads are saved under the app's external Downloads folder, named by the "name"
 			// response header.
-			CrossDownloadManager.Current.PathNameForDownloadedFile = (file) =>
-			{
-				var name = file.Headers["name"];
-				var directory = Path.GetFullPath(this.ApplicationContext.GetExternalFilesDir(Environment.DirectoryDownloads).AbsolutePath);
-				var path = Path.GetFullPath(Path.Combine(directory, name));
-				// A name that resolves outside the folder, e.g. "../x.pdf", is cut to its file
-				// name so the file stays inside.
-				if (!path.StartsWith(directory.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar, System.StringComparison.Ordinal))
-				{
-					path = Path.Combine(directory, Path.GetFileName(name));
-				}
-
-				return path;
-			};
+			CrossDownloadManager.Current.PathNameForDownloadedFile = (file) => BeldaDex.Droid.DeviceServices.DownloadedPath(file.Headers["name"]);
 
             string action = null;
 

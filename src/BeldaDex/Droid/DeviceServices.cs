@@ -59,13 +59,20 @@ namespace BeldaDex.Droid
 
         }
 
-        // Where MainActivity's PathNameForDownloadedFile saves a download of this name: a name that
-        // resolves outside the Downloads folder, e.g. "../x.pdf", is cut to its file name.
-        static string DownloadedPath(string name)
+        // Where a download of this name is saved (MainActivity's PathNameForDownloadedFile) and
+        // looked for.
+        internal static string DownloadedPath(string name)
         {
             var directory = Path.GetFullPath(global::Android.App.Application.Context.GetExternalFilesDir(global::Android.OS.Environment.DirectoryDownloads).AbsolutePath);
             var path = Path.GetFullPath(Path.Combine(directory, name));
-            return path.StartsWith(directory.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar, System.StringComparison.Ordinal) ? path : Path.Combine(directory, Path.GetFileName(name));
+            // A name that resolves outside the folder, e.g. "../x.pdf", is cut to its file
+            // name so the file stays inside.
+            if (!path.StartsWith(directory.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar, System.StringComparison.Ordinal))
+            {
+                path = Path.Combine(directory, Path.GetFileName(name));
+            }
+
+            return path;
         }
 
         public string MapAction(string address)
