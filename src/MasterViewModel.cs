@@ -153,7 +153,7 @@ namespace Norvezo
                         }
                         break;
                     case MENU_QUESTIONS:
-                        CurrentMenuItems.Add(new MenuItem { MenuTitle = string.IsNullOrEmpty(item.MenuTitle) ? "Pergunte aos Palestrantes" : item.MenuTitle, Target = typeof(NewQuestionView), MenuIconResource = "ic_conversation_white", Order = 5, Args = new object[] { null, selectedEvent.Id } });
+                        CurrentMenuItems.Add(new MenuItem { MenuTitle = string.IsNullOrEmpty(item.MenuTitle) ? "Pergunte aos Palestrantes" : item.MenuTitle, Target = typeof(NewQuestionView), MenuIconResource = "ic_conversation_white", Order = 5, Args = new object[] { selectedEvent.Id } });
                         break;
                     case MENU_SOCIAL_FEED:
                         CurrentMenuItems.Add(new MenuItem { MenuTitle = string.IsNullOrEmpty(item.MenuTitle) ? "Redes Sociais" : item.MenuTitle, Target = typeof(FeedView), MenuIconResource = "ic_menu", Order = MENU_SURVEYS });

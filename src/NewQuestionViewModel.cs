@@ -78,11 +78,11 @@ namespace Norvezo
         }
 
         /// <summary>
-        /// Generic mode: the user picks a speaker first; _eventId stays 0 here, so LoadData
-        /// receives 0.
+        /// Generic mode: the user picks a speaker of the event first.
         /// </summary>
-        public NewQuestionViewModel()
+        public NewQuestionViewModel(int eventId)
         {
+            _eventId = eventId;
             StartLoading();
 
             _speakerDao = new SpeakerDAO(this);

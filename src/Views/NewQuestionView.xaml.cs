@@ -16,10 +16,10 @@ namespace Norvezo.Views
             BindingContext = new NewQuestionViewModel(speaker, _eventId);
         }
 
-        public NewQuestionView()
+        public NewQuestionView(int _eventId)
         {
             InitializeComponent();
-            BindingContext = new NewQuestionViewModel();
+            BindingContext = new NewQuestionViewModel(_eventId);
         }
 
         protected override void OnAppearing()

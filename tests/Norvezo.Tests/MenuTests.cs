@@ -52,7 +52,17 @@ namespace Norvezo.Tests
             Assert.Contains("Menu: closed", launcher.Screen);
             Assert.IsType<DirectionsView>(launcher.Current);
 
-            foreach (var entry in new[] { "Palestrantes", "Materiais", "Inscrições", "Pergunte aos Palestrantes", "Mensagens" })
+            // Asking from the menu: the speaker is picked among the event's, then one of their talks.
+            launcher.Tap("Menu: closed");
+            launcher.Tap("Row: Pergunte aos Palestrantes");
+            launcher.Tap("Picker [Selecione o palestrante]");
+            launcher.Answer("Ana Paula Ribeiro");
+            launcher.WaitIdle();
+            launcher.Tap("Picker [Selecione a atividade]");
+            launcher.Answer("Mesa redonda: cidades inteligentes");
+            Assert.Contains("Picker [Selecione a atividade]: Mesa redonda: cidades inteligentes", launcher.Screen);
+
+            foreach (var entry in new[] { "Palestrantes", "Materiais", "Inscrições", "Mensagens" })
             {
                 launcher.Tap("Menu: closed");
                 launcher.Tap("Row: " + entry);
@@ -172,6 +182,17 @@ namespace Norvezo.Tests
             var stored = new Heard<About>();
             new AboutDAO(stored).LoadDetail().Wait();
             Assert.Equal("Sobre o Norvezo", stored.Detail.Title);
+
+            // A talk's release: none until a caller joins one of the event's releases to it.
+            var released = new Heard<Release>();
+            new ReleaseDAO(released).LoadData().Wait();
+            var talk = releases.Events.OrderBy(t => t.ScheduleDate).First();
+            Assert.Equal("Não disponível", new ReleaseDetailViewModel(talk).Description);
+            talk.Release = released.Lists.Last().First(r => r.ScheduleDate.Date == talk.ScheduleDate.Date);
+            var detail = new ReleaseDetailViewModel(talk);
+            Assert.True(detail.HasRelease);
+            Assert.Equal(("Mais de mil participantes na abertura.", talk.Title), (detail.Description, detail.Title));
+            Assert.EndsWith("/images/releases/1.png", detail.ReleaseImage);
 
             launcher.RunOnUi(() => insights.SelectedItem = insights.Insights[1]);
             Until(() => App.AppNavigation.CurrentPage is DetailContentWebView);
