@@ -50,7 +50,9 @@ namespace Norvezo.Tests
             Assert.DoesNotContain("Catalogo", launcher.Screen);
 
             launcher.Tap("Programacao do Congresso.pdf");
-            Until(() => launcher.Screen.Contains("Programacao do Congresso.pdf | 14/12/2026 | [Abrir]"), launcher);
+            // The seed's reference day, which the server moves onto today.
+            var created = DateTime.Today.ToString("dd/MM/yyyy");
+            Until(() => launcher.Screen.Contains("Programacao do Congresso.pdf | " + created + " | [Abrir]"), launcher);
             launcher.Tap("Programacao do Congresso.pdf");
             Until(() => launcher.Opened.Any(o => o.Contains("Programacao do Congresso.pdf")), launcher);
         }
