@@ -131,7 +131,7 @@ namespace Norvezo
                 using (StreamReader sr = new StreamReader(response.GetResponseStream()))
                 {
                     var items = parse(sr.ReadToEnd());
-                    Persist(items);
+                    Persist<T>(items);
                     listener.OnDataRetrieved(items);
                 }
             }

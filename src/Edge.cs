@@ -22,8 +22,8 @@ namespace Norvezo
             {
                 if (Vertex1 != null && Vertex2 != null)
                 {
-                    // Squared length, e.g. (1,1) to (4,5) gives 9 + 16 = 25.
-                    return (Vertex1.x - Vertex2.x) * (Vertex1.x - Vertex2.x) + (Vertex1.y - Vertex2.y) * (Vertex1.y - Vertex2.y);
+                    // Length, e.g. (1,1) to (4,5) gives 5.
+                    return (float)System.Math.Sqrt((Vertex1.x - Vertex2.x) * (Vertex1.x - Vertex2.x) + (Vertex1.y - Vertex2.y) * (Vertex1.y - Vertex2.y));
                 }
                 else
                 {

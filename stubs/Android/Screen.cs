@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
@@ -604,8 +605,14 @@ namespace Norvezo.Droid
             return element.IsEnabled ? "" : " (disabled)";
         }
 
+        // An HTML label is shown as the phone renders it: its text without tags.
         static string LabelText(Label label)
         {
+            if (label.TextType == TextType.Html && label.Text != null)
+            {
+                return System.Net.WebUtility.HtmlDecode(Regex.Replace(label.Text, "<[^>]*>", ""));
+            }
+
             return label.FormattedText != null ? label.FormattedText.ToString() : label.Text;
         }
 

@@ -158,11 +158,13 @@ namespace Norvezo.Tests
             launcher.RunOnUi(() => launcher.Current.Navigation.PushAsync(new DirectionsView(4)));
             launcher.ShowsWithin("WebView: html");
             Assert.Contains("Centro de Convenções Ralbenia", launcher.Screen);
+            var map = launcher.RunOnUi(() => ((HtmlWebViewSource)((DirectionsView)launcher.Current).FindByName<WebView>("mapView").Source).Html);
+            Assert.Contains("{lat: -23.5558, lng: -46.6906}", map);
 
             launcher.Tap("Compartilhar");
             launcher.Tap("Copiar");
             launcher.Tap("Rota");
-            Until(() => launcher.Opened.Any(o => o.StartsWith("OPEN geo:0,0?q=Metr")), launcher);
+            Until(() => launcher.Opened.Any(o => o == "OPEN geo:0,0?q=-23.5558,-46.6906"), launcher);
             Until(() => launcher.Opened.Contains("SHARE: Centro de Convenções Ralbenia, São Paulo - SP"), launcher);
             var clip = (Android.Content.ClipboardManager)Android.App.Application.Context.GetSystemService(Android.Content.Context.ClipboardService);
             Assert.Equal("Centro de Convenções Ralbenia, São Paulo - SP", clip.PrimaryClip.ToString());
@@ -172,13 +174,13 @@ namespace Norvezo.Tests
         public void EventMapImageAndImagePage()
         {
             using var launcher = _app.LaunchSignedIn();
-            // Event 20 has children, so its list entry opens them: its home is pushed here.
-            launcher.RunOnUi(() => launcher.Current.Navigation.PushAsync(new HomeView(20)));
-            launcher.ShowsWithin("Publicação 7 do Norvezo");
+            launcher.Tap("Feira Ralbenia");
+            launcher.Tap("Row: Workshop de Inovação");
+            launcher.ShowsWithin("Button: Mapa do Evento");
             launcher.WaitIdle();
             launcher.Tap("Button: Mapa do Evento");
             launcher.ShowsWithin("ImageWebView");
-            Assert.Contains("Image: " + _app.Url + "/images/mapa-evento20.png", launcher.Screen);
+            Assert.Contains("Image: " + _app.Url + "/images/mapa-evento21.png", launcher.Screen);
             Assert.IsType<Norvezo.Controls.ZoomImage>(((StackLayout)((ContentPage)launcher.Current).Content).Children[0]);
 
             launcher.RunOnUi(() => launcher.Current.Navigation.PushAsync(new ImageView(_app.Url + "/images/event20-foto.png")));

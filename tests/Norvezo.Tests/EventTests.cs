@@ -70,10 +70,14 @@ namespace Norvezo.Tests
             launcher.ShowsWithin("=== HomeView: " + Congress);
             launcher.ShowsWithin("Abertura: o futuro dos eventos conectados");
             launcher.ShowsWithin("Button: Materiais");
-            foreach (var section in new[] { "Palestrantes", "Participantes", "Patrocinadores", "Expositores", "Check-in", "Mapa do Evento", "Pesquisas" })
+            Assert.Contains("Label: Dois dias de palestras", launcher.Screen);
+            Assert.DoesNotContain("<p>", launcher.Screen);
+            foreach (var section in new[] { "Palestrantes", "Participantes", "Patrocinadores", "Expositores", "Check-in", "Pesquisas" })
             {
                 Assert.Contains("Button: " + section, launcher.Screen);
             }
+            // The map entry opens the event's map image, and this event has none.
+            Assert.DoesNotContain("Button: Mapa do Evento", launcher.Screen);
 
             var days = launcher.Screen.Split('\n').Where(l => l.Contains(". Tap: ")).ToList();
             Assert.Equal(2, days.Count);

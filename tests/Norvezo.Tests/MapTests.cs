@@ -114,15 +114,25 @@ namespace Norvezo.Tests
             return helper;
         }
 
+        static double Length(IList<Vertex> path) =>
+            path.Zip(path.Skip(1), (a, b) => Math.Sqrt((a.x - b.x) * (a.x - b.x) + (a.y - b.y) * (a.y - b.y))).Sum();
+
         [Fact]
-        public void RouteIsTheCheapestByTheCodesCostAndNoneToAnUnconnectedBooth()
+        public void RouteIsTheShortestAndNoneToAnUnconnectedBooth()
         {
-            // A* cost is squared length times weight: A-B-C costs 100 + 100, A-C straight 400, A-D-C 2 * (50 + 50) * 1.
-            Vertex a = new Vertex(1, 0, 0, "A"), b = new Vertex(2, 10, 0, null), c = new Vertex(3, 20, 0, "C"), d = new Vertex(4, 10, 5, null);
-            Vertex e = new Vertex(5, 30, 0, "E"), f = new Vertex(6, 40, 0, "F");
-            var helper = Graph((a, b, 1), (b, c, 1), (a, c, 1), (a, d, 2), (d, c, 2), (e, f, 1));
-            Assert.Equal(new[] { 3, 2, 1 }, helper.getAStarPath("A", "C").Select(v => v.id));
+            // One straight corridor of 30 beats three short segments of 30.1 in all, and a weight doubles a length.
+            Vertex a = new Vertex(1, 0, 0, "A"), b = new Vertex(2, 10, 1, null), c = new Vertex(3, 20, 1, null), d = new Vertex(4, 30, 0, "D");
+            Vertex e = new Vertex(5, 50, 0, "E"), f = new Vertex(6, 60, 0, "F"), g = new Vertex(7, 15, 0, null);
+            var helper = Graph((a, b, 1), (b, c, 1), (c, d, 1), (a, d, 1), (e, f, 1));
+            Assert.Equal(new[] { 4, 1 }, helper.getAStarPath("A", "D").Select(v => v.id));
             Assert.Equal(new[] { 5 }, helper.getAStarPath("A", "E").Select(v => v.id));
+            helper = Graph((a, b, 1), (b, c, 1), (c, d, 1), (a, g, 2), (g, d, 2));
+            Assert.Equal(new[] { 4, 3, 2, 1 }, helper.getAStarPath("A", "D").Select(v => v.id));
+
+            // On the venue's map.
+            var map = new PathHelper();
+            Assert.Equal(294.9, Length(map.getAStarPath("PC021", "A005")), 1);
+            Assert.Equal(292.3, Length(map.getAStarPath("PC031", "B006")), 1);
 
             // Dijkstra over the tree adds weights only: A-C weighs 5, A-B-C 2.
             Vertex p = new Vertex(1, 0, 0, "A"), q = new Vertex(2, 0, 0, null), r = new Vertex(3, 0, 0, "C"), s = new Vertex(4, 0, 0, "D");

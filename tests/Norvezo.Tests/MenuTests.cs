@@ -97,7 +97,7 @@ namespace Norvezo.Tests
         [Fact]
         public void MenuEntriesFollowTheEventAndDownloadsComeOnce()
         {
-            // Event 21 lists schedule, speakers and favorites only; a material open to all adds
+            // Event 21 lists schedule, speakers, favorites and its map image only; a material open to all adds
             // Downloads, which event 4 (with its own Downloads entry and such a material) shows once.
             var material = new JObject { ["MaterialId"] = 99, ["EventId"] = 21, ["Path"] = "Aberto.pdf", ["FileType"] = "pdf", ["Created"] = "2025-03-11T14:00:00", ["AvailableAll"] = true };
             lock (StubServer.Current.Lock) StubServer.Current.Materials.Add(material);
@@ -105,7 +105,7 @@ namespace Norvezo.Tests
             {
                 using var launcher = Menu(21);
                 launcher.ShowsWithin("Row: Downloads");
-                Assert.Equal(new[] { "Início", "Sobre o Evento", "Agenda", "Favoritos", "Palestrantes", "Downloads", "Inscrições", "Mensagens", "Seleção de evento", "Sair" },
+                Assert.Equal(new[] { "Início", "Sobre o Evento", "Agenda", "Favoritos", "Palestrantes", "Mapa do Evento", "Downloads", "Inscrições", "Mensagens", "Seleção de evento", "Sair" },
                     Entries(launcher));
             }
             finally
