@@ -5,11 +5,14 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
+using CocosSharp;
+using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 
@@ -312,10 +315,12 @@ namespace Norvezo.Droid
             return (text ?? "").Replace("\r", "").Replace("\n", " / ");
         }
 
-        // The visual tree, skipping what is not visible.
+        // The visual tree, skipping what is not visible. The screen does no layout, so it cannot
+        // tell how far a view slid: a view moved off its place (MapView slides its panels away to
+        // hide them) is taken as off the page.
         void Walk(Element element)
         {
-            if (element is VisualElement visual && !visual.IsVisible)
+            if (element is VisualElement visual && (!visual.IsVisible || visual.TranslationX != 0 || visual.TranslationY != 0))
             {
                 return;
             }
@@ -335,7 +340,8 @@ namespace Norvezo.Droid
 
                     return;
                 case Button button:
-                    Add("Button: " + button.Text + Disabled(button), tap: () => button.SendClicked());
+                    var buttonText = button.ImageSource == null ? button.Text : (button.Text + " (image " + SourceText(button.ImageSource) + ")").Trim();
+                    Add("Button: " + buttonText + Disabled(button), tap: () => button.SendClicked());
                     return;
                 case ImageButton imageButton:
                     Add("ImageButton: " + SourceText(imageButton.Source) + Disabled(imageButton), tap: () => imageButton.SendClicked());
@@ -386,6 +392,9 @@ namespace Norvezo.Droid
                     return;
                 case WebView webView:
                     Add("WebView: " + WebText(webView.Source));
+                    return;
+                case CocosSharpView map:
+                    WalkMap(map);
                     return;
                 case ListView list:
                     WalkList(list);
@@ -480,6 +489,83 @@ namespace Norvezo.Droid
                     list.NotifyRowTapped(group, row, cell);
                 }
             }, type: cell is EntryCell entryCell ? text => entryCell.Text = text : (Action<string>)null);
+            AddRowButtons(view);
+        }
+
+        // The buttons inside a row, each on a line of its own that tap presses.
+        void AddRowButtons(Element element)
+        {
+            foreach (var child in element == null ? new List<Element>() : ((IElementController)element).LogicalChildren.ToList())
+            {
+                if (child is Button || child is ImageButton)
+                {
+                    Walk(child);
+                }
+                else if (!(child is VisualElement visual) || visual.IsVisible)
+                {
+                    AddRowButtons(child);
+                }
+            }
+        }
+
+        // The map's art, which no file here holds: its four quadrant images draw the booths of the
+        // app's map data (Resources/map.json) at 3.124 px a unit from the art's lower-left corner,
+        // the corner of the lower-left quadrant. The screen lists the booths within the scene's
+        // visible bounds, marks those under a pin, and gives the route drawn as the booths and
+        // points it passes; tapping a booth touches the map there, as a finger would.
+        const string MapCorner = "mapa_asset_multi-03.png";
+        const float MapScale = 3.124f;
+        static readonly Lazy<List<(string Booth, CCPoint At)>> s_mapPoints = new Lazy<List<(string, CCPoint)>>(() =>
+        {
+            using (var reader = new StreamReader(typeof(Norvezo.PathHelper).Assembly.GetManifestResourceStream("Norvezo.Resources.map.json")))
+            {
+                return JObject.Parse(reader.ReadToEnd())["vertices"].Select(v => ((string)v["booth"], new CCPoint((float)v["x"], (float)v["y"]))).ToList();
+            }
+        });
+
+        void WalkMap(CocosSharpView view)
+        {
+            var scene = view.GameView?.RunningScene;
+            var nodes = scene?.Children.SelectMany(layer => layer.Children).ToList() ?? new List<CCNode>();
+            var corner = nodes.OfType<CCSprite>().FirstOrDefault(sprite => sprite.TextureName == MapCorner);
+            if (corner == null)
+            {
+                return;
+            }
+
+            var pins = nodes.OfType<CCSprite>().Where(sprite => sprite.TextureName == "pin").Select(pin => pin.Parent.ConvertToWorldspace(pin.Position)).ToList();
+            foreach (var (booth, at) in s_mapPoints.Value.Where(point => point.Booth != null))
+            {
+                var onScreen = corner.ConvertToWorldspace(new CCPoint(at.X * MapScale, at.Y * MapScale));
+                if (scene.VisibleBoundsWorldspace.ContainsPoint(onScreen))
+                {
+                    var pinned = pins.Any(pin => Math.Abs(pin.X - onScreen.X) < 1 && Math.Abs(pin.Y - onScreen.Y) < 1) ? " (pinned)" : "";
+                    Add("Booth: " + booth + pinned, tap: () =>
+                    {
+                        view.GameView.DispatchTouches(new List<CCTouch> { new CCTouch(onScreen) }, CCTouchPhase.Began);
+                        view.GameView.DispatchTouches(new List<CCTouch> { new CCTouch(onScreen) }, CCTouchPhase.Ended);
+                    });
+                }
+            }
+
+            foreach (var route in nodes.OfType<CCDrawNode>())
+            {
+                var segments = route.Segments;
+                if (segments.Count == 0)
+                {
+                    continue;
+                }
+
+                var origin = corner.ConvertToWorldspace(CCPoint.Zero);
+                var points = segments.Select(segment => segment.From).Concat(new[] { segments.Last().To }).Select(point =>
+                {
+                    var world = route.ConvertToWorldspace(point);
+                    var at = new CCPoint((world.X - origin.X) / MapScale, (world.Y - origin.Y) / MapScale);
+                    var booth = s_mapPoints.Value.FirstOrDefault(p => p.Booth != null && Math.Abs(p.At.X - at.X) < 0.05 && Math.Abs(p.At.Y - at.Y) < 0.05).Booth;
+                    return booth ?? "(" + at.X.ToString("0.#", System.Globalization.CultureInfo.InvariantCulture) + "; " + at.Y.ToString("0.#", System.Globalization.CultureInfo.InvariantCulture) + ")";
+                });
+                Add("Route: " + string.Join(" > ", points));
+            }
         }
 
         void WalkItems(ItemsView itemsView)
@@ -571,6 +657,7 @@ namespace Norvezo.Droid
                     carousel.CurrentItem = item;
                 }
             });
+            AddRowButtons(view);
         }
 
         // The view an item template makes for an item, kept while the item stays in the list.

@@ -1,8 +1,4 @@
 using System.Reflection;
-using CocosSharp;
-using Norvezo.Droid;
-using Norvezo.Views;
-using Xamarin.Forms;
 using Xunit;
 
 namespace Norvezo.Tests
@@ -10,54 +6,11 @@ namespace Norvezo.Tests
     [Collection("app")]
     public class MapTests
     {
-        const float Ratio = 3.124f;
         readonly AppFixture _app;
 
         public MapTests(AppFixture app)
         {
             _app = app;
-        }
-
-        static MapLayer Layer(Launcher launcher) =>
-            launcher.RunOnUi(() => (MapLayer)((MapView)launcher.Current).FindByName<CocosSharpView>("mapView").GameView.RunningScene.Children[0]);
-
-        /// <summary>Where a booth is on the screen now: the map's lower-left quadrant plus the booth's pixels.</summary>
-        static CCPoint OnScreen(Launcher launcher, string booth)
-        {
-            var frame = Layer(launcher).Children.OfType<CCSprite>().First(s => s.TextureName == "mapa_asset_multi-03.png").Position;
-            var v = new PathHelper().getVertexFromBoothId(booth);
-            return new CCPoint(frame.X + v.x * Ratio, frame.Y + v.y * Ratio);
-        }
-
-        public static bool PinAt(Launcher launcher, string booth)
-        {
-            var pin = Layer(launcher).Children.OfType<CCSprite>().FirstOrDefault(s => s.TextureName == "pin");
-            var at = OnScreen(launcher, booth);
-            return pin != null && Math.Abs(pin.Position.X - at.X) < 0.5 && Math.Abs(pin.Position.Y - at.Y) < 0.5;
-        }
-
-        static void TapBooth(Launcher launcher, string booth)
-        {
-            var at = OnScreen(launcher, booth);
-            var view = launcher.RunOnUi(() => ((MapView)launcher.Current).FindByName<CocosSharpView>("mapView"));
-            launcher.RunOnUi(() => view.GameView.DispatchTouches(new List<CCTouch> { new CCTouch(at) }, CCTouchPhase.Ended));
-            launcher.WaitIdle();
-        }
-
-        static IReadOnlyList<CCDrawSegment> Route(Launcher launcher)
-        {
-            IReadOnlyList<CCDrawSegment> last = null;
-            for (var i = 0; i < 100; i++)
-            {
-                Thread.Sleep(100);
-                var now = Layer(launcher).Children.OfType<CCDrawNode>().FirstOrDefault()?.Segments ?? new List<CCDrawSegment>();
-                if (now.Count > 0 && last != null && now.Count == last.Count)
-                {
-                    return now;
-                }
-                last = now;
-            }
-            return last;
         }
 
         [Fact]
@@ -72,35 +25,35 @@ namespace Norvezo.Tests
             launcher.Tap("Banco Aurora");
             launcher.ShowsWithin("Ver no mapa");
             launcher.Tap("Ver no mapa");
-            launcher.ShowsWithin("MapView");
-            Assert.True(PinAt(launcher, "PC021"), launcher.Screen);
+            launcher.ShowsWithin("Booth: PC021 (pinned)");
+            launcher.WaitIdle();
+            // Both panels are slid away until a booth is touched.
+            Assert.DoesNotContain("Definir como origem/destino", launcher.Screen);
+            Assert.DoesNotContain("Traçar rota", launcher.Screen);
 
-            TapBooth(launcher, "A105"); // top-left quadrant, no exhibitor there
-            launcher.ShowsWithin("Expositor não identificado");
-            launcher.Tap("Fechar");
-            TapBooth(launcher, "A005");
-            launcher.ShowsWithin("Label: Fábrica de Software Ipê");
+            launcher.Tap("Booth: A005");
+            launcher.ShowsWithin("Label: Estande A005");
+            Assert.Contains("Label: Fábrica de Software Ipê", launcher.Screen);
+            Assert.Contains("Booth: A005 (pinned)", launcher.Screen);
+            Assert.DoesNotContain("Booth: PC021 (pinned)", launcher.Screen);
             launcher.Tap("Definir como origem/destino");
             launcher.ShowsWithin("Picker [Destino]: Fábrica de Software Ipê");
-            launcher.Tap("Picker [Origem]");
-            launcher.Answer("Banco Aurora");
+            launcher.Tap("Booth: PC021");
+            launcher.ShowsWithin("Label: Estande PC021");
+            launcher.Tap("Definir como origem/destino");
             launcher.ShowsWithin("Picker [Origem]: Banco Aurora");
             launcher.Tap("Traçar rota");
+            launcher.ShowsWithin("Route: A005 > (379.6; 517.6) > (379.6; 455.1) > (379.6; 309.8) > (349.1; 309.8) > PC021");
 
-            var route = Route(launcher);
-            Assert.True(route.Count > 1, launcher.Screen);
-            var to = new PathHelper().getVertexFromBoothId("A005");
-            var from = new PathHelper().getVertexFromBoothId("PC021");
-            Assert.Equal(new CCPoint(to.x * Ratio, to.y * Ratio), route[0].From);
-            Assert.Equal(new CCPoint(from.x * Ratio, from.y * Ratio), route[^1].To);
-            for (var i = 1; i < route.Count; i++)
-            {
-                Assert.Equal(route[i - 1].To, route[i].From);
-            }
-
-            launcher.Tap("Limpar");
-            Assert.Empty(Layer(launcher).Children.OfType<CCDrawNode>());
+            // A booth with no exhibitor of the event; a new choice takes the route away.
+            launcher.Tap("Booth: PC005");
+            launcher.ShowsWithin("Expositor não identificado");
+            Assert.DoesNotContain("Route:", launcher.Screen);
+            launcher.Tap("Definir como origem/destino");
+            launcher.ShowsWithin("Button: Limpar");
+            launcher.Tap("Button: Limpar");
             Assert.Contains("Picker [Origem]: \n", launcher.Screen.Replace("\r", ""));
+            Assert.Contains("Picker [Destino]: \n", launcher.Screen.Replace("\r", ""));
             Assert.Empty(launcher.Errors);
         }
 

@@ -98,8 +98,7 @@ namespace Norvezo.Tests
             launcher.ShowsWithin("Label: Check-in realizado");
             Assert.DoesNotContain("Button: Fazer check-in", launcher.Screen);
             launcher.Tap("Ver no mapa");
-            launcher.ShowsWithin("MapView");
-            Assert.True(MapTests.PinAt(launcher, "A007"), launcher.Screen);
+            launcher.ShowsWithin("Booth: A007 (pinned)");
         }
 
         [Fact]
@@ -177,8 +176,7 @@ namespace Norvezo.Tests
             launcher.RunOnUi(() => launcher.Current.Navigation.PushAsync(new ExhibitorDetailView(partner, 4)));
             launcher.ShowsWithin("ExhibitorDetailView: Fábrica de Software Ipê");
             launcher.Tap("Ver no mapa");
-            launcher.ShowsWithin("MapView");
-            Assert.True(MapTests.PinAt(launcher, "A005"), launcher.Screen);
+            launcher.ShowsWithin("Booth: A005 (pinned)");
         }
 
         class Listener : IAsyncDataListener<Exhibitor>

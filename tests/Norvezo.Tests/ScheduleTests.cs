@@ -54,27 +54,46 @@ namespace Norvezo.Tests
             Assert.Empty(launcher.Errors);
         }
 
+        /// <summary>The line under a row: the row's own button.</summary>
+        static string UnderRow(Launcher launcher, string row)
+        {
+            var number = (launcher.Line(row) + 1).ToString().PadLeft(3) + ". ";
+            return launcher.Screen.Split('\n').First(l => l.StartsWith(number));
+        }
+
         [Fact]
-        public void FavoriteIsStoredOnServerShownInFavoritesAndRemoved()
+        public void FavoriteFromTheRowsOfTheHomeTheScheduleAndFavorites()
         {
             using var launcher = Home();
+            launcher.ShowsWithin("Row: 09:00 | Abertura");
+            // The server's schedule replaces the stored one on the home: let it arrive first.
+            launcher.WaitIdle(TimeSpan.FromSeconds(1), AppFixture.Wait);
+            launcher.Send("tap " + (launcher.Line("Row: 09:00 | Abertura") + 1));
+            Assert.True(SpinWait.SpinUntil(() => IsFavorite("Abertura"), AppFixture.Wait));
+            launcher.WaitIdle();
+            Assert.Contains("Button: Favoritar (image ic_bookmark_on)", UnderRow(launcher, "Row: 09:00 | Abertura"));
+
             launcher.Tap("Ver programação completa");
             launcher.ShowsWithin("Oficina");
-            launcher.Tap("Oficina");
-            launcher.ShowsWithin("ScheduleItemView");
-            launcher.Tap("Button: Favorito");
+            launcher.Send("tap " + (launcher.Line("Oficina") + 1));
             Assert.True(SpinWait.SpinUntil(() => IsFavorite("Oficina"), AppFixture.Wait));
 
             launcher.Send("tap 2");
             launcher.ShowsWithin("Oficina");
             Assert.Contains("Group: Congresso Norvezo", launcher.Screen);
-
-            var vm = launcher.RunOnUi(() => (FavoritesViewModel)launcher.Current.BindingContext);
-            launcher.RunOnUi(() => vm.FavoritedCommand.Execute(vm.AllEvents.Single(e => e.Title.Contains("Oficina"))));
+            Assert.Contains("Abertura", launcher.Screen);
+            launcher.Send("tap " + (launcher.Line("Oficina") + 1));
             Assert.True(SpinWait.SpinUntil(() => !IsFavorite("Oficina"), AppFixture.Wait));
+            launcher.Send("tap 1");
+            launcher.Send("tap 2");
+            launcher.ShowsWithin("Abertura");
+            Assert.DoesNotContain("Oficina", launcher.Screen);
 
-            launcher.Tap("Oficina");
+            // The row opens the activity, whose own button takes it back.
+            launcher.Tap("Abertura");
             launcher.ShowsWithin("ScheduleItemView");
+            launcher.Tap("Button: Favorito");
+            Assert.True(SpinWait.SpinUntil(() => !IsFavorite("Abertura"), AppFixture.Wait));
         }
 
         static bool IsFavorite(string title)
