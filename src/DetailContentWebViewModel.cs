@@ -56,7 +56,9 @@ namespace Norvezo
 
             if (!string.IsNullOrWhiteSpace(_url))
             {
-                IsLoading = true;
+                // The event's detail comes twice (stored, then from the server): the page it
+                // already shows is not loaded again, so the spinner is not turned on again.
+                IsLoading = _url != Url;
                 bool hasInternet = Norvezo.App.HasInternetConnection;
                 if (!hasInternet)
                 {

@@ -322,9 +322,20 @@ namespace Android.Content
         }
     }
 
+    // What the app puts in the clipboard is printed, as what it opens is.
     public class ClipboardManager
     {
-        public ClipData PrimaryClip { get; set; }
+        ClipData _primaryClip;
+
+        public ClipData PrimaryClip
+        {
+            get => _primaryClip;
+            set
+            {
+                _primaryClip = value;
+                Launcher.ReportOpened("COPY: " + value);
+            }
+        }
     }
 }
 
@@ -638,10 +649,11 @@ namespace Android.App
 
 namespace Norvezo.Droid
 {
-    // Where the stand-in keeps the phone's files: $NORVEZO_HOME/Android, else ~/.norvezo/Android.
+    // The app's home: $NORVEZO_HOME, else ~/.norvezo. Its own files folder (the personal folder)
+    // is the home; the stand-in keeps the phone's other files under <home>/Android.
     internal static class AndroidHome
     {
-        public static string Folder
+        public static string Home
         {
             get
             {
@@ -651,8 +663,18 @@ namespace Norvezo.Droid
                     home = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.UserProfile), ".norvezo");
                 }
 
-                return Path.Combine(home, "Android");
+                return Path.GetFullPath(home);
             }
+        }
+
+        public static string Folder => Path.Combine(Home, "Android");
+
+        // Makes the home the folder that .NET gives as the personal folder (on Linux, the XDG
+        // documents folder), as Android gives an app its own files folder.
+        public static void UseAsPersonalFolder()
+        {
+            Directory.CreateDirectory(Home);
+            System.Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", Home);
         }
     }
 }

@@ -1,7 +1,10 @@
 // Stand-in for Xamarin.Firebase.Common, Xamarin.Firebase.Iid and Xamarin.Firebase.Messaging: the
 // app and its instance id are kept here and nothing is sent anywhere; tokens are made up locally.
+// A new token starts the app's token service, as Firebase does on the phone.
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
 
 namespace Firebase
 {
@@ -61,10 +64,35 @@ namespace Firebase.Iid
         {
             get
             {
+                string token;
                 lock (_gate)
                 {
-                    return _token ?? (_token = Id + ":local-" + Guid.NewGuid().ToString("N"));
+                    if (_token != null)
+                    {
+                        return _token;
+                    }
+
+                    token = _token = Id + ":local-" + Guid.NewGuid().ToString("N");
                 }
+
+                StartTokenService();
+                return token;
+            }
+        }
+
+        // Firebase tells the app of a new token by starting its service that filters
+        // com.google.firebase.INSTANCE_ID_EVENT, found as Android finds it in the manifest: by the
+        // [Service] and [IntentFilter] attributes of the app's classes. It runs off the main thread.
+        static void StartTokenService()
+        {
+            var service = Android.App.Application.Context?.GetType().Assembly.GetTypes().FirstOrDefault(type =>
+                typeof(FirebaseInstanceIdService).IsAssignableFrom(type)
+                && type.IsDefined(typeof(Android.App.ServiceAttribute), false)
+                && type.GetCustomAttributes(typeof(Android.App.IntentFilterAttribute), false).Cast<Android.App.IntentFilterAttribute>()
+                    .Any(filter => filter.Actions.Contains("com.google.firebase.INSTANCE_ID_EVENT")));
+            if (service != null)
+            {
+                Task.Run(() => ((FirebaseInstanceIdService)Activator.CreateInstance(service)).OnTokenRefresh());
             }
         }
 
@@ -94,8 +122,7 @@ namespace Firebase.Iid
         }
     }
 
-    // Android starts a service of this kind when the token changes; here nothing starts it by
-    // itself, a caller can call OnTokenRefresh.
+    // Firebase starts the app's service of this kind when the token changes.
     public class FirebaseInstanceIdService : Android.App.Service
     {
         public virtual void OnTokenRefresh()

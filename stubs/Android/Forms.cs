@@ -278,9 +278,14 @@ namespace Xamarin.Forms.Platform.Android
             base.OnActivityResult(requestCode, resultCode, data);
         }
 
+        // A VIEW intent with data is a link the app is asked to open, as Xamarin.Forms hands it on.
         protected override void OnNewIntent(global::Android.Content.Intent intent)
         {
             base.OnNewIntent(intent);
+            if (intent?.Action == global::Android.Content.Intent.ActionView && intent.Data != null)
+            {
+                _application?.SendOnAppLinkRequestReceived(new Uri(intent.Data.ToString()));
+            }
         }
 
         protected void LoadApplication(Application application)

@@ -1,6 +1,8 @@
-// Stand-in for the Android system that starts the app: creates MainApplication and MainActivity with
-// the launcher intent (android.intent.action.MAIN) and runs them on one UI thread, as the phone's
-// main thread. Program.Main reads commands from standard input; Launcher is the same from code.
+// Stand-in for the Android system that starts the app: gives it its home as its own files folder,
+// creates MainApplication and MainActivity with the launch intent (android.intent.action.MAIN, or
+// the action given on the command line) and runs them on one UI thread, as the phone's main thread.
+// Program.Main reads commands from standard input; Launcher is the same from code. `link URI`
+// delivers a VIEW intent with that URI to the running activity, as opening a link would.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -19,7 +21,7 @@ namespace Norvezo.Droid
             Launcher launcher;
             try
             {
-                launcher = Launcher.Start(Console.Out);
+                launcher = Launcher.Start(Console.Out, args.Length > 0 ? args[0] : null);
             }
             catch (Exception e)
             {
@@ -62,7 +64,7 @@ namespace Norvezo.Droid
         static readonly object s_gate = new object();
         static Launcher s_current;
 
-        public const string Help = "Commands: tap N | type N text | back | quit (N is a line number on the screen; an alert is answered by the next line)";
+        public const string Help = "Commands: tap N | type N text | back | link URI | quit (N is a line number on the screen; an alert is answered by the next line)";
 
         static readonly TimeSpan DefaultQuiet = TimeSpan.FromMilliseconds(200);
         static readonly TimeSpan DefaultMax = TimeSpan.FromSeconds(15);
@@ -130,8 +132,9 @@ namespace Norvezo.Droid
             }
         }
 
-        // Launches the app as Android would; output receives the screens (null: nowhere).
-        public static Launcher Start(TextWriter output = null)
+        // Launches the app as Android would, with the launch intent's action (null: MAIN); output
+        // receives the screens (null: nowhere).
+        public static Launcher Start(TextWriter output = null, string action = null)
         {
             var launcher = new Launcher(output);
             lock (s_gate)
@@ -141,7 +144,7 @@ namespace Norvezo.Droid
 
             try
             {
-                launcher.Boot();
+                launcher.Boot(action ?? Intent.ActionMain);
             }
             catch
             {
@@ -152,8 +155,9 @@ namespace Norvezo.Droid
             return launcher;
         }
 
-        void Boot()
+        void Boot(string action)
         {
+            AndroidHome.UseAsPersonalFolder();
             _loop = UiLoop.StartNew(OnUnhandled);
             _screen = new Screen(this, _loop);
             _loop.Idle += _screen.Render;
@@ -162,7 +166,7 @@ namespace Norvezo.Droid
                 _screen.Attach();
                 AndroidApplication = new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
                 AndroidApplication.OnCreate();
-                Activity = new MainActivity { Intent = new Intent(Intent.ActionMain) };
+                Activity = new MainActivity { Intent = new Intent(action) };
                 Activity.PerformCreate(null);
                 Activity.PerformStart();
                 Activity.PerformResume();
@@ -170,11 +174,18 @@ namespace Norvezo.Droid
             WaitIdle();
         }
 
-        // Runs a command (tap N, type N text, back, or the answer to an alert) and waits until the
-        // UI settles; gives the screen then.
+        // Runs a command (tap N, type N text, back, link URI, or the answer to an alert) and waits
+        // until the UI settles; gives the screen then.
         public string Send(string command)
         {
-            _loop.Invoke(() => Touch(() => _screen.Execute(command)));
+            Action action = () => _screen.Execute(command);
+            if (command.StartsWith("link ", StringComparison.Ordinal) && !HasPendingChoice)
+            {
+                var uri = Android.Net.Uri.Parse(command.Substring(5).Trim());
+                action = () => Activity.PerformNewIntent(new Intent(Intent.ActionView).SetDataAndType(uri, null));
+            }
+
+            _loop.Invoke(() => Touch(action));
             WaitIdle();
             return Screen;
         }

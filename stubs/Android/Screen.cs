@@ -1,12 +1,13 @@
 // Stand-in for the phone's screen and touch (the renderers of Xamarin.Forms.Platform.Android), in
 // text: prints the page on top with numbered lines for what can be read or touched, and runs the
 // commands tap N, type N text and back. Alerts and action sheets are printed and answered by the
-// next command. Runs on the launcher's UI thread only.
+// next command. A web view loads its URL as the phone's does. Runs on the launcher's UI thread only.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
 using System.Runtime.CompilerServices;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -38,12 +39,21 @@ namespace Norvezo.Droid
             public Action<string> Text;
         }
 
+        // A web view's page: the URL it loaded, and what the screen shows of it.
+        sealed class WebPage
+        {
+            public string Url;
+            public string Shown;
+        }
+
         const string Help = Launcher.Help;
+        static readonly HttpClient s_http = new HttpClient();
 
         readonly Launcher _launcher;
         readonly UiLoop _loop;
         readonly List<Choice> _choices = new List<Choice>();
         readonly ConditionalWeakTable<ItemsView, Dictionary<object, View>> _itemViews = new ConditionalWeakTable<ItemsView, Dictionary<object, View>>();
+        readonly ConditionalWeakTable<WebView, WebPage> _webPages = new ConditionalWeakTable<WebView, WebPage>();
         List<Line> _lines = new List<Line>();
         List<Page> _shown = new List<Page>();
         StringBuilder _text;
@@ -391,7 +401,7 @@ namespace Norvezo.Droid
 
                     return;
                 case WebView webView:
-                    Add("WebView: " + WebText(webView.Source));
+                    Add("WebView: " + WebText(webView));
                     return;
                 case CocosSharpView map:
                     WalkMap(map);
@@ -697,7 +707,7 @@ namespace Norvezo.Droid
         {
             if (label.TextType == TextType.Html && label.Text != null)
             {
-                return System.Net.WebUtility.HtmlDecode(Regex.Replace(label.Text, "<[^>]*>", ""));
+                return HtmlText(label.Text);
             }
 
             return label.FormattedText != null ? label.FormattedText.ToString() : label.Text;
@@ -737,17 +747,61 @@ namespace Norvezo.Droid
             }
         }
 
-        static string WebText(WebViewSource source)
+        static string HtmlText(string html)
         {
+            return Regex.Replace(System.Net.WebUtility.HtmlDecode(Regex.Replace(html, "<[^>]*>", " ")), @"\s+", " ").Trim();
+        }
+
+        // A URL source loads as on the phone: Navigating, then the page, then Navigated with the
+        // result; the line gives the URL and the page's text, or the failure.
+        string WebText(WebView webView)
+        {
+            var source = webView.Source;
             switch (source)
             {
-                case UrlWebViewSource url:
-                    return url.Url;
+                case UrlWebViewSource url when !string.IsNullOrEmpty(url.Url):
+                    var page = _webPages.GetOrCreateValue(webView);
+                    if (page.Url != url.Url)
+                    {
+                        page.Url = url.Url;
+                        page.Shown = "(loading)";
+                        var navigating = new WebNavigatingEventArgs(WebNavigationEvent.NewPage, url, url.Url);
+                        webView.SendNavigating(navigating);
+                        if (!navigating.Cancel)
+                        {
+                            Load(webView, page, url);
+                        }
+                    }
+
+                    return url.Url + " | " + page.Shown;
                 case HtmlWebViewSource html:
                     var head = OneLine(html.Html ?? "");
                     return "html " + (head.Length > 80 ? head.Substring(0, 80) + "..." : head);
                 default:
                     return "(none)";
+            }
+        }
+
+        async void Load(WebView webView, WebPage page, UrlWebViewSource source)
+        {
+            var url = page.Url;
+            var result = WebNavigationResult.Success;
+            string shown;
+            try
+            {
+                shown = HtmlText(await s_http.GetStringAsync(url));
+            }
+            catch (Exception e)
+            {
+                shown = "(failed: " + e.Message + ")";
+                result = WebNavigationResult.Failure;
+            }
+
+            // Back on the UI thread; a page that another URL replaced meanwhile is dropped.
+            if (page.Url == url)
+            {
+                page.Shown = shown;
+                webView.SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, source, url, result));
             }
         }
 

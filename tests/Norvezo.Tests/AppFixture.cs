@@ -17,14 +17,12 @@ namespace Norvezo.Tests
 
         public WebApplication Server { get; }
         public string Url { get; }
+        public string Home { get; }
 
         public AppFixture()
         {
-            var home = Directory.CreateTempSubdirectory("norvezo-tests").FullName;
-            Environment.SetEnvironmentVariable("NORVEZO_HOME", home);
-            Environment.SetEnvironmentVariable("HOME", home);
-            // The app's store lives in the personal folder, which is ~/Documents here.
-            Directory.CreateDirectory(Path.Combine(home, "Documents"));
+            Home = Directory.CreateTempSubdirectory("norvezo-tests").FullName;
+            Environment.SetEnvironmentVariable("NORVEZO_HOME", Home);
             Server = StubServer.Start();
             Url = Server.Urls.First().TrimEnd('/');
             App.BASE_API_URL = Url + "/api";
@@ -33,11 +31,11 @@ namespace Norvezo.Tests
             App.FEED_GRAPH_URL = Url + "/graph";
         }
 
-        /// <summary>Launches the app as Android does, with or without a stored session.</summary>
-        public Launcher Launch(string sessionToken = null)
+        /// <summary>Launches the app as Android does, with or without a stored session and with the launch action.</summary>
+        public Launcher Launch(string sessionToken = null, string action = null)
         {
             Helper.Settings.SessionToken = sessionToken ?? "";
-            return Launcher.Start();
+            return Launcher.Start(null, action);
         }
 
         /// <summary>Launches with Ana's stored session and waits for the event list.</summary>

@@ -166,8 +166,7 @@ namespace Norvezo.Tests
             launcher.Tap("Rota");
             Until(() => launcher.Opened.Any(o => o == "OPEN geo:0,0?q=-23.5558,-46.6906"), launcher);
             Until(() => launcher.Opened.Contains("SHARE: Centro de Convenções Ralbenia, São Paulo - SP"), launcher);
-            var clip = (Android.Content.ClipboardManager)Android.App.Application.Context.GetSystemService(Android.Content.Context.ClipboardService);
-            Assert.Equal("Centro de Convenções Ralbenia, São Paulo - SP", clip.PrimaryClip.ToString());
+            Until(() => launcher.Opened.Contains("COPY: Centro de Convenções Ralbenia, São Paulo - SP"), launcher);
         }
 
         [Fact]

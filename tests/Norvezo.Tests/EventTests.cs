@@ -92,13 +92,18 @@ namespace Norvezo.Tests
         }
 
         [Fact]
-        public void RegisteredAppLinkOpensItsEvent()
+        public void AnEventOpensByItsLinkOrByTheLaunchAction()
         {
-            using var launcher = _app.LaunchSignedIn();
-            var link = AndroidAppLinks.Links.Single().AppLinkUri;
+            using (var launcher = _app.LaunchSignedIn())
+            {
+                var link = AndroidAppLinks.Links.Single().AppLinkUri;
+                Assert.Equal("http://beldadex.example/evento/20", link.ToString());
+                launcher.Send("link " + link);
+                launcher.ShowsWithin("=== HomeView: " + Fair);
+            }
 
-            launcher.RunOnUi(() => launcher.FormsApplication.SendOnAppLinkRequestReceived(link));
-            launcher.ShowsWithin("=== HomeView: " + Fair);
+            using var started = _app.Launch(AppFixture.AnaSession, "20");
+            started.ShowsWithin("=== HomeView: " + Fair);
         }
 
         [Fact]

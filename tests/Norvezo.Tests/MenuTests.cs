@@ -1,6 +1,6 @@
 using Newtonsoft.Json.Linq;
 using Norvezo.Droid;
-using Norvezo.Droid.Services;
+using Firebase.Iid;
 using Norvezo.Stubs.Server;
 using Norvezo.Views;
 using Xamarin.Forms;
@@ -124,23 +124,17 @@ namespace Norvezo.Tests
         }
 
         [Fact]
-        public void TokenRefreshAndEventListRegisterTheDevice()
+        public void TheNewTokenAtStartIsStoredAndTheDeviceRegistered()
         {
-            var before = StubServer.Current.Devices.Count;
+            var store = StubServer.Current;
+            int before;
+            lock (store.Lock) before = store.Devices.Count;
+            List<JObject> Registered() { lock (store.Lock) return store.Devices.Skip(before).ToList(); }
             using var launcher = _app.LaunchSignedIn();
-            new MyFirebaseIIDService().OnTokenRefresh();
-            Assert.False(string.IsNullOrEmpty(Helper.Settings.FcmToken));
-            // The event list registers again at its next start, now that a token is stored.
-            using var again = _app.LaunchSignedIn();
-            var end = DateTime.Now + AppFixture.Wait;
-            while (StubServer.Current.Devices.Count < before + 2 && DateTime.Now < end)
-            {
-                Thread.Sleep(50);
-            }
-            var devices = StubServer.Current.Devices.Skip(before).ToList();
-            Assert.Equal(2, devices.Count);
-            Assert.All(devices, d => Assert.Equal(Helper.Settings.FcmToken, (string)d["idPhone"]));
-            Assert.Equal(new[] { "Android", "Android" }, devices.Select(d => (string)d["phoneType"]));
+            // The start made a new token, and Firebase started the app's token service with it.
+            Until(() => Helper.Settings.FcmToken == FirebaseInstanceId.Instance.Token);
+            Until(() => Registered().Any(d => (string)d["idPhone"] == Helper.Settings.FcmToken && (string)d["customerId"] == "1001"));
+            Assert.All(Registered(), d => Assert.Equal("Android", (string)d["phoneType"]));
         }
 
         sealed class Heard<T> : IAsyncDataListener<T>

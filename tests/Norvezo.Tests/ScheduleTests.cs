@@ -1,4 +1,5 @@
 using System;
+using Newtonsoft.Json.Linq;
 using System.Linq;
 using System.Threading;
 using Norvezo.Droid;
@@ -107,24 +108,47 @@ namespace Norvezo.Tests
         }
 
         [Fact]
-        public void SurveysOfEventAndOfActivityOpenTheirPage()
+        public void SurveyPagesLoadOrFailAndTheSpinnerStops()
         {
-            using var launcher = Home();
-            launcher.Tap("Button: Pesquisas");
-            launcher.ShowsWithin("Pesquisa de satisfa");
-            launcher.Tap("Pesquisa de satisfa");
-            launcher.ShowsWithin("WebView: " + _app.Url + "/pages/pesquisa-");
+            // The event's survey points at a closed port of this machine: its page fails to load.
+            var store = StubServer.Current;
+            JObject survey, original;
+            lock (store.Lock)
+            {
+                survey = (JObject)store.Events.Single(e => (int)e["EventId"] == 4)["Surveys"][0];
+                original = (JObject)survey.DeepClone();
+                survey["Title"] = "Pesquisa fora do ar";
+                survey["Url"] = "http://127.0.0.1:9/pesquisa";
+            }
 
-            launcher.Send("back");
-            launcher.Send("back");
-            launcher.Tap("Ver programação completa");
-            launcher.ShowsWithin("Abertura");
-            launcher.Tap("Abertura");
-            launcher.ShowsWithin("Button: Pesquisas");
-            launcher.Tap("Button: Pesquisas");
-            launcher.ShowsWithin("SurveysView");
-            launcher.Tap("Avalie a abertura");
-            launcher.ShowsWithin("WebView: " + _app.Url + "/pages/pesquisa-11");
+            try
+            {
+                using var launcher = Home();
+                launcher.Tap("Button: Pesquisas");
+                launcher.ShowsWithin("Pesquisa fora do ar");
+                launcher.Tap("Pesquisa fora do ar");
+                launcher.ShowsWithin("WebView: http://127.0.0.1:9/pesquisa | (failed:");
+                Assert.DoesNotContain("ActivityIndicator: running", launcher.Screen);
+
+                launcher.Send("back");
+                launcher.Send("back");
+                launcher.Tap("Ver programação completa");
+                launcher.ShowsWithin("Abertura");
+                launcher.Tap("Abertura");
+                launcher.ShowsWithin("Button: Pesquisas");
+                launcher.Tap("Button: Pesquisas");
+                launcher.ShowsWithin("SurveysView");
+                launcher.Tap("Avalie a abertura");
+                launcher.ShowsWithin("WebView: " + _app.Url + "/pages/pesquisa-11 | pesquisa-11");
+                Assert.DoesNotContain("ActivityIndicator: running", launcher.Screen);
+            }
+            finally
+            {
+                lock (store.Lock)
+                {
+                    survey.Replace(original);
+                }
+            }
         }
 
         [Fact]
