@@ -19,8 +19,10 @@ namespace Norvezo.Views {
 		private Label about;
 
 		private bool _isExpanded = false;
+		private readonly int eventId;
         public HomeView (int _eventId) {
 			InitializeComponent ();
+			eventId = _eventId;
             NavigationPage.SetHasNavigationBar(this,false);  
 			viewModel = new HomeViewModel(this, _eventId);
             this.BindingContext = viewModel; 
@@ -178,9 +180,10 @@ namespace Norvezo.Views {
         }
 
 		public void BackPressed() {
-            // Removes the page below this one before popping, so back goes two levels; needs at
-            // least two pages on the stack.
-            Navigation.RemovePage(Navigation.NavigationStack[Navigation.NavigationStack.Count - 2]);
+            // Removes the page below this one before popping, so back goes two levels. As the
+            // side menu's root page the home has nothing below it, and back stays there.
+            if (Navigation.NavigationStack.Count > 1)
+                Navigation.RemovePage(Navigation.NavigationStack[Navigation.NavigationStack.Count - 2]);
             Navigation.PopAsync();
 		}
 
@@ -194,6 +197,12 @@ namespace Norvezo.Views {
 
         void Handle_Tapped_More(object sender, EventArgs e)
         {
+			// The side menu is MainView's: it opens in place there, else MainView becomes the main
+			// page for this event with its menu open.
+			if (Application.Current.MainPage is MasterDetailPage main)
+				main.IsPresented = true;
+			else
+				Application.Current.MainPage = new MainView(eventId) { IsPresented = true };
         }
 
         void Handle_Tapped_Close(object sender, EventArgs e)

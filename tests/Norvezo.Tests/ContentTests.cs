@@ -155,7 +155,9 @@ namespace Norvezo.Tests
         public void DirectionsShareCopyAndRoute()
         {
             using var launcher = Home();
-            launcher.RunOnUi(() => launcher.Current.Navigation.PushAsync(new DirectionsView(4)));
+            launcher.Tap("Label: Menu");
+            launcher.ShowsWithin("Row: Como Chegar");
+            launcher.Tap("Row: Como Chegar");
             launcher.ShowsWithin("WebView: html");
             Assert.Contains("Centro de Convenções Ralbenia", launcher.Screen);
             var map = launcher.RunOnUi(() => ((HtmlWebViewSource)((DirectionsView)launcher.Current).FindByName<WebView>("mapView").Source).Html);

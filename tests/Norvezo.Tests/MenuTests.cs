@@ -19,16 +19,21 @@ namespace Norvezo.Tests
             _app = app;
         }
 
-        // Signed in, then MainView made the main page for the event as the app makes its pages;
-        // the menu opened once the home has loaded the event.
-        Launcher Menu(int eventId)
+        // Signed in, an event's home opened from the event list (through the given rows), then the
+        // side menu opened from the home's "Menu".
+        Launcher Menu(params string[] rows)
         {
             var launcher = _app.LaunchSignedIn();
-            launcher.RunOnUi(() => Application.Current.MainPage = new MainView(eventId));
+            foreach (var row in rows)
+            {
+                launcher.ShowsWithin(row);
+                launcher.Tap(row);
+            }
             launcher.ShowsWithin("Label: Programação");
             launcher.WaitIdle();
-            launcher.Tap("Menu: closed");
+            launcher.Tap("Label: Menu");
             launcher.ShowsWithin("Sair");
+            launcher.WaitIdle();
             return launcher;
         }
 
@@ -42,10 +47,16 @@ namespace Norvezo.Tests
         [Fact]
         public void SideMenuListsTheEventsEntriesAndOpensThem()
         {
-            using var launcher = Menu(4);
+            using var launcher = Menu("Congresso");
             Assert.Equal(new[] { "Início", "Sobre o Evento", "Agenda", "Palestrantes", "Participantes", "Patrocinadores", "Expositores", "Check-in",
                 "Como Chegar", "Materiais", "Favoritos", "Pergunte aos Palestrantes", "Redes Sociais", "Pesquisas", "Inscrições", "Mensagens",
                 "Seleção de evento", "Sair" }, Entries(launcher));
+
+            // Back on the home at the menu's root has nothing to go back to: the home stays.
+            launcher.Tap("Label: Voltar");
+            launcher.WaitIdle();
+            Assert.Empty(launcher.Errors);
+            Assert.IsType<HomeView>(launcher.Current);
 
             launcher.Tap("Row: Como Chegar");
             launcher.ShowsWithin("Centro de Convenções Ralbenia");
@@ -81,7 +92,7 @@ namespace Norvezo.Tests
         [Fact]
         public void LogoutAsksThenClearsTheSession()
         {
-            using var launcher = Menu(4);
+            using var launcher = Menu("Congresso");
             launcher.Tap("Row: Sair");
             launcher.ShowsWithin("Deseja encerrar sua sessão?");
             launcher.Answer("Não");
@@ -103,7 +114,7 @@ namespace Norvezo.Tests
             lock (StubServer.Current.Lock) StubServer.Current.Materials.Add(material);
             try
             {
-                using var launcher = Menu(21);
+                using var launcher = Menu("Feira Ralbenia", "Row: Workshop de Inovação");
                 launcher.ShowsWithin("Row: Downloads");
                 Assert.Equal(new[] { "Início", "Sobre o Evento", "Agenda", "Favoritos", "Palestrantes", "Mapa do Evento", "Downloads", "Inscrições", "Mensagens", "Seleção de evento", "Sair" },
                     Entries(launcher));
@@ -117,7 +128,7 @@ namespace Norvezo.Tests
         [Fact]
         public void ProfilePhotoFromTheMenuIsUploaded()
         {
-            using var launcher = Menu(4);
+            using var launcher = Menu("Congresso");
             launcher.Tap("Image: " + _app.Url);
             launcher.ShowsWithin("nocache=");
             Assert.Contains("/uploads/participante-", launcher.Screen);
