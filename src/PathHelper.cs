@@ -45,10 +45,9 @@ namespace Norvezo
                     // the remaining list size.
                     Vertex u = path.Find(x => x.distance == path.Min(y => y.distance));
                     path.Remove(u);
-                    // Only edges from u to vertices still at float.MaxValue are relaxed, so a
-                    // vertex gets its distance from the first settled vertex that reaches it and
-                    // is never improved later.
-                    var neighbours = edges.Where(x => x.Vertex1 == u && x.Vertex2.distance == float.MaxValue);
+                    // Edges from u to vertices not yet settled are relaxed, so a vertex first
+                    // reached by a costly edge is improved through a later, cheaper one.
+                    var neighbours = edges.Where(x => x.Vertex1 == u && path.Contains(x.Vertex2));
                     // Relax distances
                     foreach (var neighbour in neighbours)
                     {

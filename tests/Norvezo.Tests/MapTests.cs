@@ -81,6 +81,9 @@ namespace Norvezo.Tests
             Assert.Equal(new[] { 5 }, helper.getAStarPath("A", "E").Select(v => v.id));
             helper = Graph((a, b, 1), (b, c, 1), (c, d, 1), (a, g, 2), (g, d, 2));
             Assert.Equal(new[] { 4, 3, 2, 1 }, helper.getAStarPath("A", "D").Select(v => v.id));
+            // Dijkstra improves D, first reached by the doubled corridor of 60, through C.
+            helper = Graph((a, b, 1), (b, c, 1), (c, d, 1), (a, d, 2));
+            Assert.Equal(new[] { 4, 3, 2, 1 }, helper.getDijkstraPath("A", "D").Select(v => v.id));
 
             // On the venue's map.
             var map = new PathHelper();
