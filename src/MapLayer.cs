@@ -140,7 +140,8 @@ namespace Norvezo
                 pin1.Position = VisibleBoundsWorldspace.Center;
                 pin1.AnchorPoint = CCPoint.AnchorMiddleBottom;
                 AddChild(pin1);
-               
+                // The pinned booth counts as selected, so the next tap removes this pin first.
+                selected = v;
             }
 
            
