@@ -35,6 +35,8 @@ namespace Norvezo
         CCDrawNode drawPath;
         CCSprite pin1;
         CCSprite pin2;
+        // Counts DrawPath calls, so an earlier call still animating sees a newer one and stops.
+        int drawing;
 
         PathHelper pathHelper;
 
@@ -297,6 +299,7 @@ namespace Norvezo
         /// <param name="keyTo">Key to.</param>
         public async void DrawPath(string keyFrom, string keyTo) {
             ClearPath();
+            var run = ++drawing;
 
             //A* search algorithm will return a list to draw.
             var list = pathHelper.getAStarPath(keyFrom, keyTo);
@@ -321,6 +324,8 @@ namespace Norvezo
                     // Short pause between segments makes the route appear animated; the method is
                     // async void, so callers cannot await it.
                     await Task.Delay(10);
+                    if (run != drawing)
+                        return;
 
                     //ZOOM FACTOR
                     drawPath.DrawSegment(new CCPoint(current.x * ratio, current.y * ratio),
