@@ -39,7 +39,7 @@ namespace Norvezo.Views {
 				mapLayer = new MapLayer(selectedBooth);
 				mapScene.AddLayer(mapLayer );
 				gameView.RunWithScene(mapScene );
-				gameView.Stats.Enabled = true;
+				gameView.Stats.Enabled = false;
 			}
 			// The overlay views are looked up here because LoadGame runs after the XAML has been
 			// built.
@@ -113,8 +113,8 @@ namespace Norvezo.Views {
 					((Norvezo.Model.Partner) _toPicker.SelectedItem).BoothId );
 										
 					((MapViewModel) BindingContext).Selected = null;
+					Device.BeginInvokeOnMainThread(HideLoading);
 				});
-				HideLoading();
 			}
 			
 			HidePathContent();
