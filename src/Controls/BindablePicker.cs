@@ -67,17 +67,24 @@ namespace Norvezo.Controls
 
             if (observable != null)
             {
-                // Added items are appended and a cleared source clears the picker. Removed items
-                // are not applied, and replacing the source leaves this handler attached to the
-                // old collection.
+                // Removed items leave the picker at their index and added items come in at
+                // theirs, so each index keeps matching the source; a cleared source clears the
+                // picker. Replacing the source leaves this handler attached to the old collection.
                 observable.CollectionChanged += (sender, args) =>
                 {
                     if (args.Action == NotifyCollectionChangedAction.Reset)
                         picker.Items.Clear();
 
+                    if (args.OldItems != null)
+                    {
+                        foreach (var item in args.OldItems)
+                            picker.Items.RemoveAt(args.OldStartingIndex);
+                    }
+
                     if (args.NewItems != null)
                     {
                         var itemDisplay = String.Empty;
+                        var index = args.NewStartingIndex;
 
                         foreach (var item in args.NewItems)
                         {
@@ -98,7 +105,7 @@ namespace Norvezo.Controls
                                 itemDisplay = item.ToString();
                             }
 
-                            picker.Items.Add(itemDisplay);
+                            picker.Items.Insert(index < 0 ? picker.Items.Count : index++, itemDisplay);
                         }
                     }
                 };
