@@ -96,7 +96,7 @@ namespace Norvezo.Controls
 
                                 if (prop != null)
                                 {
-                                    itemDisplay = prop.GetValue(item).ToString();
+                                    itemDisplay = prop.GetValue(item)?.ToString() ?? String.Empty;
                                 }
 
                             }
@@ -128,7 +128,7 @@ namespace Norvezo.Controls
 
                     if (prop != null)
                     {
-                        itemDisplay2 = prop.GetValue(item).ToString();
+                        itemDisplay2 = prop.GetValue(item)?.ToString() ?? String.Empty;
                     }
 
                 }

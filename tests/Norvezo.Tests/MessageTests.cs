@@ -80,6 +80,21 @@ namespace Norvezo.Tests
                 // Left as it was for the other tests of the store.
                 StubServer.Current.Questions.Remove(q);
             }
+
+            // The talks' picker follows its list when a talk leaves or comes in mid-list, one with no title too.
+            launcher.RunOnUi(() =>
+            {
+                ScheduleItem first = new ScheduleItem { Id = 1, Title = "Abertura" }, second = new ScheduleItem { Id = 2, Title = "Almoço" };
+                var talks = new System.Collections.ObjectModel.ObservableCollection<ScheduleItem> { first, second };
+                var picker = new Controls.BindablePicker { Display = "Title", ItemsSource = talks };
+                talks.Remove(first);
+                talks.Insert(0, new ScheduleItem { Id = 3, Title = "Encerramento" });
+                picker.SelectedIndex = 1;
+                Assert.Equal(new[] { "Encerramento", "Almoço" }, picker.Items);
+                Assert.Same(second, picker.SelectedItem);
+                talks.Add(new ScheduleItem { Id = 4 });
+                Assert.Equal("", picker.Items[2]);
+            });
             Assert.Empty(launcher.Errors);
         }
 
