@@ -15,6 +15,8 @@ namespace Norvezo.Controls
     /// </summary>
     public class BindablePicker : Picker
     {
+        NotifyCollectionChangedEventHandler itemsChanged;
+
         public BindablePicker()
         {
             SelectedIndexChanged += OnSelectedIndexChanged;
@@ -65,12 +67,16 @@ namespace Norvezo.Controls
 
             var observable = newValue as INotifyCollectionChanged;
 
+            // A replaced source no longer changes the picker.
+            if (value is INotifyCollectionChanged old)
+                old.CollectionChanged -= picker.itemsChanged;
+
             if (observable != null)
             {
                 // Removed items leave the picker at their index and added items come in at
                 // theirs, so each index keeps matching the source; a cleared source clears the
-                // picker. Replacing the source leaves this handler attached to the old collection.
-                observable.CollectionChanged += (sender, args) =>
+                // picker.
+                observable.CollectionChanged += picker.itemsChanged = (sender, args) =>
                 {
                     if (args.Action == NotifyCollectionChangedAction.Reset)
                         picker.Items.Clear();
