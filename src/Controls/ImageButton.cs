@@ -30,11 +30,10 @@ namespace Norvezo.Controls
         {
             var gestureRecognizer = new TapGestureRecognizer();
             gestureRecognizer.Tapped += (sender, e) => {
-                if (Command != null && Command.CanExecute(null))
+                if (Command != null && Command.CanExecute(CommandParameter ?? this))
                 {
                     // With no CommandParameter set, the control itself is passed, so the handler
-                    // can tell which image was tapped. CanExecute is always asked with null, not
-                    // with that parameter.
+                    // can tell which image was tapped; CanExecute is asked with the same parameter.
                     Command.Execute(CommandParameter ?? this);
                 }
             };
