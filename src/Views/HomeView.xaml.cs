@@ -130,9 +130,9 @@ namespace Norvezo.Views {
 
 		public void OnScheduleDatesLoaded(List<string> dates) {
 			// Only fills the strip once, so repeated loads on each appearing do not duplicate day
-			// views.
-			if (datesStack.Children.Count == 0) {
-				Device.BeginInvokeOnMainThread(() => {
+			// views; the check runs on the UI thread that fills the strip.
+			Device.BeginInvokeOnMainThread(() => {
+				if (datesStack.Children.Count == 0) {
 					foreach (var date in dates) {
 						var wd = new WeekDayView(date);
                         wd.GestureRecognizers.Add(new TapGestureRecognizer(tap => {
@@ -147,8 +147,8 @@ namespace Norvezo.Views {
 						// loop.
 						SetSelection(dates[0]);
 					}
-				});
-			}    
+				}
+			});
 		}
 
 		private void SetSelection(string weekDay) {
@@ -160,19 +160,21 @@ namespace Norvezo.Views {
 		}
 
 		public void OnNewsLoaded(List<Post> news) {
-            // Like the dates strip, news is added only when the stack is still empty.
-            if (newsStack.Children.Count == 0) {
-
-				Device.BeginInvokeOnMainThread(() => {
+            // Like the dates strip, news is added only when the stack is still empty; the check
+            // runs on the UI thread that fills it, so two loads in quick succession add it once.
+			Device.BeginInvokeOnMainThread(() => {
+				if (newsStack.Children.Count == 0) {
 					foreach (var post in news) {
 						var label = new Label { Text = post.ShortMessage };
+						// A tapped post opens its link, as in the feed.
 						label.GestureRecognizers.Add(new TapGestureRecognizer(tap => {
-							viewModel.FilterSchedule(((Label)tap).Text);
+							if (!string.IsNullOrEmpty(post.Link))
+								Navigate(new DetailContentWebView(post.Link, "Facebook", 0));
 						}));
 						newsStack.Children.Add(label);
 					}
-				});
-			}
+				}
+			});
 		}
 
         void Handle_BindingContextChanged_1(object sender, EventArgs e)
