@@ -35,14 +35,14 @@ namespace Norvezo.Views
             // send result is shown once per visible page.
             MessagingCenter.Subscribe<NewQuestionViewModel>(this, "OK", (sender) =>
             {
-                Device.BeginInvokeOnMainThread(() =>
+                Device.BeginInvokeOnMainThread(async () =>
                 {
-                    // Success pops this page first, then shows the alert on the page left showing.
-                    App.AppNavigation.PopAsync();
-                    DisplayAlert("Enviada", "Pergunta enviada com sucesso!", "OK");
                     // Drops the "OK" handler at once so a repeated success message cannot pop a
                     // second page.
                     MessagingCenter.Unsubscribe<NewQuestionViewModel>(this, "OK");
+                    // Success pops this page first, then shows the alert on the page left showing.
+                    await App.AppNavigation.PopAsync();
+                    App.AppNavigation.CurrentPage.DisplayAlert("Enviada", "Pergunta enviada com sucesso!", "OK");
                 });
             });
 
