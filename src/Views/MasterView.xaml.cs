@@ -121,9 +121,10 @@ namespace Norvezo.Views {
 
 				string path = ReziseImage( file );
 				var partDao = new ParticipantDAO(this);
-				partDao.PostNewProfilePicture(path);
+				await partDao.PostNewProfilePicture(path);
 			} catch (Exception e) {
 				Console.WriteLine(e.Message);			
+				await DisplayAlert("Erro", "Não foi possível atualizar sua foto.", "OK");
 			}
 	
 		}
