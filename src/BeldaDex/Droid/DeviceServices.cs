@@ -102,8 +102,10 @@ namespace BeldaDex.Droid
                     break;
                 case ".jpg":
                 case ".jpeg":
-                case ".png":
                     mimeType = "image/jpeg";
+                    break;
+                case ".png":
+                    mimeType = "image/png";
                     break;
                 default:
                     mimeType = "*/*";
