@@ -393,7 +393,7 @@ namespace CocosSharp
         }
 
         /// <summary>
-        /// Adds the child (moving it from another parent); adding a child twice does nothing.
+        /// Adds the child; a child that already has a parent can't be added again, as in the engine.
         /// </summary>
         public void AddChild(CCNode child, int zOrder = 0)
         {
@@ -401,11 +401,10 @@ namespace CocosSharp
             {
                 throw new ArgumentNullException(nameof(child));
             }
-            if (child.Parent == this)
+            if (child.Parent != null)
             {
-                return;
+                throw new InvalidOperationException("child already added. It can't be added again");
             }
-            child.Parent?.RemoveChild(child, false);
             lock (sync)
             {
                 children.Add(child);
