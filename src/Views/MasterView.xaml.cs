@@ -125,6 +125,8 @@ namespace Norvezo.Views {
 			} catch (Exception e) {
 				Console.WriteLine(e.Message);			
 				await DisplayAlert("Erro", "Não foi possível atualizar sua foto.", "OK");
+			} finally {
+				file?.Dispose();
 			}
 	
 		}

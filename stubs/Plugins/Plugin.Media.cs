@@ -23,7 +23,7 @@ namespace Plugin.Media.Abstractions
         public string Name { get; set; }
     }
 
-    public class MediaFile
+    public class MediaFile : IDisposable
     {
         public MediaFile(string path)
         {
@@ -31,6 +31,11 @@ namespace Plugin.Media.Abstractions
         }
 
         public string Path { get; }
+
+        /// <summary>The placeholder photo holds no stream to release.</summary>
+        public void Dispose()
+        {
+        }
     }
 
     public interface IMedia
