@@ -61,7 +61,7 @@ namespace Norvezo
                         if (string.IsNullOrWhiteSpace(content))
                         {
                             Console.Out.WriteLine("Response contained empty body...");
-                            // With an empty body the listener is never called.
+                            _listener.OnDetailRetrieved(null);
                             return;
                         }
 
@@ -71,9 +71,9 @@ namespace Norvezo
                     }
                 }
             }catch(Exception e){
-                // Any failure, including a parse error, is only logged and the listener gets no
-                // callback.
+                // Any failure, including a parse error, is logged and the listener gets null.
                 Console.WriteLine(e.Message);
+                _listener.OnDetailRetrieved(null);
             }
         }
 

@@ -40,9 +40,9 @@ namespace Norvezo
             {
 				List<Insight> _local = GetLocalData <Insight>();
 
-                // The cached list is delivered only when it is non-empty; an empty cache waits for
-                // the network.
-                if (_local != null && _local.Count > 0)
+                // The cached list is delivered when it is non-empty or there is no network; an
+                // empty cache online waits for the network.
+                if ((_local != null && _local.Count > 0) || !App.HasInternetConnection)
                 {
                     _listener.OnDataRetrieved(_local);
                 }
@@ -65,6 +65,7 @@ namespace Norvezo
                             if (string.IsNullOrWhiteSpace(content))
                             {
                                 Console.Out.WriteLine("Response contained empty body...");
+                                _listener.OnDataRetrieved(_local);
                             }
                             else
                             {
@@ -80,7 +81,9 @@ namespace Norvezo
                 }
             }catch (Exception e)
             {
+                // A failed request or a body without "data" hands on the cached list.
                 Console.WriteLine(e.Message);
+                _listener.OnDataRetrieved(GetLocalData<Insight>());
             }
         }
 

@@ -152,8 +152,9 @@ namespace Norvezo.Tests
         {
             public readonly List<IEnumerable<T>> Lists = new List<IEnumerable<T>>();
             public T Detail;
+            public int Details;
             public void OnDataRetrieved(IEnumerable<T> data) => Lists.Add(data);
-            public void OnDetailRetrieved(T detail) => Detail = detail;
+            public void OnDetailRetrieved(T detail) { Detail = detail; Details++; }
         }
 
         static void Until(Func<bool> condition)
@@ -205,6 +206,44 @@ namespace Norvezo.Tests
 
             launcher.RunOnUi(() => ((App)Application.Current).StartAppLogged("4"));
             launcher.ShowsWithin("HomeView");
+        }
+
+        [Fact]
+        public void PublicCallsAnswerOfflineAndOnAFailedRequest()
+        {
+            using var launcher = _app.LaunchSignedIn();
+            var store = new BaseDAO();
+            store.GetLocalData<Insight>().ForEach(store.Delete);
+            store.GetLocalData<About>().ForEach(store.Delete);
+
+            // Nothing stored and no connection: the offline state, not an endless load.
+            App.HasInternetConnection = false;
+            try
+            {
+                var offline = new InsightsViewModel();
+                Until(() => !offline.IsLoading);
+                Assert.True(offline.IsOffline);
+            }
+            finally
+            {
+                App.HasInternetConnection = true;
+            }
+
+            // A request that fails still ends the load, and the about listener hears of it.
+            var (image, api) = (App.BASE_IMAGE_URL, App.BASE_API_URL);
+            App.BASE_IMAGE_URL = App.BASE_API_URL = _app.Url + "/fora";
+            try
+            {
+                var failed = new InsightsViewModel();
+                var about = new Heard<About>();
+                new AboutDAO(about).LoadDetail().Wait();
+                Assert.Equal((1, null), (about.Details, about.Detail));
+                Until(() => !failed.IsLoading);
+            }
+            finally
+            {
+                (App.BASE_IMAGE_URL, App.BASE_API_URL) = (image, api);
+            }
         }
     }
 }
