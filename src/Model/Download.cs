@@ -51,7 +51,8 @@ namespace Norvezo.Model
             }
             set
             {
-                SetProperty(ref _isDownloading, value);
+                if (SetProperty(ref _isDownloading, value))
+                    OnPropertyChanged(nameof(IsNotDownloaded));
             }
         }
 

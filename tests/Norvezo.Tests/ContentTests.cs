@@ -64,12 +64,16 @@ namespace Norvezo.Tests
             var folder = Android.App.Application.Context.GetExternalFilesDir(Android.OS.Environment.DirectoryDownloads).AbsolutePath;
             var download = new Download { Id = 901, Path = "../fora.txt", Url = _app.Url + "/material/download/4/3" };
             var viewModel = launcher.RunOnUi(() => new DownloadsViewModel(4));
+            // The start hides "Baixar" while the download runs, not only once it is done.
+            var hidden = false;
+            download.PropertyChanged += (s, e) => hidden |= e.PropertyName == nameof(Download.IsNotDownloaded) && download.IsDownloading;
 
             launcher.RunOnUi(() => viewModel.DownloadCommand.Execute(download));
 
             Until(() => File.Exists(Path.Combine(folder, "fora.txt")), launcher);
             Assert.False(File.Exists(Path.Combine(folder, "..", "fora.txt")));
             Until(() => download.IsDownloaded, launcher);
+            Assert.True(hidden);
         }
 
         [Fact]
