@@ -49,9 +49,10 @@ namespace Norvezo
 
         public async Task<string> CompleteLogin(string loginToken, string challenge, Customer customer)
         {
-			// This changes the caller's Customer in place. Passing the same object again adds the
-			// prefix a second time.
-			if (customer != null) {
+			// The prefix goes on a copy, so a retry with the caller's Customer adds it once; a
+			// customer without a phone sends none.
+			if (customer != null && !string.IsNullOrEmpty(customer.PhoneNumber)) {
+				customer = JsonConvert.DeserializeObject<Customer>(JsonConvert.SerializeObject(customer));
 				customer.PhoneNumber = "55" + customer.PhoneNumber;
 			}
 
@@ -74,7 +75,8 @@ namespace Norvezo
 
 		public async Task<string> CompleteCustomerCreation(string creationToken, string challenge, Customer customer)
         {
-			if (customer != null) {
+			if (customer != null && !string.IsNullOrEmpty(customer.PhoneNumber)) {
+				customer = JsonConvert.DeserializeObject<Customer>(JsonConvert.SerializeObject(customer));
 				customer.PhoneNumber = "55" + customer.PhoneNumber;
 			}
 

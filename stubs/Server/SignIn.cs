@@ -114,7 +114,7 @@ namespace Norvezo.Stubs.Server
                 foreach (var field in (body["accountData"] as JObject ?? new JObject()).Properties())
                 {
                     var value = (string)field.Value;
-                    // The app sends "55" alone for a customer without a phone (LoginDAO.cs:54-56): not a phone.
+                    // A value too short to be a phone number is not stored as one.
                     if (string.IsNullOrEmpty(value) || (field.Name == "phoneNumber" && Store.Digits(value).Length < 10))
                     {
                         continue;

@@ -2,6 +2,8 @@ using Com.OneSignal;
 using Newtonsoft.Json.Linq;
 using Norvezo.Droid;
 using Norvezo.Helper;
+using Norvezo.Rest.GaldaLor;
+using Norvezo.Rest.GaldaLor.Exceptions;
 using Norvezo.Stubs.Server;
 using Xunit;
 
@@ -57,6 +59,10 @@ namespace Norvezo.Tests
                 using var offline = _app.Launch();
                 StartLogin(offline, AppFixture.AnaEmail);
                 offline.ShowsWithin("Verifique sua conexão");
+
+                // An error answer with no error object in its body (a gateway's 404) is still the service's error.
+                App.BASE_LOGIN_API_URL = _app.Url + "/fora";
+                Assert.ThrowsAsync<GenericApiException>(() => new LoginRest().StartLogin(AppFixture.AnaEmail, new List<string>())).Wait();
             }
             finally
             {
@@ -98,7 +104,12 @@ namespace Norvezo.Tests
             Assert.Contains("07/03/1990", launcher.Screen);
             launcher.Tap("Continuar");
 
-            EnterCode(launcher, SignIn.LastCode);
+            // A wrong code first: the retry sends the same phone.
+            var code = SignIn.LastCode;
+            EnterCode(launcher, code == "000000" ? "111111" : "000000");
+            launcher.ShowsWithin("Código inválido");
+            launcher.Answer("OK");
+            EnterCode(launcher, code);
             launcher.ShowsWithin("=== EventListView");
             launcher.ShowsWithin("Carla Dias");
             lock (StubServer.Current.Lock)

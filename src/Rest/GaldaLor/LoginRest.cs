@@ -123,14 +123,23 @@ namespace Norvezo.Rest.GaldaLor
             }
             catch (ApiException exception)
             {
-                var error = JsonConvert.DeserializeObject<ErrorResult>(exception.Content);
+                // A body that is empty, not JSON or without the error object (a gateway's failure)
+                // gives GenericApiException with the HTTP status's message.
+                ErrorResult error = null;
+                try
+                {
+                    error = JsonConvert.DeserializeObject<ErrorResult>(exception.Content ?? "");
+                }
+                catch (JsonException)
+                {
+                }
 
-                if (error.Error.Code == "3.25")
+                if (error?.Error?.Code == "3.25")
                 {
                     throw new InvalidUserException();
                 }
 
-                throw new GenericApiException(error.Error.Message);
+                throw new GenericApiException(error?.Error?.Message ?? exception.Message);
             }
             catch (Exception exception)
             {
