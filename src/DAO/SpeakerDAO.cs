@@ -143,11 +143,10 @@ namespace Norvezo.DAO
             var scheduleSpeakers = GetLocalData<ScheduleSpeakers>();
 
            
-            try
+            // Each link has its own try, so one broken link skips only itself.
+            foreach (var item in scheduleSpeakers)
             {
-                // The single try wraps the whole loop, so one broken link stops the local list at
-                // that point.
-                foreach (var item in scheduleSpeakers)
+                try
                 {
                     var schedule = GetLocalDetail<ScheduleItem>(item.ScheduleItemId);
                     var speaker = GetLocalDetail<Speaker>(item.SpeakerId);
@@ -158,10 +157,10 @@ namespace Norvezo.DAO
                     
 
                     speakers.Add(speaker);
+                }catch(Exception e)
+                {
+                    Console.Write("ERRO CONSULTA LOCAL - " + e.Message);
                 }
-            }catch(Exception e)
-            {
-                Console.Write("ERRO CONSULTA LOCAL - " + e.Message);
             }
            
     
@@ -176,8 +175,8 @@ namespace Norvezo.DAO
                     var remotelData = new List<Speaker>();
                     var eventsTask = await rest.GetEvents(Settings.SessionToken);
 
-                    // All schedule links are deleted before any new ones are fetched. If the
-                    // events request fails, the link cache is left empty.
+                    // All schedule links are deleted once the events have come back, before any
+                    // schedule is fetched; a failing events request leaves them as they were.
                     foreach (var item in scheduleSpeakers)
                     {
                         Delete(item);
@@ -192,10 +191,9 @@ namespace Norvezo.DAO
                             Delete(e);
                             Persist(e);
 
-                            var schedulesTask = await rest.GetSchedule(Settings.SessionToken, e.Id);
-
                             try
                             {
+                                var schedulesTask = await rest.GetSchedule(Settings.SessionToken, e.Id);
                                 foreach (var s in schedulesTask)
                                 {
                                     if (s != null) 
