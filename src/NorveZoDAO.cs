@@ -84,7 +84,8 @@ namespace Norvezo
         /// </summary>
         public async Task LoadDetail(int eventId)
         {
-            Event localEvent = GetLocalDetail<Event>(eventId);
+            // The store may give null for an event not yet cached.
+            Event localEvent = GetLocalDetail<Event>(eventId) ?? new Event();
             try
             {
                 localEvent.MenuItems = GetLocalData<MenuItem>().Where(x => x.EventId == eventId).ToList();

@@ -21,13 +21,14 @@ namespace Norvezo.DAO
         }
 
         /// <summary>
-        /// Only this constructor sets the event id, and only the other one sets the listener.
-        /// LoadDetail and PostNewProfilePicture need both.
+        /// Only this constructor sets the event id that the participant read or saved is marked
+        /// with; the other one leaves it 0.
         /// </summary>
-        public ParticipantDAO(int eventId)
+        public ParticipantDAO(int eventId, IAsyncDataListener<Participant> listener)
         {
             _eventId = eventId;
             rest = new TelrirelApiRest();
+            this.listener = listener;
         }
 
         public async Task LoadDetail(string sessionToken)
