@@ -48,13 +48,16 @@ namespace Norvezo
         {
             get
             {
-                // Lazy creation has no lock, so two threads reaching this at once could each build
-                // a context.
-                if (_database == null)
+                // Lazy creation under the lock, so two threads reaching this at once share one
+                // context.
+                lock (locker)
                 {
-                    _database = new StorageContext(new SqliteDataProvider(DatabasePath, default(SqliteDateFormat)));
+                    if (_database == null)
+                    {
+                        _database = new StorageContext(new SqliteDataProvider(DatabasePath, default(SqliteDateFormat)));
+                    }
+                    return _database;
                 }
-                return _database;
             }
         }
         static object locker = new object();

@@ -72,6 +72,7 @@ namespace Norvezo
 								if (string.IsNullOrWhiteSpace(content))
 								{
 									Console.Out.WriteLine("Response contained empty body...");
+									_listener.OnDataRetrieved(null);
 									return;
 								}
 								else

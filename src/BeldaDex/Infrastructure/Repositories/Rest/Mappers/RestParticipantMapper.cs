@@ -31,7 +31,7 @@ namespace BeldaDex.Infrastructure.Repositories.Rest.Mappers
                 CustomerId = source.customerId,
                 Name = source.Name ?? string.Empty,
                 Phone = source.Phone ?? string.Empty,
-                ProfilePictureUrl = App.BASE_IMAGE_URL + @UrlUtil.FixUrl(source.ImageURL) ?? string.Empty,
+                ProfilePictureUrl = string.IsNullOrEmpty(source.ImageURL) ? string.Empty : App.BASE_IMAGE_URL + UrlUtil.FixUrl(source.ImageURL),
                 Job = source.Position ?? string.Empty
             };
 
