@@ -109,6 +109,11 @@ namespace Norvezo.ViewModel
 
         public void OnDataRetrieved(IEnumerable<Partner> data)
         {
+            // A failed or offline load brings no list; the exhibitors already known stay.
+            if (data == null)
+            {
+                return;
+            }
             // Only exhibitors, ordered by name, are kept for booth lookup.
             Exhibitors = data.Where(x => x.IsExhibitor).OrderBy(x => x.Name).ToList();
             // Subscribers to "EXHIBITORS" get every partner, not just the exhibitors.
@@ -124,8 +129,8 @@ namespace Norvezo.ViewModel
 
         internal void OnBoothSelected(string boothId)
         {
-            // Compares with BoothId.Equals, so a partner whose BoothId is null makes this throw.
-            var partner = Exhibitors?.Find((x => x.BoothId.Equals(boothId)));
+            // A partner with no booth assigned matches no booth.
+            var partner = Exhibitors?.Find((x => x.BoothId != null && x.BoothId.Equals(boothId)));
             if (partner == null)
             {
                 // An unmatched booth still gets a placeholder selection, so Selected is never null

@@ -1,4 +1,5 @@
 using System.Reflection;
+using Norvezo.ViewModel;
 using Xunit;
 
 namespace Norvezo.Tests
@@ -45,7 +46,8 @@ namespace Norvezo.Tests
             launcher.Tap("Traçar rota");
             launcher.ShowsWithin("Route: A005 > (379.6; 517.6) > (379.6; 455.1) > (379.6; 309.8) > (349.1; 309.8) > PC021");
 
-            // A booth with no exhibitor of the event; a new choice takes the route away.
+            // A booth with no exhibitor of the event (Livraria Jacarandá has no booth yet); a new
+            // choice takes the route away.
             launcher.Tap("Booth: PC005");
             launcher.ShowsWithin("Expositor não identificado");
             Assert.DoesNotContain("Route:", launcher.Screen);
@@ -55,6 +57,11 @@ namespace Norvezo.Tests
             Assert.Contains("Picker [Origem]: \n", launcher.Screen.Replace("\r", ""));
             Assert.Contains("Picker [Destino]: \n", launcher.Screen.Replace("\r", ""));
             Assert.Empty(launcher.Errors);
+
+            // A partner load that brings nothing keeps the booths' exhibitors.
+            var map = launcher.RunOnUi(() => (MapViewModel)launcher.Current.BindingContext);
+            launcher.RunOnUi(() => map.OnDataRetrieved(null));
+            Assert.Contains(map.Exhibitors, p => p.BoothId == "A005");
         }
 
         static PathHelper Graph(params (Vertex a, Vertex b, int weight)[] edges)
