@@ -47,8 +47,7 @@ namespace Norvezo.ViewModel
 		}
 
 		/// <summary>
-		/// Shows only the children of the given parent, though Refresh still reloads the top-level
-		/// list through LoadData.
+		/// Shows only the children of the given parent; Refresh reloads those children.
 		/// </summary>
 		public MessagesEventListViewModel(NavigationListener listener, Event parent)
 		{
@@ -56,7 +55,7 @@ namespace Norvezo.ViewModel
 			dao = new NorveZoDAO(this);
 			LoadChildren(parent);
 			SearchCommand = new Command(SearchEvents);
-			RefreshCommand = new Command(LoadData);
+			RefreshCommand = new Command(() => LoadChildren(parent));
 		}
 
 		private void LoadData()
@@ -102,6 +101,8 @@ namespace Norvezo.ViewModel
             if (Selected == null) return;
 
             NavigateToEventOrChildren(Selected);
+            // Resetting lets the same event be opened again after returning.
+            Selected = null;
         }
 
 		/// <summary>

@@ -128,8 +128,8 @@ namespace Norvezo.ViewModel
 
         public void OnDataRetrieved(IEnumerable<Speaker> data)
         {
-            // An empty result leaves the previous list and the loading state as they were.
-            if (data.Count() > 0)
+            // An empty result empties the list as well, and loading stops.
+            if (data != null)
             {
                 // The same speaker may appear once per activity and event; the composite key keeps
                 // one row for each such pair, e.g. "Panel - 4 - 12".

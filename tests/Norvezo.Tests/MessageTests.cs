@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Threading;
 using Norvezo.Stubs.Server;
+using Norvezo.ViewModel;
 using Norvezo.Views;
 using Xunit;
 
@@ -33,6 +34,30 @@ namespace Norvezo.Tests
             launcher.ShowsWithin("MessageSpeakerView: Encerramento e premiação");
             Assert.Contains("Rafael Gonçalves", launcher.Screen);
             Assert.Empty(launcher.Errors);
+
+            // A load that finds no speakers empties the list and stops the spinner.
+            launcher.Send("back");
+            var speakers = launcher.RunOnUi(() => (MessagesSpeakerListViewModel)launcher.Current.BindingContext);
+            launcher.RunOnUi(() => { speakers.StartLoading(); speakers.OnDataRetrieved(new List<Speaker>()); });
+            Assert.False(speakers.IsLoading);
+            Assert.Empty(speakers.GroupedEvents);
+        }
+
+        [Fact]
+        public void EventPickerOpensTheSameEventAgainAndRefreshesItsChildren()
+        {
+            using var launcher = _app.LaunchSignedIn();
+            // The messages' event picker: an event with children opens them, again after back.
+            launcher.RunOnUi(() => launcher.Current.Navigation.PushAsync(new MessagesEventListView()));
+            launcher.Tap("Row: Feira Ralbenia");
+            launcher.ShowsWithin("Row: Workshop de Inovação");
+            launcher.Send("back");
+            launcher.Tap("Row: Feira Ralbenia");
+            launcher.ShowsWithin("Row: Workshop de Inovação");
+
+            launcher.Tap("pull to refresh");
+            Assert.Contains("Row: Workshop de Inovação", launcher.Screen);
+            Assert.DoesNotContain("Congresso", launcher.Screen);
         }
 
         [Fact]
