@@ -114,27 +114,31 @@ namespace Norvezo
 
         public void OnDataRetrieved(System.Collections.Generic.IEnumerable<Post> data)
         {
-            StopLoading();
-
-            if (data == null)
+            // Arrives on the loading task's thread; the bound list is changed on the UI thread.
+            Device.BeginInvokeOnMainThread(() =>
             {
-                IsLoadingMoreFeed = false;
-                IsOffline = true;
-                return;
-            }
-            else
-            {
-                IsOffline = false;
+                StopLoading();
 
-                foreach (Post post in data)
+                if (data == null)
                 {
-                    Posts.Add(post);
+                    IsLoadingMoreFeed = false;
+                    IsOffline = true;
+                    return;
                 }
-            }
-            // Adding to the collection already notifies the list; this raise also covers bindings
-            // to the Posts property itself.
-            OnPropertyChanged("Posts");
-            IsLoadingMoreFeed = false;
+                else
+                {
+                    IsOffline = false;
+
+                    foreach (Post post in data)
+                    {
+                        Posts.Add(post);
+                    }
+                }
+                // Adding to the collection already notifies the list; this raise also covers
+                // bindings to the Posts property itself.
+                OnPropertyChanged("Posts");
+                IsLoadingMoreFeed = false;
+            });
         }
 
         public void OnDetailRetrieved(Post detail)

@@ -19,19 +19,22 @@ namespace Norvezo.ViewModel
         public DirectionsViewModel(int _eventId)
         {
             eventDao = new NorveZoDAO(this);
-            // Event stays null until OnDetailRetrieved runs, so the commands dereference null if
-            // used before then.
+            // Event stays null until OnDetailRetrieved runs; until then the commands do nothing.
             Task.Run(() => eventDao.LoadDetail(Convert.ToInt32(_eventId)));
             ShareCommand = new Command(() =>
             {
-                DependencyService.Get<IDeviceServices>().DoShare(Event.Location);
+                DependencyService.Get<IDeviceServices>().DoShare(Event?.Location);
             });
             CopyCommand = new Command(() =>
             {
-                DependencyService.Get<IDeviceServices>().CopyToClipboard(Event.Location);
+                DependencyService.Get<IDeviceServices>().CopyToClipboard(Event?.Location);
             });
             RouteCommand = new Command(() =>
             {
+                if (Event == null)
+                {
+                    return;
+                }
                 // Semicolons in HowGet become commas before the text is handed to the platform map
                 // action.
                 Device.OpenUri(new Uri(String.Format(DependencyService.Get<IDeviceServices>().MapAction(Event.HowGet.Replace(";", ",")))));

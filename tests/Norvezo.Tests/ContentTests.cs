@@ -84,6 +84,9 @@ namespace Norvezo.Tests
             launcher.ShowsWithin("Publicação 7 do Norvezo");
             Assert.DoesNotContain("Publicação 8 ", launcher.Screen);
             Assert.Contains("/images/feed/1000.png", launcher.Screen);
+            // The list's posts change on the UI thread only.
+            var offUi = 0;
+            launcher.RunOnUi(() => ((FeedViewModel)launcher.Current.BindingContext).Posts.CollectionChanged += (s, e) => offUi += Device.IsInvokeRequired ? 1 : 0);
 
             launcher.Tap("Carregar mais");
             launcher.ShowsWithin("Publicação 10 do Norvezo");
@@ -92,6 +95,8 @@ namespace Norvezo.Tests
             launcher.Tap("Button: Atualizar");
             launcher.ShowsWithin("Publicação 7 do Norvezo");
             Assert.DoesNotContain("Publicação 8 ", launcher.Screen);
+
+            Assert.Equal(0, offUi);
 
             launcher.Tap("Publicação 2 do Norvezo");
             launcher.ShowsWithin("DetailContentWebView");
@@ -159,6 +164,17 @@ namespace Norvezo.Tests
         public void DirectionsShareCopyAndRoute()
         {
             using var launcher = Home();
+            // Tapped before its event has loaded, the buttons do nothing.
+            var opened = launcher.Opened.Count;
+            launcher.RunOnUi(() =>
+            {
+                var early = new DirectionsViewModel(4);
+                early.ShareCommand.Execute(null);
+                early.CopyCommand.Execute(null);
+                early.RouteCommand.Execute(null);
+            });
+            Assert.Equal(opened, launcher.Opened.Count);
+
             launcher.Tap("Label: Menu");
             launcher.ShowsWithin("Row: Como Chegar");
             launcher.Tap("Row: Como Chegar");
