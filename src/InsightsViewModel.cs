@@ -18,8 +18,8 @@ namespace Norvezo
         public InsightsViewModel()
         {
             _insightDao = new InsightDAO(this);
-            // The fetch starts inside the constructor, so the first list can arrive on a worker
-            // thread before any view binds.
+            // The fetch starts inside the constructor; the lists arrive on a worker thread and are
+            // shown from the UI thread.
             LoadData();
 
             TryAgain = new Command(() =>
@@ -88,13 +88,17 @@ namespace Norvezo
 
         public void OnDataRetrieved(IEnumerable<Insight> data)
         {
-            // The cast assumes the DAO always hands over a List; any other IEnumerable throws
-            // here.
-            Insights = (List<Insight>)data;
-            IsLoading = false;
-            // Offline is shown only when there is no connection and nothing came back, so cached
-            // items still display offline.
-            IsOffline = (!App.HasInternetConnection && Insights.Count == 0);
+            // Arrives on the loading task's thread; bound properties change on the UI thread.
+            Device.BeginInvokeOnMainThread(() =>
+            {
+                // The cast assumes the DAO always hands over a List; any other IEnumerable
+                // throws here.
+                Insights = (List<Insight>)data;
+                IsLoading = false;
+                // Offline is shown only when there is no connection and nothing came back, so
+                // cached items still display offline.
+                IsOffline = (!App.HasInternetConnection && Insights.Count == 0);
+            });
         }
         public void OnDetailRetrieved(Insight detail)
         {

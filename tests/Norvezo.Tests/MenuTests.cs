@@ -172,7 +172,13 @@ namespace Norvezo.Tests
         {
             using var launcher = _app.LaunchSignedIn();
             var fables = new FablesViewModel();
-            var insights = new InsightsViewModel();
+            var offUi = 0;
+            var insights = launcher.RunOnUi(() =>
+            {
+                var viewModel = new InsightsViewModel();
+                viewModel.PropertyChanged += (s, e) => offUi += Device.IsInvokeRequired ? 1 : 0;
+                return viewModel;
+            });
             var releases = new ReleasesViewModel(4);
             var about = new Heard<About>();
             var surveys = new Heard<Survey>();
@@ -181,6 +187,7 @@ namespace Norvezo.Tests
 
             Until(() => fables.Fables.Count == 2 && insights.Insights.Count == 2 && releases.GroupedEvents.Count == 2);
             Assert.Equal("A raposa e o roteador", fables.Fables[0].Title);
+            Assert.Equal(0, offUi);
             Assert.Equal(new[] { 5, 3 }, releases.GroupedEvents.Select(g => g.Count()));
             Assert.Equal("Sobre o Norvezo", about.Detail.Title);
             Assert.EndsWith("/images/sobre/1.png", about.Detail.Image);
