@@ -55,7 +55,7 @@ namespace Norvezo.ViewModel
 
         /// <summary>
         /// Errors show the first inner exception's message, or a default when there is none. A null
-        /// or empty session token causes neither navigation nor a loading stop.
+        /// or empty session token shows the default and stops loading.
         /// </summary>
         private void DoFinish()
         {
@@ -94,6 +94,11 @@ namespace Norvezo.ViewModel
                     Settings.SessionToken = sessionTokenTask.Result;
                     LoadParticipantInfo(sessionTokenTask.Result);
                 }
+                else
+                {
+                    MessagingCenter.Send(this, "ERRO", "Verifique o código e tente novamente");
+                    StopLoading();
+                }
             });
 
         }
@@ -113,15 +118,17 @@ namespace Norvezo.ViewModel
         }
 
         /// <summary>
-        /// A null detail counts as a failed login and stays on this screen. Otherwise push
-        /// notifications are registered, the customer id is tagged when present, and the main page
-        /// is replaced on the UI thread.
+        /// A null detail counts as a failed login: an error shows and this screen stays. Otherwise
+        /// push notifications are registered, the customer id is tagged when present, and the main
+        /// page is replaced on the UI thread.
         /// </summary>
         public void OnDetailRetrieved(Participant detail)
         {
             if (detail == null)
             {
                 System.Console.WriteLine("LOGIN FAILED");
+                MessagingCenter.Send(this, "ERRO", "Não foi possível completar a solicitação");
+                StopLoading();
                 return;
             }
 

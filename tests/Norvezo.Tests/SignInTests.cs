@@ -5,6 +5,7 @@ using Norvezo.Helper;
 using Norvezo.Rest.GaldaLor;
 using Norvezo.Rest.GaldaLor.Exceptions;
 using Norvezo.Stubs.Server;
+using Norvezo.ViewModel;
 using Xunit;
 
 namespace Norvezo.Tests
@@ -82,6 +83,13 @@ namespace Norvezo.Tests
             launcher.Answer("OK");
             launcher.Tap("Reenviar por e-mail");
             launcher.ShowsWithin("E-mail enviado com sucesso");
+            launcher.Answer("OK");
+
+            // The code passed but the participant did not load: an alert, and the spinner stops.
+            var challenge = launcher.RunOnUi(() => (ChallengeViewModel)launcher.Current.BindingContext);
+            launcher.RunOnUi(() => { challenge.StartLoading(); challenge.OnDetailRetrieved(null); });
+            launcher.ShowsWithin("Não foi possível completar a solicitação");
+            Assert.False(challenge.IsLoading);
         }
 
         [Fact]
