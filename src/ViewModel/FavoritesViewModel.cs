@@ -63,7 +63,7 @@ namespace Norvezo.ViewModel
 
             FavoritedCommand = new Command((object item) =>
             {
-                // The flag is flipped in memory before it is saved, and nothing here refreshes
+                // The flag is flipped in memory before it is saved; OnDetailRetrieved then refreshes
                 // GroupedEvents.
                 Task.Run(() => {
                     ((ScheduleItem)item).IsFavorite = !((ScheduleItem)item).IsFavorite;
@@ -180,6 +180,8 @@ namespace Norvezo.ViewModel
 
         public void OnDetailRetrieved(ScheduleItem detail)
         {
+            // A saved favourite change: the groups drop a session that is no longer a favourite.
+            Device.BeginInvokeOnMainThread(() => OnPropertyChanged("GroupedEvents"));
         }
 
         private void ClearSearch()

@@ -85,6 +85,8 @@ namespace Norvezo.Tests
             Assert.Contains("Abertura", launcher.Screen);
             launcher.Send("tap " + (launcher.Line("Oficina") + 1));
             Assert.True(SpinWait.SpinUntil(() => !IsFavorite("Oficina"), AppFixture.Wait));
+            // The list drops it at once.
+            Assert.True(SpinWait.SpinUntil(() => !launcher.Screen.Contains("Oficina"), AppFixture.Wait), launcher.Screen);
             launcher.Send("tap 1");
             launcher.Send("tap 2");
             launcher.ShowsWithin("Abertura");
