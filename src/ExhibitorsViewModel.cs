@@ -121,14 +121,17 @@ namespace Norvezo
         }
 
         /// <summary>
-        /// Fire-and-forget: the result arrives later through OnDataRetrieved, which clears
-        /// IsLoading.
+        /// The result arrives later through OnDataRetrieved, which clears IsLoading; a load that
+        /// ends without one, or fails, clears it too.
         /// </summary>
         public void LoadData()
         {
             IsLoading = true;
             Task.Run(() => {
                 return _partnerDao.LoadData(_eventId);
+            }).ContinueWith(loadTask => {
+                if (loadTask.Exception != null) Console.WriteLine(loadTask.Exception.Message);
+                IsLoading = false;
             });
         }
 

@@ -41,6 +41,7 @@ namespace Norvezo
         private bool _isMenuVisible;
         private ObservableCollection<Post> _news;
         private int _eventId;
+        private int _carouselRun;
         private bool _hasMore;
         private string _about;
         private const int MENU_SCHEDULE = 1;
@@ -328,15 +329,16 @@ namespace Norvezo
         private void RunBannerCarouselTask()
         {
             // The loop runs only while the event has two or more banners. Each call starts its own
-            // loop.
+            // loop and ends the one before, so the banners move once per period.
+            var run = System.Threading.Interlocked.Increment(ref _carouselRun);
             Task.Run(async () => 
             {
                 // With no event, no banners or a single banner, the loop ends without moving the
                 // position.
-                while ((Event?.Banners != null) && (Event?.Banners.Count > 1))
+                while (run == _carouselRun && (Event?.Banners != null) && (Event?.Banners.Count > 1))
                 {
                     await Task.Delay(BANNER_TIME_MILIS);
-                    IncrementCarouselPosition();
+                    if (run == _carouselRun) IncrementCarouselPosition();
                 }
                 
             });

@@ -47,11 +47,13 @@ namespace Norvezo
 
             FavoritedCommand = new Command(() =>
             {
-                // The flag is flipped before SetFavorite so the stored value is the new state.
+                // The flag is flipped on the UI thread, before SetFavorite, so the stored value is
+                // the new state of the item on screen.
+                var detail = Detail;
+                detail.IsFavorite = !detail.IsFavorite;
                 Task.Run(() =>
                 {
-                    Detail.IsFavorite = !Detail.IsFavorite;
-                    _scheduleDao.SetFavorite(Detail);
+                    _scheduleDao.SetFavorite(detail);
                 });
             });
 
@@ -245,6 +247,14 @@ namespace Norvezo
                     _listener.load();
                     OnPropertyChanged("HasSpeakers");
                     OnPropertyChanged("HasSurveys");
+                    // These are read from Detail too.
+                    OnPropertyChanged("Speakers");
+                    OnPropertyChanged("Mediator");
+                    OnPropertyChanged("MediatorRole");
+                    OnPropertyChanged("HasMediator");
+                    OnPropertyChanged("Time");
+                    OnPropertyChanged("Date");
+                    OnPropertyChanged("HasDescription");
                     // Title is a plain auto-property, so it is announced by hand after it is set.
                     Title = _scheduleDao.GetLocalDetail<Event>(Detail.EventObjectId).Name;
                     OnPropertyChanged("Title");

@@ -91,14 +91,21 @@ namespace Norvezo.ViewModel
         {
             StartLoading();
 
-            // DateTime.Now doubles as a "no birthdate" marker: an empty or badly formatted entry
-            // leaves it unchanged, and the check below then leaves Birthdate unset on the
-            // customer.
+            // DateTime.Now doubles as a "no birthdate" marker: an empty entry leaves it unchanged,
+            // and the check below then leaves Birthdate unset on the customer.
             var birthDate = DateTime.Now;
-            // Only the exact "dd/MM/yyyy" form parses, e.g. "07/03/1990"; "7/3/1990" fails and is
-            // treated as no birthdate.
+            // Only the exact "dd/MM/yyyy" form parses, e.g. "07/03/1990"; any other entry, e.g.
+            // "70/31/990", is reported and the customer is not sent.
             try { birthDate = DateTime.ParseExact(Birthdate, "dd/MM/yyyy", CultureInfo.InvariantCulture); }
-            catch (Exception) { }
+            catch (Exception)
+            {
+                if (!string.IsNullOrEmpty(Birthdate))
+                {
+                    MessagingCenter.Send<SignupViewModel, string>(this, "ERRO", "Data de nascimento inválida, use dd/mm/aaaa");
+                    StopLoading();
+                    return;
+                }
+            }
 
             var customer = new Customer
             {
