@@ -164,11 +164,11 @@ namespace Norvezo.Tests
         public void DirectionsShareCopyAndRoute()
         {
             using var launcher = Home();
-            // Tapped before its event has loaded, the buttons do nothing.
+            // Tapped before its event has loaded (one that never loads), the buttons do nothing.
             var opened = launcher.Opened.Count;
             launcher.RunOnUi(() =>
             {
-                var early = new DirectionsViewModel(4);
+                var early = new DirectionsViewModel(999);
                 early.ShareCommand.Execute(null);
                 early.CopyCommand.Execute(null);
                 early.RouteCommand.Execute(null);
