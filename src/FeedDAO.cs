@@ -39,8 +39,8 @@ namespace Norvezo
 
 		public async Task  loadData(int _eventId)
 		{
-			// When offline the page counter is not advanced, because the return happens before the
-			// try/finally.
+			// The page counter advances only when a page has come back, so offline or on a failure
+			// the same page is asked again.
 			if (!App.HasInternetConnection)
 			{
 				_listener.OnDataRetrieved(null);
@@ -79,6 +79,7 @@ namespace Norvezo
 								{
 									var posts = ParseJsonToFeed(content);
 
+									_page += 1;
 									_listener.OnDataRetrieved(posts);
 								}
 							}
@@ -88,12 +89,6 @@ namespace Norvezo
 			{
 				Console.WriteLine(e.Message);
 				_listener.OnDataRetrieved(null);
-			}
-			finally
-			{
-				// The counter advances after every online attempt, failed ones included, so a
-				// failed page is skipped rather than retried.
-				_page += 1;
 			}
 		}
 

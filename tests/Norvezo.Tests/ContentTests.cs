@@ -98,6 +98,15 @@ namespace Norvezo.Tests
 
             Assert.Equal(0, offUi);
 
+            // A page that failed to load is asked for again, not skipped.
+            var graph = App.FEED_GRAPH_URL;
+            App.FEED_GRAPH_URL = _app.Url + "/fora";
+            launcher.Tap("Carregar mais");
+            launcher.ShowsWithin("Não foi possível carregar as notícias");
+            App.FEED_GRAPH_URL = graph;
+            launcher.Tap("Tentar novamente");
+            launcher.ShowsWithin("Publicação 8 do Norvezo");
+
             launcher.Tap("Publicação 2 do Norvezo");
             launcher.ShowsWithin("DetailContentWebView");
             Assert.Contains("/pages/post-1001", launcher.Screen);
