@@ -56,8 +56,7 @@ namespace Norvezo
 				customer.PhoneNumber = "55" + customer.PhoneNumber;
 			}
 
-			string newLoginToken = await loginRest.CompleteLogin(loginToken, challenge, customer);
-            return newLoginToken;
+			return await loginRest.CompleteLogin(loginToken, challenge, customer);
         }
 
         public async Task<String> StartCustomerCreation (string phone, string email)
@@ -68,9 +67,7 @@ namespace Norvezo
 				phone = "55" + phone;
 			}
 
-            string creationToken = await loginRest.StartCustomerCreation(phone, email);
-
-            return creationToken;
+            return await loginRest.StartCustomerCreation(phone, email);
         }
 
 		public async Task<string> CompleteCustomerCreation(string creationToken, string challenge, Customer customer)
@@ -80,8 +77,7 @@ namespace Norvezo
 				customer.PhoneNumber = "55" + customer.PhoneNumber;
 			}
 
-			string loginToken = await loginRest.CompleteCustomerCreation(creationToken, challenge, customer);
-            return loginToken;
+			return await loginRest.CompleteCustomerCreation(creationToken, challenge, customer);
         }
 
         public async Task SendLoginSms(string loginToken)
@@ -94,9 +90,9 @@ namespace Norvezo
             await loginRest.SendLoginEmail(loginToken);
         }
 
-        public async Task Logout(string loginToken)
+        public async Task Logout(string sessionToken)
         {
-            await loginRest.Logout(loginToken);
+            await loginRest.Logout(sessionToken);
         }
 
     }

@@ -104,9 +104,9 @@ namespace Norvezo.Rest.GaldaLor
             await m_client.SendLoginEmail(ResendChallengeRequestMapper.ToRepositoryEntity(loginToken));
         }
 
-        public async Task Logout(string loginToken)
+        public async Task Logout(string sessionToken)
         {
-            await m_client.Logout(LogoutMapper.ToRepositoryEntity(loginToken));
+            await m_client.Logout(LogoutMapper.ToRepositoryEntity(sessionToken));
         }
 
         /// <summary>
@@ -118,8 +118,7 @@ namespace Norvezo.Rest.GaldaLor
         {
             try
             {
-                var result = await tryAction();
-                return result;
+                return await tryAction();
             }
             catch (ApiException exception)
             {

@@ -130,18 +130,18 @@ namespace Norvezo.Rest.TELRIREL
 
         
         /// <inheritdoc />
-        public virtual Task<IEnumerable<Norvezo.Rest.TELRIREL.Model.Schedule.RestSpeaker>> FetchAllSpeakersAsync(string authorization,int enventId) {
-            // The type array must list typeof(int) for enventId, in second place, to match the
+        public virtual Task<IEnumerable<Norvezo.Rest.TELRIREL.Model.Schedule.RestSpeaker>> FetchAllSpeakersAsync(string authorization,int eventId) {
+            // The type array must list typeof(int) for eventId, in second place, to match the
             // interface.
-            var arguments = new object[] { authorization,enventId };
+            var arguments = new object[] { authorization,eventId };
             var func = requestBuilder.BuildRestResultFuncForMethod("FetchAllSpeakersAsync", new Type[] { typeof(String), typeof(int) });
             return (Task<IEnumerable<Norvezo.Rest.TELRIREL.Model.Schedule.RestSpeaker>>)func(Client, arguments);
         }
 
         
         /// <inheritdoc />
-        public virtual Task<IEnumerable<Norvezo.Rest.TELRIREL.Model.Schedule.RestSpeaker>> FetchSpeakersByNameAsync(string authorization,int enventId,string name) {
-            var arguments = new object[] { authorization,enventId,name };
+        public virtual Task<IEnumerable<Norvezo.Rest.TELRIREL.Model.Schedule.RestSpeaker>> FetchSpeakersByNameAsync(string authorization,int eventId,string name) {
+            var arguments = new object[] { authorization,eventId,name };
             var func = requestBuilder.BuildRestResultFuncForMethod("FetchSpeakersByNameAsync", new Type[] { typeof(String), typeof(int), typeof(String) });
             return (Task<IEnumerable<Norvezo.Rest.TELRIREL.Model.Schedule.RestSpeaker>>)func(Client, arguments);
         }
@@ -164,28 +164,28 @@ namespace Norvezo.Rest.TELRIREL
 
         
         /// <inheritdoc />
-        public virtual Task<Norvezo.Rest.TELRIREL.Response.RootResponse<Norvezo.Rest.TELRIREL.Model.Partners.RestPartner>> FetchAllPartnersAsync(string authorization,int enventId) {
+        public virtual Task<Norvezo.Rest.TELRIREL.Response.RootResponse<Norvezo.Rest.TELRIREL.Model.Partners.RestPartner>> FetchAllPartnersAsync(string authorization,int eventId) {
             // Partner lists come wrapped in RootResponse, with Items and Pages. The other list
             // calls return a bare IEnumerable.
-            var arguments = new object[] { authorization,enventId };
+            var arguments = new object[] { authorization,eventId };
             var func = requestBuilder.BuildRestResultFuncForMethod("FetchAllPartnersAsync", new Type[] { typeof(String), typeof(int) });
             return (Task<Norvezo.Rest.TELRIREL.Response.RootResponse<Norvezo.Rest.TELRIREL.Model.Partners.RestPartner>>)func(Client, arguments);
         }
 
         
         /// <inheritdoc />
-        public virtual Task<Norvezo.Rest.TELRIREL.Response.RootResponse<Norvezo.Rest.TELRIREL.Model.Partners.RestPartner>> FetchPartnersByNameAsync(string authorization,int enventId,string name) {
-            var arguments = new object[] { authorization,enventId,name };
+        public virtual Task<Norvezo.Rest.TELRIREL.Response.RootResponse<Norvezo.Rest.TELRIREL.Model.Partners.RestPartner>> FetchPartnersByNameAsync(string authorization,int eventId,string name) {
+            var arguments = new object[] { authorization,eventId,name };
             var func = requestBuilder.BuildRestResultFuncForMethod("FetchPartnersByNameAsync", new Type[] { typeof(String), typeof(int), typeof(String) });
             return (Task<Norvezo.Rest.TELRIREL.Response.RootResponse<Norvezo.Rest.TELRIREL.Model.Partners.RestPartner>>)func(Client, arguments);
         }
 
         
         /// <inheritdoc />
-        public virtual Task<Norvezo.Rest.TELRIREL.Model.Partners.RestPartner> CheckinPartnerAsync(string authorization,int partnerId,int enventId) {
-            // partnerId comes before enventId. Both are int, so swapping them here would send each
+        public virtual Task<Norvezo.Rest.TELRIREL.Model.Partners.RestPartner> CheckinPartnerAsync(string authorization,int partnerId,int eventId) {
+            // partnerId comes before eventId. Both are int, so swapping them here would send each
             // value in the other's place with no error.
-            var arguments = new object[] { authorization,partnerId,enventId };
+            var arguments = new object[] { authorization,partnerId,eventId };
             var func = requestBuilder.BuildRestResultFuncForMethod("CheckinPartnerAsync", new Type[] { typeof(String), typeof(int), typeof(int) });
             return (Task<Norvezo.Rest.TELRIREL.Model.Partners.RestPartner>)func(Client, arguments);
         }
@@ -281,8 +281,8 @@ namespace Norvezo.Rest.TELRIREL
 
         
         /// <inheritdoc />
-        public virtual Task<object> SendQuestion(string authorization,JObject device) {
-            var arguments = new object[] { authorization,device };
+        public virtual Task<object> SendQuestion(string authorization,JObject question) {
+            var arguments = new object[] { authorization,question };
             var func = requestBuilder.BuildRestResultFuncForMethod("SendQuestion", new Type[] { typeof(String), typeof(JObject) });
             return (Task<object>)func(Client, arguments);
         }

@@ -64,13 +64,13 @@ namespace Norvezo.Rest.TELRIREL
         [Get("/panelist/{id}")]
         Task<RestSpeaker> FetchSpeakerAsync([Header("x-access-token")] string authorization, int id);
         /// <summary>
-        /// The route placeholder name must match the parameter name "enventId" exactly or Refit
+        /// The route placeholder name must match the parameter name "eventId" exactly or Refit
         /// fails to build the route.
         /// </summary>
-        [Get("/event/{enventId}/panelists")]
-        Task<IEnumerable<RestSpeaker>> FetchAllSpeakersAsync([Header("x-access-token")] string authorization, int enventId);
-        [Get("/event/{enventId}/panelists?q={name}")]
-        Task<IEnumerable<RestSpeaker>> FetchSpeakersByNameAsync([Header("x-access-token")] string authorization, int enventId, string name);
+        [Get("/event/{eventId}/panelists")]
+        Task<IEnumerable<RestSpeaker>> FetchAllSpeakersAsync([Header("x-access-token")] string authorization, int eventId);
+        [Get("/event/{eventId}/panelists?q={name}")]
+        Task<IEnumerable<RestSpeaker>> FetchSpeakersByNameAsync([Header("x-access-token")] string authorization, int eventId, string name);
         [Get("/activity/{activityId}/panelists")]
         Task<IEnumerable<RestSpeaker>> FetchSpeakersByActivity([Header("x-access-token")] string authorization, int activityId);
         #endregion
@@ -83,15 +83,15 @@ namespace Norvezo.Rest.TELRIREL
         /// Partner lists come wrapped in RootResponse, unlike the other list endpoints, which
         /// return bare arrays.
         /// </summary>
-        [Get("/event/{enventId}/partners")]
-        Task<RootResponse<RestPartner>> FetchAllPartnersAsync([Header("x-access-token")] string authorization, int enventId);
-        [Get("/event/{enventId}/partners?q={name}")]
-        Task<RootResponse<RestPartner>> FetchPartnersByNameAsync([Header("x-access-token")] string authorization, int enventId, string name);
+        [Get("/event/{eventId}/partners")]
+        Task<RootResponse<RestPartner>> FetchAllPartnersAsync([Header("x-access-token")] string authorization, int eventId);
+        [Get("/event/{eventId}/partners?q={name}")]
+        Task<RootResponse<RestPartner>> FetchPartnersByNameAsync([Header("x-access-token")] string authorization, int eventId, string name);
         /// <summary>
         /// The partner id comes before the event id in the path, matching the parameter order.
         /// </summary>
-        [Get("/partner/{partnerId}/checkin/{enventId}")]
-        Task<RestPartner> CheckinPartnerAsync([Header("x-access-token")] string authorization, int partnerId, int enventId);
+        [Get("/partner/{partnerId}/checkin/{eventId}")]
+        Task<RestPartner> CheckinPartnerAsync([Header("x-access-token")] string authorization, int partnerId, int eventId);
         #endregion
         #region Participants
 
@@ -135,13 +135,13 @@ namespace Norvezo.Rest.TELRIREL
         /// The body is built as a raw JObject, so its field names are not checked at compile time.
         /// </summary>
         [Post("/registermobile")]
-        Task<object> RegisterDevice([Header("x-access-token")] string authorization, [Body] JObject device);
+        Task<object> RegisterDevice([Header("x-access-token")] string authorization, [Body] JObject question);
         #endregion
 
         #region Questions
         [Post("/Question")]
         [Headers("Content-Type: application/json; charset=UTF-8")]
-        Task<object> SendQuestion([Header("x-access-token")] string authorization, [Body] JObject device);
+        Task<object> SendQuestion([Header("x-access-token")] string authorization, [Body] JObject question);
         #endregion
 
         #region Search

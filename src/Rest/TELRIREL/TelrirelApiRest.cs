@@ -60,9 +60,9 @@ namespace Norvezo.Rest.TELRIREL
             return new RestEventMapper().ToDomainEntity(item);
         }
 
-        public async Task<bool> GetCheckinEvent(string sessionToken, int eventId)
+        public async Task<bool> CheckinEvent(string sessionToken, int eventId)
         {
-            var item = await m_client.CheckinEventAsync(sessionToken, eventId);
+            await m_client.CheckinEventAsync(sessionToken, eventId);
 
             // The response is awaited only for its failure. A failed call throws before this line,
             // so the method never returns false.
@@ -138,8 +138,7 @@ namespace Norvezo.Rest.TELRIREL
         /// </summary>
         public async Task<object> SetScheduleItemFavorite(string sessionToken, int itemId, bool isChecked)
         {
-            var item = await m_client.SetActivityFavorite(sessionToken, itemId, new FavoriteRequest { Favorited = isChecked });
-            return item;
+            return await m_client.SetActivityFavorite(sessionToken, itemId, new FavoriteRequest { Favorited = isChecked });
         }
 
         public async Task<Speaker> GetSpeaker(string sessionToken, int speakerId, int eventId)
@@ -194,7 +193,7 @@ namespace Norvezo.Rest.TELRIREL
             return items.Items.ToDomainEntities(new RestPartnerMapper());
         }
 
-        public async Task<IEnumerable<Norvezo.Model.Partner>> GetPartnersFilteres(string sessionToken, int eventId, string search)
+        public async Task<IEnumerable<Norvezo.Model.Partner>> GetPartnersFiltered(string sessionToken, int eventId, string search)
         {
             var items = await m_client.FetchPartnersByNameAsync(sessionToken, eventId, search);
 
@@ -271,8 +270,7 @@ namespace Norvezo.Rest.TELRIREL
         {
             var items = await m_client.FetchAllDownloadsAsync(sessionToken, eventId);
 
-            var mapper = new RestDownloadMapper(eventId);
-            return items.ToDomainEntities(mapper);
+            return items.ToDomainEntities(new RestDownloadMapper(eventId));
         }
 
         public async Task<IEnumerable<Norvezo.Model.Message>> GetMessages(string sessionToken, int participantId, int eventId)
@@ -284,7 +282,7 @@ namespace Norvezo.Rest.TELRIREL
 
         public async Task<bool> ReadMessage(string sessionToken, int participantId, int messageId)
         {
-            var item = await m_client.ReadMessageAsync(sessionToken, participantId, messageId);
+            await m_client.ReadMessageAsync(sessionToken, participantId, messageId);
             return true;
         }
 
@@ -307,7 +305,7 @@ namespace Norvezo.Rest.TELRIREL
                     { "participantId", participantId },
                     { "activityId", activityId }
                 };
-            var item = await m_client.SendQuestion(sessionToken, json);
+            await m_client.SendQuestion(sessionToken, json);
             return true;
         }
 
@@ -321,7 +319,7 @@ namespace Norvezo.Rest.TELRIREL
                 { "idPhone", fcmToken },
                 { "phoneType", platform }
             };
-            var item = await m_client.RegisterDevice(sessionToken, json);
+            await m_client.RegisterDevice(sessionToken, json);
             return true;
         }
 
@@ -332,8 +330,7 @@ namespace Norvezo.Rest.TELRIREL
         {
             var items = await m_client.SearchAllAsync(sessionToken, filter);
 
-            var mapper = new RestSearchResultMapper();
-            return items.ToDomainEntities(mapper);
+            return items.ToDomainEntities(new RestSearchResultMapper());
         }
 
     }

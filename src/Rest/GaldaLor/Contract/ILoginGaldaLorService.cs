@@ -19,11 +19,11 @@ namespace Norvezo.Rest.GaldaLor.Contract
 
         [Post("/v2/api/login/complete")]
         [Headers("Content-Type: application/json", "Authorization: bearer")]
-        Task<CompleteLoginResponse> CompleteLogin([Body] CompleteLoginRequest loginRequest);
+        Task<CompleteLoginResponse> CompleteLogin([Body] CompleteLoginRequest completeLoginRequest);
 
         [Post("/v2/api/customerCreation/start")]
         [Headers("Content-Type: application/json", "Authorization: bearer")]
-        Task<CustomerCreationResponse> StartCustomerCreation([Body] StartCustomerCreationRequest loginRequest);
+        Task<CustomerCreationResponse> StartCustomerCreation([Body] StartCustomerCreationRequest startCustomerCreationRequest);
 
         [Post("/v2/api/customerCreation/complete")]
         [Headers("Content-Type: application/json", "Authorization: bearer")]
@@ -46,6 +46,6 @@ namespace Norvezo.Rest.GaldaLor.Contract
         /// </summary>
         [Patch("/v2/api/session")]
         [Headers("Content-Type: application/json", "Authorization: bearer")]
-        Task Logout(LogoutRequest sessionToken);
+        Task Logout(LogoutRequest logoutRequest);
     }
 }

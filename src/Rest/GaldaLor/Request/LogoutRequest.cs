@@ -3,7 +3,7 @@ using Newtonsoft.Json;
 namespace Norvezo.Rest.GaldaLor.Request
 {
     /// <summary>
-    /// Despite the method parameter names, this carries the session token returned at completion.
+    /// Carries the session token returned at completion.
     /// </summary>
     public class LogoutRequest
     {

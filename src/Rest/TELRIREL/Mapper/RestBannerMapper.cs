@@ -14,7 +14,7 @@ namespace Norvezo.Rest.TELRIREL.Mapper
 
             // A null or empty ImageURL yields string.Empty. Otherwise the host is prefixed, so
             // ImageUrl is never null.
-            var banner = new Banner {
+            return new Banner {
                 EventId = source.EventId,
                 Id = source.BannerId,
                 ImageUrl =
@@ -23,7 +23,6 @@ namespace Norvezo.Rest.TELRIREL.Mapper
                         : App.BASE_IMAGE_URL + UrlUtil.FixUrl(source.ImageURL),
                 Name = source.Name
             };
-            return banner;
         }
 
         public RestBanner ToRepositoryEntity(Banner source) {

@@ -5,7 +5,7 @@ namespace Norvezo.Rest.GaldaLor.Request
     /// <summary>
     /// Mirrors DeviceModel field for field, but the requests shown carry DeviceModel.
     /// </summary>
-    public class DeviceResquest
+    public class DeviceRequest
     {
         [JsonProperty("deviceType")]
         public int DeviceType { get; set; }
