@@ -21,7 +21,7 @@ namespace Norvezo
             try
             {
                 // Salvando no banco local
-                var success = DbHelper.Database.Insert<T>(model);
+                DbHelper.Database.Insert<T>(model);
             }
             catch (SqliteException sqlExcep)
             {
@@ -29,7 +29,7 @@ namespace Norvezo
                 try
                 {
                     // Salvando no banco local
-                    var success = DbHelper.Database.Update<T>(model);
+                    DbHelper.Database.Update<T>(model);
                 }
                 catch (Exception excep)
                 {
@@ -64,7 +64,7 @@ namespace Norvezo
         {
             try
             {
-                var success = DbHelper.Database.Delete<T>(model);
+                DbHelper.Database.Delete<T>(model);
             }
             catch (Exception e)
             {
@@ -77,8 +77,7 @@ namespace Norvezo
         /// </summary>
         public T GetLocalDetail<T>() where T : new()
         {
-            List<T> list = new List<T>();
-            list = DbHelper.Database.DataSet<T>().ToList();
+            List<T> list = DbHelper.Database.DataSet<T>().ToList();
 
             if (list.Count > 0)
                 return list.First();
@@ -104,10 +103,7 @@ namespace Norvezo
 
         public List<T> GetLocalData<T>() where T : new()
         {
-            List<T> list = new List<T>();
-            list = DbHelper.Database.DataSet<T>().ToList();
-
-            return list;
+            return DbHelper.Database.DataSet<T>().ToList();
         }
 
         /// <summary>

@@ -19,8 +19,7 @@ namespace Norvezo
                 const string sqliteFilename = "norvezo_ralbenia_iridium.db";
                 // The file lives in the app's personal folder, so it stays across launches.
                 string libraryPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-                string path = Path.Combine(libraryPath, sqliteFilename);
-                return path;
+                return Path.Combine(libraryPath, sqliteFilename);
             }
         }
 

@@ -29,7 +29,7 @@ namespace Norvezo
         {
             if (HasConnection)
             {
-                await Task.Run(async () => { return await rest.GetFavorites(Settings.SessionToken,0); }).ContinueWith((scheduleTask) =>
+                await Task.Run(() => rest.GetFavorites(Settings.SessionToken,0)).ContinueWith((scheduleTask) =>
                 {
                     if (scheduleTask.Exception != null || scheduleTask.Result is null)
                     {
@@ -50,7 +50,7 @@ namespace Norvezo
         public async Task LoadDataByEvent(int eventId)
         {
             // Read before the fetch because the speaker rows written below copy this event's Name.
-            Norvezo.Model.Event _event = GetLocalDetail<Event>(eventId);
+            Norvezo.Model.Event currentEvent = GetLocalDetail<Event>(eventId);
 
             List<ScheduleItem> schedule = GetLocalData<ScheduleItem>().Where(x => x.EventObjectId == eventId).ToList();
             var scheduleSpeakers = GetLocalData<Norvezo.Model.ScheduleSpeakers>();
@@ -68,7 +68,7 @@ namespace Norvezo
 
             if (HasConnection)
             {
-                await Task.Run(async () => { return await rest.GetSchedule(Settings.SessionToken, eventId); }).ContinueWith((scheduleTask) =>
+                await Task.Run(() => rest.GetSchedule(Settings.SessionToken, eventId)).ContinueWith((scheduleTask) =>
                 {
                     if (scheduleTask.Exception != null || scheduleTask.Result is null)
                     {
@@ -78,7 +78,7 @@ namespace Norvezo
 
                     // An empty server result leaves the cache as it is, but the listener still
                     // gets the empty list.
-                    if (scheduleTask.Result is object && scheduleTask.Result.Count() > 0)
+                    if (scheduleTask.Result != null && scheduleTask.Result.Count() > 0)
                     {
                         foreach (var item in schedule)
                         {
@@ -90,7 +90,6 @@ namespace Norvezo
                         }
 
                         Persist(scheduleTask.Result);
-                        var links = GetLocalData<Norvezo.Model.ScheduleSpeakers>();
                         foreach (var item in scheduleTask.Result)
                         {
                             Persist<Survey>(item.Surveys);
@@ -103,7 +102,7 @@ namespace Norvezo
                                 speaker.ActivityId = item.Id;
                                 speaker.ActivityName = item.Title;
                                 speaker.EventId = eventId;
-                                speaker.EventName = _event.Name;
+                                speaker.EventName = currentEvent.Name;
 
                             }
                             Persist<Speaker>(item.Speakers);
@@ -120,7 +119,7 @@ namespace Norvezo
         /// Schedule of one speaker within one event: the cache is read through the link table, then
         /// the server copy is saved when online.
         /// </summary>
-        public async Task LoadData(int speakerId, int _eventId)
+        public async Task LoadData(int speakerId, int eventId)
         {
 
             List<ScheduleItem> result = new List<ScheduleItem>();
@@ -130,7 +129,7 @@ namespace Norvezo
             {
                 var activity = GetLocalDetail<ScheduleItem>(scheduleSpeaker.ScheduleItemId);
                 // Links to other events are skipped.
-                if (activity.EventObjectId == _eventId)
+                if (activity.EventObjectId == eventId)
                 {
                     result.Add(activity);
                 }
@@ -140,17 +139,17 @@ namespace Norvezo
 
             if (HasConnection)
             {
-                await Task.Run(async () => { return await rest.GetScheduleForSpeaker(Settings.SessionToken, _eventId, speakerId); }).ContinueWith((scheduleTask) =>
+                await Task.Run(() => rest.GetScheduleForSpeaker(Settings.SessionToken, eventId, speakerId)).ContinueWith((scheduleTask) =>
                 {
                     if (scheduleTask.Exception != null || scheduleTask.Result is null)
                     {
-                        Console.WriteLine("ERRO AO BUSCAR AGENDA DO EVENTO " + _eventId);
+                        Console.WriteLine("ERRO AO BUSCAR AGENDA DO EVENTO " + eventId);
                         return;
                     }
 
                     // Nothing is deleted here, only inserted or updated (a link row only when
                     // missing), so stale links stay in the cache.
-                    if (scheduleTask.Result is object && scheduleTask.Result.Count() > 0)
+                    if (scheduleTask.Result != null && scheduleTask.Result.Count() > 0)
                     {
                         Persist(scheduleTask.Result);
                         var links = GetLocalData<Norvezo.Model.ScheduleSpeakers>();
@@ -170,14 +169,14 @@ namespace Norvezo
 
                     // The result is filtered by event here, but everything returned was saved
                     // above regardless of event.
-                    _listener.OnDataRetrieved(scheduleTask.Result.Where(x => x.EventObjectId == _eventId));
+                    _listener.OnDataRetrieved(scheduleTask.Result.Where(x => x.EventObjectId == eventId));
                 });
 
 
             }
         }
 
-        public async Task LoadDetail(int scheduleItemId, int _eventId)
+        public async Task LoadDetail(int scheduleItemId, int eventId)
         {
             // The cached read and the first callback run on the UI thread, queued independently of
             // the server request.
@@ -198,12 +197,12 @@ namespace Norvezo
                 await Task.Run(async () =>
                 {
                     Console.WriteLine("SCHEDULE_DAO_RUN =>" + Thread.CurrentThread.ManagedThreadId);
-                    return await rest.GetScheduleItem(Settings.SessionToken, scheduleItemId, _eventId);
+                    return await rest.GetScheduleItem(Settings.SessionToken, scheduleItemId, eventId);
                 }).ContinueWith((scheduleTask) =>
                 {
                     if (scheduleTask.Exception != null || scheduleTask.Result is null)
                     {
-                        Console.WriteLine("ERRO AO BUSCAR AGENDA DO EVENTO " + _eventId);
+                        Console.WriteLine("ERRO AO BUSCAR AGENDA DO EVENTO " + eventId);
                         return;
                     }
 
@@ -241,7 +240,7 @@ namespace Norvezo
             if (App.HasInternetConnection)
             {
                 // The server reply is not checked; the listener gets the item as passed in.
-                var result = await rest.SetScheduleItemFavorite(Settings.SessionToken, item.Id, item.IsFavorite);
+                await rest.SetScheduleItemFavorite(Settings.SessionToken, item.Id, item.IsFavorite);
                 _listener.OnDetailRetrieved(item);
             }
         }

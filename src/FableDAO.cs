@@ -63,15 +63,15 @@ namespace Norvezo
             // Each element must be a JSON object, or the cast throws and the whole list fails.
             JObject _fableJson = (JObject)content;
 
-            Fable f = new Fable();
+            Fable fable = new Fable();
             
-            f.Id = (string)_fableJson["id"];
-            f.Title = (string)_fableJson["title"];
-            f.Description =(string) _fableJson["description"];
+            fable.Id = (string)_fableJson["id"];
+            fable.Title = (string)_fableJson["title"];
+            fable.Description =(string) _fableJson["description"];
             // The image is stored as a path relative to URL_BASE. A missing "fableImage" still
             // yields URL_BASE + "/", never null.
-            f.ImageUrl = URL_BASE + "/" + ((string)_fableJson["fableImage"]);
-            return f;
+            fable.ImageUrl = URL_BASE + "/" + ((string)_fableJson["fableImage"]);
+            return fable;
         }
     }
 }

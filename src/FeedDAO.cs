@@ -37,7 +37,7 @@ namespace Norvezo
 			_listener = listener;
 		}
 
-		public async Task  loadData(int _eventId)
+		public async Task  loadData(int eventId)
 		{
 			// The page counter advances only when a page has come back, so offline or on a failure
 			// the same page is asked again.
@@ -51,22 +51,22 @@ namespace Norvezo
 			{
 				// If no local event has this id, Find returns null and the next line throws. The
 				// catch below then reports null to the listener.
-				Model.Event currentEvent = GetLocalData<Model.Event>().Find(x=> x.Id==_eventId);
+				Model.Event currentEvent = GetLocalData<Model.Event>().Find(x=> x.Id==eventId);
 
 				// An event without its own FacebookEventId falls back to a fixed page id.
-				WebRequest request = WebRequest.Create(string.Format(_urlFeed, string.IsNullOrEmpty( currentEvent.FacebookEventId) ?"abfoficial":currentEvent.FacebookEventId, _postsPerPage, _postsPerPage * _page));
+				WebRequest request = WebRequest.Create(string.Format(_urlFeed, string.IsNullOrEmpty( currentEvent.FacebookEventId) ?App.FEED_URL:currentEvent.FacebookEventId, _postsPerPage, _postsPerPage * _page));
 					request.ContentType = "text/plain";
 					request.Method = "GET";
 					using (System.Net.WebResponse response = await request.GetResponseAsync())
-					using (HttpWebResponse r = response as HttpWebResponse)
+					using (HttpWebResponse httpResponse = response as HttpWebResponse)
 						{
 							// A non-OK status is only logged and the body is still read.
-							if (r.StatusCode != HttpStatusCode.OK)
+							if (httpResponse.StatusCode != HttpStatusCode.OK)
 							{
-								Console.Out.WriteLine("Erro buscando dados posts do facebook: {0}", r.StatusCode);
+								Console.Out.WriteLine("Erro buscando dados posts do facebook: {0}", httpResponse.StatusCode);
 							}
 
-						using (StreamReader sr = new StreamReader(r.GetResponseStream()))
+						using (StreamReader sr = new StreamReader(httpResponse.GetResponseStream()))
 							{
 								string content = sr.ReadToEnd();
 								if (string.IsNullOrWhiteSpace(content))
@@ -98,45 +98,45 @@ namespace Norvezo
 		/// </summary>
 		private IEnumerable<Post> ParseJsonToFeed(string content)
 		{
-            List<Post> feeds = new List<Post>();
+            List<Post> posts = new List<Post>();
 
             try
             {
                 JToken response = JToken.Parse(content);
 
                 JToken list = response["data"];
-                Post _post;
+                Post post;
 
                 foreach (JToken feedJson in list.Children())
                 {
-                    JObject post = (JObject)feedJson;
+                    JObject postJson = (JObject)feedJson;
 
                     try
                     {
-                        JObject from = (JObject)post["from"];
+                        JObject from = (JObject)postJson["from"];
                         
 
-                        _post = new Post();
+                        post = new Post();
 
-                        _post.Id = (string)post["object_id"];
-                        _post.Message = (string)post["message"];
+                        post.Id = (string)postJson["object_id"];
+                        post.Message = (string)postJson["message"];
                         // created_time must match exactly this invariant-culture pattern; any
                         // other format throws and skips that post.
-                        _post.Date = DateTime.ParseExact((string)post["created_time"], "MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture);
+                        post.Date = DateTime.ParseExact((string)postJson["created_time"], "MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture);
 
-                        string type = (string)post["type"];
+                        string type = (string)postJson["type"];
 
                         // caso o post seja apenas de compartilhamento de um imagem
                         if (type == "photo")
                         {
                             // This makes one blocking request per photo post, so parse time grows
                             // with the number of photos on the page.
-                            _post.ImagePath = getPostImageUrl(_post.Id);
+                            post.ImagePath = getPostImageUrl(post.Id);
                         }
 
-                        _post.Link = (string)post["link"];
+                        post.Link = (string)postJson["link"];
 
-                        feeds.Add(_post);
+                        posts.Add(post);
                     }
                     catch (Exception)
                     {
@@ -149,7 +149,7 @@ namespace Norvezo
                 Console.Write("e+ => " + e.Message);
             }
 
-            return feeds;
+            return posts;
 		}
 
 		/// <summary>

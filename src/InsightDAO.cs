@@ -52,14 +52,14 @@ namespace Norvezo
                     request.ContentType = "text/plain";
                     request.Method = "GET";
                     using (System.Net.WebResponse response = await request.GetResponseAsync())
-                    using (HttpWebResponse r = response as HttpWebResponse)
+                    using (HttpWebResponse httpResponse = response as HttpWebResponse)
                     {
-                        if (r.StatusCode != HttpStatusCode.OK)
+                        if (httpResponse.StatusCode != HttpStatusCode.OK)
                         {
-                            Console.Out.WriteLine("Erro buscando dados da api: {0}", r.StatusCode);
+                            Console.Out.WriteLine("Erro buscando dados da api: {0}", httpResponse.StatusCode);
                         }
 
-                        using (StreamReader sr = new StreamReader(r.GetResponseStream()))
+                        using (StreamReader sr = new StreamReader(httpResponse.GetResponseStream()))
                         {
                             string content = sr.ReadToEnd();
                             if (string.IsNullOrWhiteSpace(content))
@@ -108,12 +108,12 @@ namespace Norvezo
         {
             JObject _InsightJson = (JObject)content;
 
-            Insight f = new Insight();
+            Insight insight = new Insight();
             
-            f.Id = (string)_InsightJson["id"];
-            f.Title = (string)_InsightJson["title"];
-            f.Url =(string) _InsightJson["url"];
-            return f;
+            insight.Id = (string)_InsightJson["id"];
+            insight.Title = (string)_InsightJson["title"];
+            insight.Url =(string) _InsightJson["url"];
+            return insight;
         }
     }
 }

@@ -31,14 +31,14 @@ namespace Norvezo
 
             // The cached list is sent first, so the listener may be called twice, once with cache
             // and once with server data.
-            if (localEvents is object && localEvents.Count > 0)
+            if (localEvents != null && localEvents.Count > 0)
             {
                 _listener.OnDataRetrieved(localEvents);
             }
 
             if (HasConnection)
             {
-                await Task.Run(async () => { return await rest.GetEvents(Settings.SessionToken); }).ContinueWith((eventTask) =>
+                await Task.Run(() => rest.GetEvents(Settings.SessionToken)).ContinueWith((eventTask) =>
                 {
                     // Reading Result on a faulted task would throw, so the Exception check must
                     // come first.
@@ -69,8 +69,7 @@ namespace Norvezo
 
         public bool HasChildren(int eventId)
         {
-            List<Event> events = GetLocalData<Event>().Where(x => x.ParentId == eventId).ToList();
-            return events.Count() > 0;
+            return GetLocalData<Event>().Any(x => x.ParentId == eventId);
         }
 
         public async Task LoadChildren(int? eventId)
@@ -104,7 +103,7 @@ namespace Norvezo
 
             if (App.HasInternetConnection)
             {
-                await Task.Run(async () => { return await rest.GetEvent(Settings.SessionToken, eventId); }).ContinueWith((cloudEventTask) =>
+                await Task.Run(() => rest.GetEvent(Settings.SessionToken, eventId)).ContinueWith((cloudEventTask) =>
                 {
                     if (cloudEventTask.Exception != null || cloudEventTask.Result is null)
                     {
@@ -154,14 +153,14 @@ namespace Norvezo
             {
                 // Fire-and-forget: the task is not awaited, so failures are neither seen nor
                 // logged.
-                Task.Run(() => { return rest.GetCheckinEvent(Settings.SessionToken, eventId); });
+                Task.Run(() => rest.CheckinEvent(Settings.SessionToken, eventId));
             }
         }
 
         public Norvezo.Model.Event LoadMenuItems(int eventId)
         {
             Norvezo.Model.Event localEvent = GetLocalDetail<Event>(eventId);
-            if (localEvent is object)
+            if (localEvent != null)
             {
                 localEvent.MenuItems = GetLocalData<MenuItem>().Where(x => x.EventId == eventId).ToList();
             }

@@ -23,7 +23,7 @@ namespace Norvezo
 			_listener = listener;
 		}
 
-		public async Task SendQuestion(Question q)
+		public async Task SendQuestion(Question question)
 		{
 			try
 			{
@@ -34,13 +34,7 @@ namespace Norvezo
 				}
 
 
-				await Task.Run(async () =>
-				{
-					object result = await rest.PostQuestion(Helper.Settings.SessionToken, q.QuestionText, q.SpeakerId, q.ParticipantId, q.ScheduleItemId);
-
-					return result;
-
-				}).ContinueWith((questionTask) =>
+				await Task.Run(() => rest.PostQuestion(Helper.Settings.SessionToken, question.QuestionText, question.SpeakerId, question.ParticipantId, question.ScheduleItemId)).ContinueWith((questionTask) =>
 				{
 					// The result is delivered on the UI thread. Exception is checked first, so
 					// Result is never read from a faulted task.
@@ -53,7 +47,7 @@ namespace Norvezo
 							_listener.OnDetailRetrieved(null);
 						}
 						else
-							_listener.OnDetailRetrieved(q);
+							_listener.OnDetailRetrieved(question);
 					});
 
 				});

@@ -42,38 +42,38 @@ namespace Norvezo
 
         private List<Release> ParseJsonToList(string content)
         {
-            List<Release> _Media = new List<Release>();
+            List<Release> releases = new List<Release>();
             JToken _response = JToken.Parse(content);
             JToken _list = _response["data"];
 
-            foreach (JToken MediaJson in _list.Children())
+            foreach (JToken releaseJson in _list.Children())
             {
-                _Media.Add(ParseJsonToItem(MediaJson));
+                releases.Add(ParseJsonToItem(releaseJson));
             }
 
-            return _Media;
+            return releases;
         }
 
 
         private Release ParseJsonToItem(JToken response)
         {
-            JObject _MediaJson = (JObject)response;
+            JObject releaseJson = (JObject)response;
 
-            Release m = new Release();
+            Release release = new Release();
 
-			m.Id = (string) _MediaJson["id"];
+			release.Id = (string) releaseJson["id"];
 			// scheduleDate must be "yyyy-MM-dd HH:mm:ss" in the invariant culture, or parsing
 			// throws and the whole list fails.
-			m.ScheduleDate = DateTime.ParseExact((string)_MediaJson["scheduleDate"], "yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
-			m.Subtitle = (string)_MediaJson["subtitle"];
-			m.Title = (string)_MediaJson["title"];
-			m.Description = (string)_MediaJson["description"];
-			m.Mediator = (string)_MediaJson["mediator"];
-			m.MediatorRole = (string)_MediaJson["mediator_description"];
+			release.ScheduleDate = DateTime.ParseExact((string)releaseJson["scheduleDate"], App.FORMAT_DATETIME, System.Globalization.CultureInfo.InvariantCulture);
+			release.Subtitle = (string)releaseJson["subtitle"];
+			release.Title = (string)releaseJson["title"];
+			release.Description = (string)releaseJson["description"];
+			release.Mediator = (string)releaseJson["mediator"];
+			release.MediatorRole = (string)releaseJson["mediator_description"];
 			// A missing "releaseImage" yields URL_BASE + "/", never null.
-			m.ReleaseImage = URL_BASE + "/" + ((string)_MediaJson["releaseImage"]);
+			release.ReleaseImage = URL_BASE + "/" + ((string)releaseJson["releaseImage"]);
 
-			return m;
+			return release;
         }
     }
 }

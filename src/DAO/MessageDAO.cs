@@ -18,17 +18,17 @@ namespace Norvezo.DAO
         /// <summary>
         /// The event id given here is not stored; each load takes its own id.
         /// </summary>
-        public MessageDAO(IAsyncDataListener<Message> listener, int _eventId)
+        public MessageDAO(IAsyncDataListener<Message> listener, int eventId)
         {
             _listener = listener;
             rest = new TelrirelApiRest();
         }
 
-        public async Task LoadDetail(int _eventId)
+        public async Task LoadDetail(int eventId)
         {
             try
             {
-                var message = await rest.GetMessage(Settings.SessionToken, _eventId);
+                var message = await rest.GetMessage(Settings.SessionToken, eventId);
 
                 _listener.OnDetailRetrieved(message);
             }
@@ -38,11 +38,11 @@ namespace Norvezo.DAO
             }
         }
 
-        public async Task LoadData(int _eventId)
+        public async Task LoadData(int eventId)
         {
             try
             {
-                var messages = await rest.GetMessages(Settings.SessionToken, Settings.CurrentParticipant, _eventId);
+                var messages = await rest.GetMessages(Settings.SessionToken, Settings.CurrentParticipant, eventId);
 
 
                 _listener.OnDataRetrieved(messages);
@@ -59,9 +59,9 @@ namespace Norvezo.DAO
             {
                 // Marks the message as read for the current participant and reports the server's
                 // bool result.
-                bool message = await rest.ReadMessage(Settings.SessionToken, Settings.CurrentParticipant, messageId);
+                bool read = await rest.ReadMessage(Settings.SessionToken, Settings.CurrentParticipant, messageId);
 
-                listener.OnDetailRetrieved(message);
+                listener.OnDetailRetrieved(read);
             }
             catch (Exception e)
             {

@@ -56,36 +56,31 @@ namespace Norvezo.DAO
         public async Task PostNewProfilePicture(string picture)
         {
             // The photo string is sent as the "photo" field of a JSON body.
-            JObject response = new JObject { { "photo", picture } };
-            Model.Participant participant = await rest.PostParticipantImage(Settings.SessionToken, response, _eventId);
+            JObject body = new JObject { { "photo", picture } };
+            Model.Participant participant = await rest.PostParticipantImage(Settings.SessionToken, body, _eventId);
 
             Settings.CurrentParticipant = participant.Id;
             Persist(participant);
             listener.OnDetailRetrieved(participant);
         }
 
-        public async Task LoadData(int _eventId)
+        public async Task LoadData(int eventId)
         {
             // The cache is filtered to this event and sorted by name, so the offline list is
             // ordered. The fresh server list is passed on in server order.
-            var localParticipants = GetLocalData<Participant>().Where(x => x.EventId == _eventId).OrderBy(x => x.Name).ToList();
+            var localParticipants = GetLocalData<Participant>().Where(x => x.EventId == eventId).OrderBy(x => x.Name).ToList();
 
             listener.OnDataRetrieved(localParticipants);
 
             if(App.HasInternetConnection)
             {    
-                await Task.Run(async () =>
-                {
-                    var participantsTask = await rest.GetParticipants(Settings.SessionToken, _eventId);
-
-                    return participantsTask;
-                }).ContinueWith(participantsTask =>
+                await Task.Run(() => rest.GetParticipants(Settings.SessionToken, eventId)).ContinueWith(participantsTask =>
                 {
                     // Reading Result on a faulted task would throw again, so Exception is checked
                     // first.
                     if (participantsTask.Exception != null || participantsTask.Result == null)
                     {
-                        System.Console.WriteLine("ERRO AO BUSCAR PARTICIPANT DO EVENTO " + _eventId);
+                        System.Console.WriteLine("ERRO AO BUSCAR PARTICIPANT DO EVENTO " + eventId);
                         return;
                     }
 

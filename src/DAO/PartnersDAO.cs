@@ -21,13 +21,13 @@ namespace Norvezo.DAO
             _listener = listener;
         }
 
-        public async Task LoadData(int _eventId)
+        public async Task LoadData(int eventId)
         {
             try
             {
                 // This query is lazy. It is enumerated again by the listener, so the sponsor
                 // classes set in the loop may be lost, since each enumeration reads fresh rows.
-                var localPartners = GetLocalData<Partner>().Where(x => x.EventId == _eventId);
+                var localPartners = GetLocalData<Partner>().Where(x => x.EventId == eventId);
 
                 foreach (var partner in localPartners)
                 {
@@ -43,15 +43,11 @@ namespace Norvezo.DAO
                 
                 if(App.HasInternetConnection)
                 {    
-                    await Task.Run(async () =>
-                    {
-                        var partnersTask = await rest.GetPartners(Settings.SessionToken, _eventId);
-                        return partnersTask;
-                    }).ContinueWith(partnersTask =>
+                    await Task.Run(() => rest.GetPartners(Settings.SessionToken, eventId)).ContinueWith(partnersTask =>
                     {
                         if (partnersTask.Exception != null || partnersTask.Result == null)
                         {
-                            System.Console.WriteLine("ERRO AO BUSCAR PARCEIROS DO EVENTO " + _eventId);
+                            System.Console.WriteLine("ERRO AO BUSCAR PARCEIROS DO EVENTO " + eventId);
                             return;
                         }
 
@@ -86,18 +82,14 @@ namespace Norvezo.DAO
 
                 if(App.HasInternetConnection)
                 {    
-                    await Task.Run(async () =>
-                    {
-                        var partnersTask = await rest.GetPartner(Settings.SessionToken, partnerId);
-                        return partnersTask;
-                    }).ContinueWith(checkinTask => {
-                        if (checkinTask.Exception != null || checkinTask.Result == null)
+                    await Task.Run(() => rest.GetPartner(Settings.SessionToken, partnerId)).ContinueWith(partnerTask => {
+                        if (partnerTask.Exception != null || partnerTask.Result == null)
                         {
                             System.Console.WriteLine("ERRO AO FAZER CHECKIN NO PARCEIRO " + partnerId);
                             return;
                         }
 
-                        _listener.OnDetailRetrieved(checkinTask.Result);
+                        _listener.OnDetailRetrieved(partnerTask.Result);
                     });
                 }
             } catch(Exception ex)
@@ -110,17 +102,13 @@ namespace Norvezo.DAO
         /// When offline, nothing is sent and the listener gets no callback. On failure it gets
         /// null, so it can show that the check-in failed.
         /// </summary>
-        public async Task DoCheckin(int partnerId, int _eventId)
+        public async Task DoCheckin(int partnerId, int eventId)
         {
             try
             {
                 if(App.HasInternetConnection)
                 {
-                    await Task.Run(async () =>
-                    {
-                        var partnersTask = await rest.CheckinPartner(Settings.SessionToken,partnerId,_eventId);
-                        return partnersTask;
-                    }).ContinueWith(checkinTask => {
+                    await Task.Run(() => rest.CheckinPartner(Settings.SessionToken,partnerId,eventId)).ContinueWith(checkinTask => {
                         if (checkinTask.Exception != null || checkinTask.Result == null)
                         {
                             System.Console.WriteLine("ERRO AO FAZER CHECKIN NO PARCEIRO " + partnerId);

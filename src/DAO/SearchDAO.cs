@@ -26,11 +26,7 @@ namespace Norvezo.DAO
         {
             if (App.HasInternetConnection)
             {
-                await Task.Run(async () =>
-                {
-                    var searchTask = await rest.SearchAll(Settings.SessionToken, filter);
-                    return searchTask;
-                })
+                await Task.Run(() => rest.SearchAll(Settings.SessionToken, filter))
                  .ContinueWith(searchTask =>
                  {
                      if (searchTask.Exception != null || searchTask.Result == null)

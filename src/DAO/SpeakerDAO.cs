@@ -19,26 +19,21 @@ namespace Norvezo.DAO
             _listener = listener;
         }
 
-        public async Task LoadData(int _eventId)
+        public async Task LoadData(int eventId)
         {
             // The cached speakers are shown first, filtered by event and sorted by name. After a
             // successful fetch they are replaced.
-            var speakers = GetLocalData<Speaker>().Where(x => x.EventId == _eventId).OrderBy(x => x.Name).ToList();
+            var speakers = GetLocalData<Speaker>().Where(x => x.EventId == eventId).OrderBy(x => x.Name).ToList();
 
             _listener.OnDataRetrieved(speakers);
 
             if (App.HasInternetConnection)
             {
-                await Task.Run(async () =>
-                {
-                    var speakersTask = await rest.GetSpeakersByEvent(Settings.SessionToken, _eventId);
-
-                    return speakersTask;
-                }).ContinueWith(speakersTask =>
+                await Task.Run(() => rest.GetSpeakersByEvent(Settings.SessionToken, eventId)).ContinueWith(speakersTask =>
                 {
                     if (speakersTask.Exception != null || speakersTask.Result == null)
                     {
-                        System.Console.WriteLine("ERRO AO BUSCAR PALESTRANTES DO EVENTO " + _eventId);
+                        System.Console.WriteLine("ERRO AO BUSCAR PALESTRANTES DO EVENTO " + eventId);
                         return;
                     }
 
@@ -80,21 +75,16 @@ namespace Norvezo.DAO
 
             if (App.HasInternetConnection)
             {
-                await Task.Run(async () =>
+                await Task.Run(() => rest.GetSpeaker(Settings.SessionToken, speakerId, eventId)).ContinueWith(speakerTask =>
                 {
-                    var speakerTaks = await rest.GetSpeaker(Settings.SessionToken, speakerId, eventId);
-
-                    return speakerTaks;
-                }).ContinueWith(speakersTask =>
-                {
-                    if (speakersTask.Exception != null || speakersTask.Result == null)
+                    if (speakerTask.Exception != null || speakerTask.Result == null)
                     {
                         System.Console.WriteLine("ERRO AO BUSCAR PALESTRANTES DO EVENTO ");
                         return;
                     }
 
-                    Persist(speakersTask.Result);
-                    _listener.OnDetailRetrieved(speakersTask.Result);
+                    Persist(speakerTask.Result);
+                    _listener.OnDetailRetrieved(speakerTask.Result);
                 });
             }
         }
@@ -172,8 +162,8 @@ namespace Norvezo.DAO
                 {
 
                    
-                    var remotelData = new List<Speaker>();
-                    var eventsTask = await rest.GetEvents(Settings.SessionToken);
+                    var remoteData = new List<Speaker>();
+                    var events = await rest.GetEvents(Settings.SessionToken);
 
                     // All schedule links are deleted once the events have come back, before any
                     // schedule is fetched; a failing events request leaves them as they were.
@@ -182,7 +172,7 @@ namespace Norvezo.DAO
                         Delete(item);
                     }
 
-                    foreach (var e in eventsTask)
+                    foreach (var e in events)
                     {
                         if (e != null)
                         {
@@ -193,8 +183,8 @@ namespace Norvezo.DAO
 
                             try
                             {
-                                var schedulesTask = await rest.GetSchedule(Settings.SessionToken, e.Id);
-                                foreach (var s in schedulesTask)
+                                var activities = await rest.GetSchedule(Settings.SessionToken, e.Id);
+                                foreach (var s in activities)
                                 {
                                     if (s != null) 
                                     {
@@ -204,8 +194,8 @@ namespace Norvezo.DAO
                                         {
                                             // A failing speakers request skips only that activity,
                                             // and a failing schedule skips only that event.
-                                            var speakersTask = await rest.GetSpeakersByScheduleItem(Settings.SessionToken, s.Id, e.Id);
-                                            foreach (var sp in speakersTask)
+                                            var activitySpeakers = await rest.GetSpeakersByScheduleItem(Settings.SessionToken, s.Id, e.Id);
+                                            foreach (var sp in activitySpeakers)
                                             {
                                                 if (sp != null)
                                                 {
@@ -229,7 +219,7 @@ namespace Norvezo.DAO
                                                     sp.EventName = e.Name;
                                                     sp.EventId = e.Id;
 
-                                                    remotelData.Add(sp);
+                                                    remoteData.Add(sp);
                                                 }
 
                                             }
@@ -248,7 +238,7 @@ namespace Norvezo.DAO
                         }
                     }
 
-                    return remotelData;
+                    return remoteData;
                 })
                 .ContinueWith(speakersTask =>
                 {
