@@ -10,7 +10,7 @@ namespace Norvezo
     /// </summary>
     public class MenuItem
     {
-        [PrimaryKeyAttribute(AutoIncrement = true)]
+        [PrimaryKey(AutoIncrement = true)]
         public int? Id { get; set; }
         public int MenuId { get; set; }
         public int EventId { get; set; }

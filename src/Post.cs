@@ -38,7 +38,7 @@ namespace Norvezo
 		{
 			get
 			{
-				return Date.ToString("dd/MM/yyyy HH:mm");
+				return Date.ToString(App.FORMAT_DATETIME_STRING);
 			}
 		}
 		public string Id { get; set; }

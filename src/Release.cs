@@ -48,14 +48,14 @@ namespace Norvezo
 		public string ScheduleTimeString
 		{
 			get{
-				return ScheduleDate.ToString("HH:mm");
+				return ScheduleDate.ToString(App.FORMAT_TIME);
 			}
 		}
 		[Ignore]
 		public string ScheduleDateTimeString
 		{
 			get{
-				return ScheduleDate.ToString("dd/MM/yyyy HH:mm");
+				return ScheduleDate.ToString(App.FORMAT_DATETIME_STRING);
 			}
 		}
 		

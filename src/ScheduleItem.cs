@@ -129,7 +129,7 @@ namespace Norvezo
             get
             {
                 // 24-hour clock, e.g. 14:05 for five past two in the afternoon.
-                return ScheduleDate.ToString("HH:mm");
+                return ScheduleDate.ToString(App.FORMAT_TIME);
             }
         }
 
@@ -138,7 +138,7 @@ namespace Norvezo
         {
             get
             {
-                return ScheduleDate.ToString("dd/MM/yyyy HH:mm");
+                return ScheduleDate.ToString(App.FORMAT_DATETIME_STRING);
             }
         }
 
@@ -206,7 +206,7 @@ namespace Norvezo
         {
             get
             {
-                return ScheduleDateFinish.ToString("HH:mm");
+                return ScheduleDateFinish.ToString(App.FORMAT_TIME);
             }
         }
 

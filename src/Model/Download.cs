@@ -33,7 +33,7 @@ namespace Norvezo.Model
             {
                 // In a custom format, '/' becomes the current culture's date separator, so the
                 // output varies by device locale.
-                return Created.ToString("dd/MM/yyyy");
+                return Created.ToString(App.FORMAT_DATE);
             }
         }
 

@@ -24,7 +24,7 @@ namespace Norvezo.Model
         [Ignore]
         public string StartToEndString { get
             {
-                return string.Format("De {0} até {1}", StartDate.ToString("dd/MM/yyyy"), EndDate.ToString("dd/MM/yyyy"));
+                return string.Format("De {0} até {1}", StartDate.ToString(App.FORMAT_DATE), EndDate.ToString(App.FORMAT_DATE));
             }
         }
 

@@ -31,7 +31,7 @@ namespace Norvezo.Model
             get
             {
                 // Uses a 24-hour clock with zero-padded fields, and the culture's date separator.
-                return CreatedDate.ToString("dd/MM/yyyy HH:mm");
+                return CreatedDate.ToString(App.FORMAT_DATETIME_STRING);
             }
         }
     }

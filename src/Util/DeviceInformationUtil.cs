@@ -10,13 +10,12 @@ namespace Norvezo.Util
         /// </summary>
         public static DeviceModel Get()
         {
-            var deviceModel = new DeviceModel
+            return new DeviceModel
             {
                 DeviceModelString = CrossDeviceInfo.Current.Model,
                 DeviceType = 1,
                 OsVersion = CrossDeviceInfo.Current.Version
             };
-            return deviceModel;
         }
     }
 }

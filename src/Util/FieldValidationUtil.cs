@@ -16,7 +16,7 @@ namespace Norvezo.Util
             }
             try
             {
-                var m = new MailAddress(email);
+                new MailAddress(email);
                 return true;
             }
             catch (System.FormatException)

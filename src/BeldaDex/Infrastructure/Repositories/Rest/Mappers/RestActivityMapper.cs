@@ -13,9 +13,9 @@ namespace BeldaDex.Infrastructure.Repositories.Rest.Mappers
         private RestSpeakerMapper m_speakerMapper;
         private RestSurveyMapper m_surveyMapper;
 
-        public RestActivityMapper(int _eventId)
+        public RestActivityMapper(int eventId)
         {
-            this.m_speakerMapper = new RestSpeakerMapper(_eventId);
+            this.m_speakerMapper = new RestSpeakerMapper(eventId);
             this.m_surveyMapper = new RestSurveyMapper();
         }
 
@@ -26,7 +26,7 @@ namespace BeldaDex.Infrastructure.Repositories.Rest.Mappers
                 return null;
             }
 
-            var scheduleItem = new ScheduleItem
+            return new ScheduleItem
             {
                 ScheduleDate = source.Date.AddHours(-3),
                 Description = source.Description,
@@ -47,8 +47,6 @@ namespace BeldaDex.Infrastructure.Repositories.Rest.Mappers
                 Message3 = source.Message3,
                 DisplayTime = source.DisplayTime
             };
-
-            return scheduleItem;
         }
 
         public RestActivity ToRepositoryEntity(ScheduleItem source)

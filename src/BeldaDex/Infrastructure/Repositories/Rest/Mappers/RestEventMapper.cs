@@ -29,13 +29,13 @@ namespace BeldaDex.Infrastructure.Repositories.Rest.Mappers
             }
             this.m_activityMapper = new RestActivityMapper(source.EventId);
 
-            var eventItem = new Event
+            return new Event
             {
                 Id = source.EventId,
                 About = source.Desc,
                 Name = source.Title,
                 ParentId = source.EventParentId,
-                LogoUriString = App.BASE_IMAGE_URL + @UrlUtil.FixUrl(source.ImageURL),
+                LogoUriString = App.BASE_IMAGE_URL + UrlUtil.FixUrl(source.ImageURL),
                 StartDate = source.BeginDate,
                 EndDate = source.EndDate,
                 FacebookEventId = source.FacebookEventId,
@@ -44,22 +44,19 @@ namespace BeldaDex.Infrastructure.Repositories.Rest.Mappers
                 Location = source.Local,
                 SignUpUrl = source.SignupURL,
                 MapURL = string.IsNullOrEmpty(source.MapURL) ? null : App.BASE_IMAGE_URL + source.MapURL,
-                SponsorsImageUrl = App.BASE_IMAGE_URL + @UrlUtil.FixUrl(source.ImageURL),
+                SponsorsImageUrl = App.BASE_IMAGE_URL + UrlUtil.FixUrl(source.ImageURL),
                 Activities = MapperHelper.ToDomainEntities<ScheduleItem, RestActivity>(source.Activities, m_activityMapper),
                 Banners = MapperHelper.ToDomainEntities<Banner, RestBanner>(source.Banners, m_bannerMapper),
                 MenuItems = MapperHelper.ToDomainEntities<MenuItem, RestMenuItem>(source.MenuItems, m_menuItemMapper),
                 Surveys = MapperHelper.ToDomainEntities<Survey, RestSurvey>(source.Surveys, m_surveyMapper),
-                ImageUrl = string.IsNullOrEmpty(source.Photo2URL) ? null :App.BASE_IMAGE_URL + @UrlUtil.FixUrl(source.Photo2URL),
-                Splash1 = string.IsNullOrEmpty(source.ImageURL) ? null : App.BASE_IMAGE_URL + @UrlUtil.FixUrl(source.ImageURL),
-                Splash2 = string.IsNullOrEmpty(source.Splash2URL) ? null : App.BASE_IMAGE_URL + @UrlUtil.FixUrl(source.Splash2URL),
+                ImageUrl = string.IsNullOrEmpty(source.Photo2URL) ? null :App.BASE_IMAGE_URL + UrlUtil.FixUrl(source.Photo2URL),
+                Splash1 = string.IsNullOrEmpty(source.ImageURL) ? null : App.BASE_IMAGE_URL + UrlUtil.FixUrl(source.ImageURL),
+                Splash2 = string.IsNullOrEmpty(source.Splash2URL) ? null : App.BASE_IMAGE_URL + UrlUtil.FixUrl(source.Splash2URL),
                 RegistrationUrlString = source.SignupURL,
                 ShowDownloads = source.ViewMaterials,
                 ShowParticipants = source.ViewParticipants
 
             };
-            
-
-            return eventItem;
         }
 
         public RestEvent ToRepositoryEntity(Event source)

@@ -22,7 +22,7 @@ namespace BeldaDex.Infrastructure.Repositories.Rest.Mappers
                 return null;
             }
 
-            var participant = new Participant
+            return new Participant
             {
                 Company = source.Company ?? string.Empty,
                 Email = source.Email ?? string.Empty,
@@ -34,8 +34,6 @@ namespace BeldaDex.Infrastructure.Repositories.Rest.Mappers
                 ProfilePictureUrl = string.IsNullOrEmpty(source.ImageURL) ? string.Empty : App.BASE_IMAGE_URL + UrlUtil.FixUrl(source.ImageURL),
                 Job = source.Position ?? string.Empty
             };
-
-            return participant;
         }
 
         public RestParticipant ToRepositoryEntity(Participant source)

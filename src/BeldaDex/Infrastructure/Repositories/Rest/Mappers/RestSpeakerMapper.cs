@@ -20,18 +20,16 @@ namespace BeldaDex.Infrastructure.Repositories.Rest.Mappers
                 return null;
             }
 
-            var speaker = new Speaker
+            return new Speaker
             {
                 Id = source.PanelistId,
                 Description = source.Resume,
                 Name = source.Name,
-                ProfilePhotoString = string.IsNullOrEmpty(source.ImageURL)? string.Empty : App.BASE_IMAGE_URL + @UrlUtil.FixUrl(source.ImageURL),
+                ProfilePhotoString = string.IsNullOrEmpty(source.ImageURL)? string.Empty : App.BASE_IMAGE_URL + UrlUtil.FixUrl(source.ImageURL),
                 Title = source.Title,
                 EventId = _eventId,
                 Job = source.Occupation
             };
-
-            return speaker;
         }
 
         public RestSpeaker ToRepositoryEntity(Speaker source)
@@ -54,18 +52,16 @@ namespace BeldaDex.Infrastructure.Repositories.Rest.Mappers
                 return null;
             }
 
-            var speaker = new Speaker
+            return new Speaker
             {
                 Id = source.PanelistId,
                 Description = source.Resume,
                 Name = source.Name,
-                ProfilePhotoString = string.IsNullOrEmpty(source.ImageURL) ? string.Empty :  App.BASE_IMAGE_URL + @UrlUtil.FixUrl(source.ImageURL),
+                ProfilePhotoString = string.IsNullOrEmpty(source.ImageURL) ? string.Empty :  App.BASE_IMAGE_URL + UrlUtil.FixUrl(source.ImageURL),
                 Title = source.Title,
                 EventId = _eventId,
                 Job = source.Occupation
             };
-
-            return speaker;
         }
 
         public RestSpeaker ToRepositoryEntity(Speaker source)
