@@ -119,7 +119,7 @@ namespace Norvezo
         /// Schedule of one speaker within one event: the cache is read through the link table, then
         /// the server copy is saved when online.
         /// </summary>
-        public async Task LoadData(int speakerId, int eventId)
+        public async Task LoadData(int speakerId, int _eventId)
         {
 
             List<ScheduleItem> result = new List<ScheduleItem>();
@@ -129,7 +129,7 @@ namespace Norvezo
             {
                 var activity = GetLocalDetail<ScheduleItem>(scheduleSpeaker.ScheduleItemId);
                 // Links to other events are skipped.
-                if (activity.EventObjectId == eventId)
+                if (activity.EventObjectId == _eventId)
                 {
                     result.Add(activity);
                 }
@@ -139,11 +139,11 @@ namespace Norvezo
 
             if (HasConnection)
             {
-                await Task.Run(() => rest.GetScheduleForSpeaker(Settings.SessionToken, eventId, speakerId)).ContinueWith((scheduleTask) =>
+                await Task.Run(() => rest.GetScheduleForSpeaker(Settings.SessionToken, _eventId, speakerId)).ContinueWith((scheduleTask) =>
                 {
                     if (scheduleTask.Exception != null || scheduleTask.Result is null)
                     {
-                        Console.WriteLine("ERRO AO BUSCAR AGENDA DO EVENTO " + eventId);
+                        Console.WriteLine("ERRO AO BUSCAR AGENDA DO EVENTO " + _eventId);
                         return;
                     }
 
@@ -169,14 +169,14 @@ namespace Norvezo
 
                     // The result is filtered by event here, but everything returned was saved
                     // above regardless of event.
-                    _listener.OnDataRetrieved(scheduleTask.Result.Where(x => x.EventObjectId == eventId));
+                    _listener.OnDataRetrieved(scheduleTask.Result.Where(x => x.EventObjectId == _eventId));
                 });
 
 
             }
         }
 
-        public async Task LoadDetail(int scheduleItemId, int eventId)
+        public async Task LoadDetail(int scheduleItemId, int _eventId)
         {
             // The cached read and the first callback run on the UI thread, queued independently of
             // the server request.
@@ -197,12 +197,12 @@ namespace Norvezo
                 await Task.Run(async () =>
                 {
                     Console.WriteLine("SCHEDULE_DAO_RUN =>" + Thread.CurrentThread.ManagedThreadId);
-                    return await rest.GetScheduleItem(Settings.SessionToken, scheduleItemId, eventId);
+                    return await rest.GetScheduleItem(Settings.SessionToken, scheduleItemId, _eventId);
                 }).ContinueWith((scheduleTask) =>
                 {
                     if (scheduleTask.Exception != null || scheduleTask.Result is null)
                     {
-                        Console.WriteLine("ERRO AO BUSCAR AGENDA DO EVENTO " + eventId);
+                        Console.WriteLine("ERRO AO BUSCAR AGENDA DO EVENTO " + _eventId);
                         return;
                     }
 

@@ -37,7 +37,7 @@ namespace Norvezo
 			_listener = listener;
 		}
 
-		public async Task  loadData(int eventId)
+		public async Task  loadData(int _eventId)
 		{
 			// The page counter advances only when a page has come back, so offline or on a failure
 			// the same page is asked again.
@@ -51,7 +51,7 @@ namespace Norvezo
 			{
 				// If no local event has this id, Find returns null and the next line throws. The
 				// catch below then reports null to the listener.
-				Model.Event currentEvent = GetLocalData<Model.Event>().Find(x=> x.Id==eventId);
+				Model.Event currentEvent = GetLocalData<Model.Event>().Find(x=> x.Id==_eventId);
 
 				// An event without its own FacebookEventId falls back to a fixed page id.
 				WebRequest request = WebRequest.Create(string.Format(_urlFeed, string.IsNullOrEmpty( currentEvent.FacebookEventId) ?App.FEED_URL:currentEvent.FacebookEventId, _postsPerPage, _postsPerPage * _page));

@@ -23,10 +23,10 @@ namespace Norvezo.DAO
         /// The cached downloads are shown first, then replaced by the server list when online. A
         /// failed request leaves the cache as it was.
         /// </summary>
-        public async Task LoadData(int eventId)
+        public async Task LoadData(int _eventId)
         {
             // Only this event's stored downloads are shown and, after a fetch, replaced.
-            var localDownloads = GetLocalData<Download>().Where(x => x.EventId == eventId).ToList();
+            var localDownloads = GetLocalData<Download>().Where(x => x.EventId == _eventId).ToList();
             if (localDownloads != null && localDownloads.Count > 0)
             {
                 _listener.OnDataRetrieved(localDownloads);
@@ -36,7 +36,7 @@ namespace Norvezo.DAO
             {
                 try
                 {
-                    var downloads = await rest.GetDownloads(Settings.SessionToken, eventId);
+                    var downloads = await rest.GetDownloads(Settings.SessionToken, _eventId);
 
                     // Old rows are deleted only after the request succeeds, so a failed fetch
                     // never empties the cache.

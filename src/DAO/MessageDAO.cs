@@ -18,17 +18,17 @@ namespace Norvezo.DAO
         /// <summary>
         /// The event id given here is not stored; each load takes its own id.
         /// </summary>
-        public MessageDAO(IAsyncDataListener<Message> listener, int eventId)
+        public MessageDAO(IAsyncDataListener<Message> listener, int _eventId)
         {
             _listener = listener;
             rest = new TelrirelApiRest();
         }
 
-        public async Task LoadDetail(int eventId)
+        public async Task LoadDetail(int _eventId)
         {
             try
             {
-                var message = await rest.GetMessage(Settings.SessionToken, eventId);
+                var message = await rest.GetMessage(Settings.SessionToken, _eventId);
 
                 _listener.OnDetailRetrieved(message);
             }
@@ -38,11 +38,11 @@ namespace Norvezo.DAO
             }
         }
 
-        public async Task LoadData(int eventId)
+        public async Task LoadData(int _eventId)
         {
             try
             {
-                var messages = await rest.GetMessages(Settings.SessionToken, Settings.CurrentParticipant, eventId);
+                var messages = await rest.GetMessages(Settings.SessionToken, Settings.CurrentParticipant, _eventId);
 
 
                 _listener.OnDataRetrieved(messages);

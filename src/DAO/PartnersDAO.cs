@@ -21,13 +21,13 @@ namespace Norvezo.DAO
             _listener = listener;
         }
 
-        public async Task LoadData(int eventId)
+        public async Task LoadData(int _eventId)
         {
             try
             {
                 // This query is lazy. It is enumerated again by the listener, so the sponsor
                 // classes set in the loop may be lost, since each enumeration reads fresh rows.
-                var localPartners = GetLocalData<Partner>().Where(x => x.EventId == eventId);
+                var localPartners = GetLocalData<Partner>().Where(x => x.EventId == _eventId);
 
                 foreach (var partner in localPartners)
                 {
@@ -43,11 +43,11 @@ namespace Norvezo.DAO
                 
                 if(App.HasInternetConnection)
                 {    
-                    await Task.Run(() => rest.GetPartners(Settings.SessionToken, eventId)).ContinueWith(partnersTask =>
+                    await Task.Run(() => rest.GetPartners(Settings.SessionToken, _eventId)).ContinueWith(partnersTask =>
                     {
                         if (partnersTask.Exception != null || partnersTask.Result == null)
                         {
-                            System.Console.WriteLine("ERRO AO BUSCAR PARCEIROS DO EVENTO " + eventId);
+                            System.Console.WriteLine("ERRO AO BUSCAR PARCEIROS DO EVENTO " + _eventId);
                             return;
                         }
 
@@ -102,13 +102,13 @@ namespace Norvezo.DAO
         /// When offline, nothing is sent and the listener gets no callback. On failure it gets
         /// null, so it can show that the check-in failed.
         /// </summary>
-        public async Task DoCheckin(int partnerId, int eventId)
+        public async Task DoCheckin(int partnerId, int _eventId)
         {
             try
             {
                 if(App.HasInternetConnection)
                 {
-                    await Task.Run(() => rest.CheckinPartner(Settings.SessionToken,partnerId,eventId)).ContinueWith(checkinTask => {
+                    await Task.Run(() => rest.CheckinPartner(Settings.SessionToken,partnerId,_eventId)).ContinueWith(checkinTask => {
                         if (checkinTask.Exception != null || checkinTask.Result == null)
                         {
                             System.Console.WriteLine("ERRO AO FAZER CHECKIN NO PARCEIRO " + partnerId);

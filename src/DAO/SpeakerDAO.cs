@@ -19,21 +19,21 @@ namespace Norvezo.DAO
             _listener = listener;
         }
 
-        public async Task LoadData(int eventId)
+        public async Task LoadData(int _eventId)
         {
             // The cached speakers are shown first, filtered by event and sorted by name. After a
             // successful fetch they are replaced.
-            var speakers = GetLocalData<Speaker>().Where(x => x.EventId == eventId).OrderBy(x => x.Name).ToList();
+            var speakers = GetLocalData<Speaker>().Where(x => x.EventId == _eventId).OrderBy(x => x.Name).ToList();
 
             _listener.OnDataRetrieved(speakers);
 
             if (App.HasInternetConnection)
             {
-                await Task.Run(() => rest.GetSpeakersByEvent(Settings.SessionToken, eventId)).ContinueWith(speakersTask =>
+                await Task.Run(() => rest.GetSpeakersByEvent(Settings.SessionToken, _eventId)).ContinueWith(speakersTask =>
                 {
                     if (speakersTask.Exception != null || speakersTask.Result == null)
                     {
-                        System.Console.WriteLine("ERRO AO BUSCAR PALESTRANTES DO EVENTO " + eventId);
+                        System.Console.WriteLine("ERRO AO BUSCAR PALESTRANTES DO EVENTO " + _eventId);
                         return;
                     }
 

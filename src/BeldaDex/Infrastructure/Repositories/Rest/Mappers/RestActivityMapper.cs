@@ -13,9 +13,9 @@ namespace BeldaDex.Infrastructure.Repositories.Rest.Mappers
         private RestSpeakerMapper m_speakerMapper;
         private RestSurveyMapper m_surveyMapper;
 
-        public RestActivityMapper(int eventId)
+        public RestActivityMapper(int _eventId)
         {
-            this.m_speakerMapper = new RestSpeakerMapper(eventId);
+            this.m_speakerMapper = new RestSpeakerMapper(_eventId);
             this.m_surveyMapper = new RestSurveyMapper();
         }
 
