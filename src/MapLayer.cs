@@ -115,8 +115,8 @@ namespace Norvezo
 
         void MoveToCenterAndZoom(string selectedBooth)
         {
-            var v = pathHelper.getVertexFromBoothId(selectedBooth);
-            if (v != null)
+            var boothVertex = pathHelper.getVertexFromBoothId(selectedBooth);
+            if (boothVertex != null)
             {
 				// Zoom must be set and the visible bounds refreshed before reading the screen
 				// centre, or the centre belongs to the old zoom.
@@ -126,8 +126,8 @@ namespace Norvezo
 				var screenCenter = VisibleBoundsWorldspace.Center;
 				// Offset that brings the booth's pixel position to the screen centre; applied to
 				// every child so the quadrants stay aligned.
-				float moveToHorizontalCenter = screenCenter.X - (v.x * ratio);
-				float moveToVerticalCenter = screenCenter.Y - (v.y * ratio);
+				float moveToHorizontalCenter = screenCenter.X - (boothVertex.x * ratio);
+				float moveToVerticalCenter = screenCenter.Y - (boothVertex.y * ratio);
 
               
 
@@ -143,20 +143,20 @@ namespace Norvezo
                 pin1.AnchorPoint = CCPoint.AnchorMiddleBottom;
                 AddChild(pin1);
                 // The pinned booth counts as selected, so the next tap removes this pin first.
-                selected = v;
+                selected = boothVertex;
             }
 
            
         }
 
-        void OnTouchesMoved(List<CCTouch> arg1, CCEvent arg2)
+        void OnTouchesMoved(List<CCTouch> touches, CCEvent touchEvent)
         {
             // One finger pans; any other count is treated as a pinch using only the first two
             // touches.
-            if (arg1.Count == 1)
+            if (touches.Count == 1)
             {
                 //related to move the map            
-                var touch = arg1[0];
+                var touch = touches[0];
                 var valueX = touch.Location.X - touch.PreviousLocation.X;
                 var valueY = touch.Location.Y - touch.PreviousLocation.Y;
                 foreach (CCNode c in Children)
@@ -165,8 +165,8 @@ namespace Norvezo
                     c.PositionY += valueY;
                 }
             } else {
-                var touch1 = arg1[0];
-                var touch2 = arg1[1];
+                var touch1 = touches[0];
+                var touch2 = touches[1];
 
                 // Squared distances are compared directly; no square root is needed to tell growth
                 // from shrinkage.
@@ -193,16 +193,16 @@ namespace Norvezo
             }                    
         }
 
-        void OnTouchesBegan(List<CCTouch> arg1, CCEvent arg2)
+        void OnTouchesBegan(List<CCTouch> touches, CCEvent touchEvent)
         {
         }
 
-        void OnTouchesEnded(List<CCTouch> arg1, CCEvent arg2)
+        void OnTouchesEnded(List<CCTouch> touches, CCEvent touchEvent)
         {     			
 			// Only a single touch that ended where it started counts as a tap, so a pan never
 			// selects a booth.
-			if (arg1.Count == 1 && arg1[0].StartLocation == arg1[0].Location){
-                HandleSimpleTouch(arg1);
+			if (touches.Count == 1 && touches[0].StartLocation == touches[0].Location){
+                HandleSimpleTouch(touches);
             }
         }
 
@@ -224,9 +224,9 @@ namespace Norvezo
 
         }
 
-        void HandleSimpleTouch(List<CCTouch> arg1)
+        void HandleSimpleTouch(List<CCTouch> touches)
         {
-            var touch = arg1[0];
+            var touch = touches[0];
 
             float xOffset = 0;
             float yOffset = 0;
@@ -258,8 +258,8 @@ namespace Norvezo
             }
 
             //get 0,0 based on final zoom location (touch relative position - rect position)
-            var reletiveToSprite = new CCPoint(touch.Location.X - rect.MinX + xOffset, touch.Location.Y - rect.MinY + yOffset);
-            var booth = pathHelper.getNearestBoothWithinRange(reletiveToSprite.X / ratio, reletiveToSprite.Y / ratio);
+            var relativeToMap = new CCPoint(touch.Location.X - rect.MinX + xOffset, touch.Location.Y - rect.MinY + yOffset);
+            var booth = pathHelper.getNearestBoothWithinRange(relativeToMap.X / ratio, relativeToMap.Y / ratio);
 
             if (booth != null)
             {
@@ -360,8 +360,8 @@ namespace Norvezo
         void animateLostFocus(CCSprite sprite)
         {   
 			//scale it back
-            var scaleUp = new CCScaleTo(0.5f, 1f);
-            Task.Run(() => sprite.RunActions(scaleUp));
+            var scaleBack = new CCScaleTo(0.5f, 1f);
+            Task.Run(() => sprite.RunActions(scaleBack));
         }
 
         public void ZoomIn()

@@ -25,15 +25,15 @@ namespace Norvezo
             List<Vertex> path = new List<Vertex>();
             try
             {
-                foreach (KeyValuePair<int, Vertex> i in vertices)
+                foreach (KeyValuePair<int, Vertex> entry in vertices)
                 {
-                    i.Value.distance = float.MaxValue;
-                    i.Value.previous = null;
-                    if (i.Value.auxId == boothIdOrigin)
+                    entry.Value.distance = float.MaxValue;
+                    entry.Value.previous = null;
+                    if (entry.Value.auxId == boothIdOrigin)
                     {
-                        i.Value.distance = 0;
+                        entry.Value.distance = 0;
                     }
-                    path.Add(i.Value);
+                    path.Add(entry.Value);
                 }
 
                 // Unreached vertices stay at float.MaxValue and are still removed one by one, so
@@ -47,18 +47,18 @@ namespace Norvezo
                     path.Remove(u);
                     // Edges from u to vertices not yet settled are relaxed, so a vertex first
                     // reached by a costly edge is improved through a later, cheaper one.
-                    var neighbours = edges.Where(x => x.Vertex1 == u && path.Contains(x.Vertex2));
+                    var outgoingEdges = edges.Where(x => x.Vertex1 == u && path.Contains(x.Vertex2));
                     // Relax distances
-                    foreach (var neighbour in neighbours)
+                    foreach (var edge in outgoingEdges)
                     {
                         // Edge cost is length times weight, e.g. Distance 10 with Weight 1.5 adds
                         // 15.
-                        float distance = u.distance + (neighbour.Distance * neighbour.Weight);
+                        float distance = u.distance + (edge.Distance * edge.Weight);
 
-                        if (distance < neighbour.Vertex2?.distance)
+                        if (distance < edge.Vertex2?.distance)
                         {
-                            neighbour.Vertex2.distance = distance;
-                            neighbour.Vertex2.previous = u;
+                            edge.Vertex2.distance = distance;
+                            edge.Vertex2.previous = u;
                         }
                     }
 
@@ -68,13 +68,13 @@ namespace Norvezo
                 Vertex endVertex = vertices.Values.FirstOrDefault(x => x.auxId == boothIdDest);
                 // Throws NullReferenceException when no vertex has boothIdDest; the catch then
                 // returns the list emptied by the loop above.
-                Vertex vertex1 = endVertex.previous;
+                Vertex beforeEnd = endVertex.previous;
 
                 // The path is built destination first, so index 0 is the end booth and the last
                 // element is the origin.
                 path.Add(endVertex);
 
-                for (Vertex vertex = vertex1; vertex != null; vertex = vertex.previous)
+                for (Vertex vertex = beforeEnd; vertex != null; vertex = vertex.previous)
                 {
                     path.Add(vertex);
                 }
@@ -96,13 +96,13 @@ namespace Norvezo
                 Vertex initialVertex = vertices.Values.FirstOrDefault(x => !string.IsNullOrEmpty(x.auxId) && x.auxId.Equals(boothIdOrigin));
                 Vertex endVertex = vertices.Values.FirstOrDefault(x => !string.IsNullOrEmpty(x.auxId) && x.auxId.Equals(boothIdDest));
 
-                foreach (KeyValuePair<int, Vertex> i in vertices)
+                foreach (KeyValuePair<int, Vertex> entry in vertices)
                 {
-                    i.Value.distance = float.MaxValue;
-                    i.Value.previous = null;
-                    if (i.Value.auxId == boothIdOrigin)
+                    entry.Value.distance = float.MaxValue;
+                    entry.Value.previous = null;
+                    if (entry.Value.auxId == boothIdOrigin)
                     {
-                        i.Value.distance = 0;
+                        entry.Value.distance = 0;
                     }
                 }
                 open.Add(initialVertex);
@@ -117,21 +117,21 @@ namespace Norvezo
                     closed.Add(u);
                     // Edges are followed only from Vertex1 to Vertex2, so each edge is one-way
                     // unless stored in both directions.
-                    var neighbours = edges.Where(x => x.Vertex1?.id == u.id && !closed.Contains(x.Vertex2));
+                    var outgoingEdges = edges.Where(x => x.Vertex1?.id == u.id && !closed.Contains(x.Vertex2));
 
                     // Relax distances
-                    foreach (var neighbour in neighbours)
+                    foreach (var edge in outgoingEdges)
                     {
-                        float distance = u.distance + (neighbour.Distance * neighbour.Weight);
+                        float distance = u.distance + (edge.Distance * edge.Weight);
 
-                        if (distance < neighbour.Vertex2?.distance)
+                        if (distance < edge.Vertex2?.distance)
                         {
-                            neighbour.Vertex2.distance = distance;
-                            neighbour.Vertex2.previous = u;
+                            edge.Vertex2.distance = distance;
+                            edge.Vertex2.previous = u;
                         }
-                        if (!open.Contains(neighbour.Vertex2))
+                        if (!open.Contains(edge.Vertex2))
                         {
-                            open.Add(neighbour.Vertex2);
+                            open.Add(edge.Vertex2);
                         }
 
                     }
@@ -157,13 +157,12 @@ namespace Norvezo
         public Vertex getNearestBoothWithinRange(float x, float y) {
             // Booths count only inside a 40-by-40 square centred on the tap, with borders
             // excluded; the first match in dictionary order wins, not the closest.
-            float _radius = 20;
-            Vertex nextVertex = vertices.Values.FirstOrDefault(v =>
+            float radius = 20;
+            return vertices.Values.FirstOrDefault(v =>
                     !string.IsNullOrEmpty(v.auxId) &&
-                    v.x > x - _radius && v.x < x + _radius &&
-                    v.y > y - _radius && v.y < y + _radius
+                    v.x > x - radius && v.x < x + radius &&
+                    v.y > y - radius && v.y < y + radius
                     );
-            return nextVertex;
         }
 
         public Vertex getVertexFromBoothId(string boothId) {

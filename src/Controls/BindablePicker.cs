@@ -61,14 +61,14 @@ namespace Norvezo.Controls
             set { SetValue(DisplayProperty, value); }
         }
 
-        private static void OnItemsSourcePropertyChanged(BindableObject bindable, System.Collections.IEnumerable value, System.Collections.IEnumerable newValue)
+        private static void OnItemsSourcePropertyChanged(BindableObject bindable, System.Collections.IEnumerable oldValue, System.Collections.IEnumerable newValue)
         {
             var picker = (BindablePicker)bindable;
 
             var observable = newValue as INotifyCollectionChanged;
 
             // A replaced source no longer changes the picker.
-            if (value is INotifyCollectionChanged old)
+            if (oldValue is INotifyCollectionChanged old)
                 old.CollectionChanged -= picker.itemsChanged;
 
             if (observable != null)
@@ -124,7 +124,7 @@ namespace Norvezo.Controls
             // item at the same index.
             picker.Items.Clear();
 
-            var itemDisplay2 = String.Empty;
+            var itemDisplay = String.Empty;
 
             foreach (var item in newValue)
             {
@@ -134,28 +134,28 @@ namespace Norvezo.Controls
 
                     if (prop != null)
                     {
-                        itemDisplay2 = prop.GetValue(item)?.ToString() ?? String.Empty;
+                        itemDisplay = prop.GetValue(item)?.ToString() ?? String.Empty;
                     }
 
                 }
                 else
                 {
-                    itemDisplay2 = item.ToString();
+                    itemDisplay = item.ToString();
                 }
 
-                picker.Items.Add(itemDisplay2);
+                picker.Items.Add(itemDisplay);
             }
         }
 
-        private static void OnSelectedItemPropertyChanged(BindableObject bindable, object value, object newValue)
+        private static void OnSelectedItemPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var myPicker = (BindablePicker)bindable;
+            var picker = (BindablePicker)bindable;
 
-            if (myPicker.ItemsSource != null && myPicker.SelectedItem != null)
+            if (picker.ItemsSource != null && picker.SelectedItem != null)
             {
                 // IndexOf returns -1 when the item is not in the source, which clears the
                 // selection.
-                myPicker.SelectedIndex = myPicker.ItemsSource.IndexOf(myPicker.SelectedItem);
+                picker.SelectedIndex = picker.ItemsSource.IndexOf(picker.SelectedItem);
             }
         }
 

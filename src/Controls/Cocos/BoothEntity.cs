@@ -69,12 +69,11 @@ namespace Norvezo.Controls.Cocos
                     AddChild(component);
                 }
 
-                CCSize content;
-                content = background.ContentSize;
+                var contentSize = background.ContentSize;
                 // The texture has twice the content size, for example 40x20 content gives 80x40
                 // pixels, so the baked tile stays sharp when scaled up.
-                var texturesize = background.ContentSize * 2;
-                renderTexture = new CCRenderTexture(content, texturesize, CCSurfaceFormat.Color, CCDepthFormat.None, CCRenderTargetUsage.DiscardContents);
+                var textureSize = background.ContentSize * 2;
+                renderTexture = new CCRenderTexture(contentSize, textureSize, CCSurfaceFormat.Color, CCDepthFormat.None, CCRenderTargetUsage.DiscardContents);
                 renderTexture.Begin();
                 this.Visit();
                 renderTexture.End();

@@ -19,14 +19,14 @@ namespace Norvezo
             // the vertices after this call.
             dijkstra(g);
 
-            Vertex tec = u;
+            Vertex current = u;
 
             do
             {
-                path.Add(tec);
-                tec = tec.previous;
+                path.Add(current);
+                current = current.previous;
 
-            } while (tec != null);
+            } while (current != null);
 
             return path;
 
@@ -49,9 +49,7 @@ namespace Norvezo
 
             // AsParallel comes after the filtering, so the order of the result is not guaranteed
             // to follow the input.
-            List<Vertex> ans = path.Where(x => smallestPath(x)).AsParallel().ToList();
-
-            return ans;
+            return path.Where(x => smallestPath(x)).AsParallel().ToList();
         }
 
         // Dijkstra for finding all distances for i.node in graph g
