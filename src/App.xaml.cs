@@ -82,8 +82,8 @@ namespace Norvezo
             }
             else
             {
-                NorveZoDAO _eventDao = new NorveZoDAO(this);
-                _eventDao.LoadDetail(int.Parse(_eventId));
+                NorveZoDAO eventDao = new NorveZoDAO(this);
+                eventDao.LoadDetail(int.Parse(_eventId));
             }
 
         }
@@ -93,8 +93,8 @@ namespace Norvezo
             _eventId = eventId;
             if (_eventId != null)
             {
-                NorveZoDAO _eventDao = new NorveZoDAO(this);
-                _eventDao.LoadDetail(int.Parse(eventId));
+                NorveZoDAO eventDao = new NorveZoDAO(this);
+                eventDao.LoadDetail(int.Parse(eventId));
             }
         }
         private void StartLogin()
@@ -106,9 +106,9 @@ namespace Norvezo
             });
         }
 
-        private void Network_ReachabilityChanged(NetworkStatus obj)
+        private void Network_ReachabilityChanged(NetworkStatus status)
         {
-            HasInternetConnection = obj != NetworkStatus.NotReachable;
+            HasInternetConnection = status != NetworkStatus.NotReachable;
         }
 
         public static NavigationPage AppNavigation { get; set; }
@@ -152,17 +152,17 @@ namespace Norvezo
 
         protected override void OnAppLinkRequestReceived(Uri uri)
         {
-            var formatedUrl = uri.ToString().ToLowerInvariant();
+            var formattedUrl = uri.ToString().ToLowerInvariant();
 
-            if(!formatedUrl.Contains("/evento/"))
+            if(!formattedUrl.Contains("/evento/"))
             {
                 return;
             }
 
-            var index = formatedUrl.LastIndexOf("/", StringComparison.OrdinalIgnoreCase);
+            var index = formattedUrl.LastIndexOf("/", StringComparison.OrdinalIgnoreCase);
 
-            var eventName = formatedUrl.Substring(index + 1);
-            StartAppLogged(eventName);
+            var eventId = formattedUrl.Substring(index + 1);
+            StartAppLogged(eventId);
 
             base.OnAppLinkRequestReceived(uri);
         }

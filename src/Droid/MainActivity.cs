@@ -56,11 +56,11 @@ namespace Norvezo.Droid
             {
 				try
 				{
-					FirebaseInstanceId instanceID = FirebaseInstanceId.Instance;
+					FirebaseInstanceId instanceId = FirebaseInstanceId.Instance;
 					// Deleting the instance id first forces a fresh token on each launch.
-					instanceID.DeleteInstanceId();
-					string refreshedToken = instanceID.Token;
-					string fmc_token = instanceID.GetToken("YOUR_FIREBASE_SENDER_ID", Firebase.Messaging.FirebaseMessaging.InstanceIdScope);
+					instanceId.DeleteInstanceId();
+					string refreshedToken = instanceId.Token;
+					string fcmToken = instanceId.GetToken("YOUR_FIREBASE_SENDER_ID", Firebase.Messaging.FirebaseMessaging.InstanceIdScope);
 				}
 				catch (System.Exception e)
 				{
@@ -72,16 +72,16 @@ namespace Norvezo.Droid
 			// response header.
 			CrossDownloadManager.Current.PathNameForDownloadedFile = (file) => BeldaDex.Droid.DeviceServices.DownloadedPath(file.Headers["name"]);
 
-            string action = null;
+            string eventId = null;
 
             // The launcher's MAIN action carries no event; any other action is an event id.
             if (Intent.Action != null && Intent.Action != Intent.ActionMain)
             {
-                action = Intent.Action;
+                eventId = Intent.Action;
             }
 
 			// The launch intent's event id, if any, is handed to the shared app.
-			LoadApplication(new App(eventId: action));
+			LoadApplication(new App(eventId: eventId));
 		}
 
 		protected override void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data)

@@ -28,12 +28,12 @@ namespace Norvezo.Views
         void loadMap(Model.Event _event)
         {
             // A missing location falls back to 0,0 instead of breaking the split.
-            var aux = "0;0";
+            var defaultLocation = "0;0";
             if (_event != null)
             {
                 if (string.IsNullOrEmpty(_event.HowGet))
                 {
-                    _event.HowGet = aux;
+                    _event.HowGet = defaultLocation;
                 }
                 string[] xy = _event.HowGet.Split(';');
                 double lat, lng;
@@ -46,7 +46,7 @@ namespace Norvezo.Views
                 // it.
                 Device.BeginInvokeOnMainThread(() =>
                 {
-                    var html2 = "<!DOCTYPE html><html><head><meta name=\"viewport\" content=\"initial-scale=1.0, user-scalable=no\" ><meta charset=\"utf-8\" ><title>Simple markers</title>\n" +
+                    var html = "<!DOCTYPE html><html><head><meta name=\"viewport\" content=\"initial-scale=1.0, user-scalable=no\" ><meta charset=\"utf-8\" ><title>Simple markers</title>\n" +
                                     "<style> html, body { height: 100%; margin: 0; padding: 0; } #map { height: 100%; } </style></head>\n" +
                                     "<body><div id= \"map\" ></div><script>\n" +
                                     "function initMap() {  var myLatLng = {lat: " + lat.ToString(CultureInfo.InvariantCulture) + ", lng: " + lng.ToString(CultureInfo.InvariantCulture) + "};\n" +
@@ -54,8 +54,8 @@ namespace Norvezo.Views
 
                                     "var marker = new google.maps.Marker({ position: myLatLng, map: map, title: 'Hello World!' });}\n" +
 
-                                    "</script><script async defer src=\"https://maps.googleapis.com/maps/api/js?key=YOUR_GOOGLE_MAPS_API_KEY&callback=initMap\" ></script></body></html>";
-                    mapView.Source = new HtmlWebViewSource { Html = html2 };
+                                    "</script><script async defer src=\"https://maps.googleapis.com/maps/api/js?key=" + App.GoogleMapsKey + "&callback=initMap\" ></script></body></html>";
+                    mapView.Source = new HtmlWebViewSource { Html = html };
                 });
             }
         }

@@ -65,9 +65,9 @@ namespace Norvezo.Views
             eventStack = (StackLayout)sender;
         }
 
-        void NavigateToDetail(View arg1, object arg2)
+        void NavigateToDetail(View view, object parameter)
         {
-            viewModel.NavigateToEventOrChildren(((EventItemViewModel)arg1.BindingContext).Item);
+            viewModel.NavigateToEventOrChildren(((EventItemViewModel)view.BindingContext).Item);
         }
 
         void OnReadyForLoad.navigate(ContentPage page)

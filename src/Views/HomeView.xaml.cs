@@ -43,10 +43,10 @@ namespace Norvezo.Views {
 		private void loadMap(Event _event) {
 			// HowGet is expected as "lat;lng"; a missing or empty value falls back to "0;0", and
 			// it is written back onto the event.
-			var xy = "0;0";
+			var defaultLocation = "0;0";
 			if (_event != null) {
 				if (string.IsNullOrEmpty(_event.HowGet))
-					_event.HowGet = xy;
+					_event.HowGet = defaultLocation;
 				var xyParts = _event.HowGet.Split(';');
 				// Each part is parsed on its own, so a missing, non-numeric, NaN or infinite part
 				// becomes "0" instead of breaking the generated script.
@@ -62,7 +62,7 @@ namespace Norvezo.Views {
 						"            function initMap() {  var myLatLng = {lat: " + xyParsed[0] + ", lng: " + xyParsed[1] + "};\n" +
 						"            var map = new google.maps.Map(document.getElementById('map'), { zoom: 19, center: myLatLng, mapTypeControl: false, streetViewControl: false });\n" +
 						"            var marker = new google.maps.Marker({ position: myLatLng, map: map, title: 'Hello World!' });}\n" +
-						"            </script><script async defer src=\"https://maps.googleapis.com/maps/api/js?key=YOUR_GOOGLE_MAPS_API_KEY&callback=initMap\" ></script></body></html>";
+						"            </script><script async defer src=\"https://maps.googleapis.com/maps/api/js?key=" + App.GoogleMapsKey + "&callback=initMap\" ></script></body></html>";
 					mapViewWeb.Source = new HtmlWebViewSource { Html = html};
 				});
 			}
@@ -134,15 +134,15 @@ namespace Norvezo.Views {
 			Device.BeginInvokeOnMainThread(() => {
 				if (datesStack.Children.Count == 0) {
 					foreach (var date in dates) {
-						var wd = new WeekDayView(date);
-                        wd.GestureRecognizers.Add(new TapGestureRecognizer(tap => {
+						var dayView = new WeekDayView(date);
+                        dayView.GestureRecognizers.Add(new TapGestureRecognizer(tappedView => {
 							// The tapped view's BindingContext is assumed to be a WeekDayViewModel
 							// set by WeekDayView.
-							var wdModel = (WeekDayViewModel) tap.BindingContext;
-							viewModel.FilterSchedule(wdModel.WeekDay);
-							SetSelection(wdModel.WeekDay);
+							var day = (WeekDayViewModel) tappedView.BindingContext;
+							viewModel.FilterSchedule(day.WeekDay);
+							SetSelection(day.WeekDay);
 						}));
-                        datesStack.Children.Add(wd);
+                        datesStack.Children.Add(dayView);
 						// Runs on every iteration, so the first date ends up selected after the
 						// loop.
 						SetSelection(dates[0]);
@@ -153,8 +153,8 @@ namespace Norvezo.Views {
 
 		private void SetSelection(string weekDay) {
 			foreach (var item in datesStack.Children) {
-				var date = ((WeekDayViewModel) item.BindingContext);
-				date.IsSelected = date.WeekDay == weekDay;
+				var day = (WeekDayViewModel) item.BindingContext;
+				day.IsSelected = day.WeekDay == weekDay;
 			}
 
 		}

@@ -29,7 +29,7 @@ namespace Norvezo.Views {
 
 			// Subscribed while visible and removed in OnDisappearing, so a hidden page does not
 			// show the alert and is not subscribed twice.
-			MessagingCenter.Subscribe<LoginViewModel> (this, LoginViewModel.ERROR, (obj) => {
+			MessagingCenter.Subscribe<LoginViewModel> (this, LoginViewModel.ERROR, (sender) => {
 				DisplayAlert ("Erro", "Não foi possível completar a solicitação.\nVerifique sua conexão.", "OK");
 			});
 		}

@@ -18,29 +18,29 @@ namespace Norvezo.Views
 
             home = new NavigationPage(new EventListView())
             {
-                Icon = (FileImageSource)"ic_home_tab"
+                Icon = "ic_home_tab"
             };
 
             favorites = new NavigationPage(new FavoritesView())
             {
-                Icon = (FileImageSource)"ic_bookmark_tab"
+                Icon = "ic_bookmark_tab"
             };
 
             search = new NavigationPage(new SearchView())
             {
-                Icon = (FileImageSource)"ic_search_tab"
+                Icon = "ic_search_tab"
             };
 
             messages = new NavigationPage(new MessagesSpeakerListView())
             {
-                Icon = (FileImageSource)"ic_message_tab"
+                Icon = "ic_message_tab"
             };
 
             // The notifications tab is opened for event 20, the same id as in the deep link
             // registered on appearing.
             notifications = new NavigationPage(new MessagesView(20))
             {
-                Icon = (FileImageSource)"ic_notification_tab"
+                Icon = "ic_notification_tab"
             };
 
             Children.Add(home);
@@ -73,7 +73,7 @@ namespace Norvezo.Views
 
             var appLinkEntry = new Xamarin.Forms.AppLinkEntry
             {
-                Title = "TELRIREL Connect",
+                Title = App.APP_TITLE,
                 Description = "Eventos TELRIREL",
                 AppLinkUri = new Uri(url),
                 IsLinkActive = true
@@ -81,7 +81,7 @@ namespace Norvezo.Views
 
             // These key values are extra metadata passed along with the link registration.
             appLinkEntry.KeyValues.Add("contentType", "Evento");
-            appLinkEntry.KeyValues.Add("appName", "TELRIREL Connect");
+            appLinkEntry.KeyValues.Add("appName", App.APP_TITLE);
             appLinkEntry.KeyValues.Add("companyName", "TELRIREL");
 
             Application.Current.AppLinks.RegisterLink(appLinkEntry);

@@ -16,7 +16,7 @@ namespace Norvezo.Views {
 		private CCRenderTexture renderTexture;
 		private View pathContent, selectedDetail , loadingView;
 		
-		public MapView ( string id ) {
+		public MapView ( string boothId ) {
 			BindingContext = new MapViewModel();
 			try{
 			InitializeComponent ();
@@ -26,7 +26,7 @@ namespace Norvezo.Views {
 			// The scene can only be built once the native game view exists, so setup is deferred
 			// to this callback.
 			mapView.ViewCreated = LoadGame;
-			selectedBooth = id;
+			selectedBooth = boothId;
 			}catch(Exception ex){
 				Console.WriteLine(ex);
 			}

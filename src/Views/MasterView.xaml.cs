@@ -45,7 +45,7 @@ namespace Norvezo.Views {
 				if(item.Args == null)
 					page = (Page) Activator.CreateInstance( item.Target);
 				else
-					page = (Page) Activator.CreateInstance( ((MenuItem)e.Item).Target, ((MenuItem)e.Item).Args);
+					page = (Page) Activator.CreateInstance( item.Target, item.Args);
 				
 				// LoginView doubles as logout; the session is cleared only after confirmation.
 				if(page is LoginView) {
@@ -77,7 +77,7 @@ namespace Norvezo.Views {
 			await CheckPermissionsAndCallCamera();
 		}
 		
-		private string ReziseImage(MediaFile file) {
+		private string ResizeImage(MediaFile file) {
 			if(file == null)
 				return string.Empty;
 			
@@ -91,9 +91,9 @@ namespace Norvezo.Views {
 			
 			// Both camera and storage are needed; the camera opens only if both end up granted.
 			if(camera != PermissionStatus.Granted || storage != PermissionStatus.Granted) {
-				var res = await CrossPermissions.Current.RequestPermissionsAsync(new[] { Permission.Camera , Permission.Storage});
-				camera = res[ Permission.Camera ];
-				storage = res[ Permission.Storage ];
+				var permissions = await CrossPermissions.Current.RequestPermissionsAsync(new[] { Permission.Camera , Permission.Storage});
+				camera = permissions[ Permission.Camera ];
+				storage = permissions[ Permission.Storage ];
 
 				if (camera == PermissionStatus.Granted && storage == PermissionStatus.Granted)
 					CallCamera();
@@ -119,9 +119,9 @@ namespace Norvezo.Views {
 				// Null means the user cancelled the capture.
 				if (file == null) return;
 
-				string path = ReziseImage( file );
-				var partDao = new ParticipantDAO(this);
-				await partDao.PostNewProfilePicture(path);
+				string path = ResizeImage( file );
+				var participantDao = new ParticipantDAO(this);
+				await participantDao.PostNewProfilePicture(path);
 			} catch (Exception e) {
 				Console.WriteLine(e.Message);			
 				await DisplayAlert("Erro", "Não foi possível atualizar sua foto.", "OK");

@@ -42,7 +42,7 @@ namespace Norvezo.Views
         /// Returns an empty string for a missing file. Otherwise the platform image service resizes
         /// the photo to fit 300 by 300 and returns the string the upload sends.
         /// </summary>
-        private string ReziseImage(MediaFile file)
+        private string ResizeImage(MediaFile file)
         {
             if (file == null)
             {
@@ -106,7 +106,7 @@ namespace Norvezo.Views
                 // The file is null when the user cancels the camera; then nothing is uploaded.
                 if (file != null)
                 {
-                    string filePath = ReziseImage(file);
+                    string filePath = ResizeImage(file);
                     ParticipantDAO dao = new ParticipantDAO(this);
                     dao.PostNewProfilePicture(filePath);
                 }

@@ -25,7 +25,7 @@ namespace Norvezo.Views
             viewModel = new ScheduleItemViewModel(item,this, _eventId);
             BindingContext = viewModel;
             // The heading opens the activity's speaker list.
-            speakersStack.Children[0].GestureRecognizers.Add(new TapGestureRecognizer(NavigateToDetail));
+            speakersStack.Children[0].GestureRecognizers.Add(new TapGestureRecognizer(NavigateToSpeakers));
 
             NavigationPage.SetBackButtonTitle(this, "");
         }
@@ -45,11 +45,11 @@ namespace Norvezo.Views
             }
         }
 
-        void NavigateToDetail(View arg1, object arg2)
+        void NavigateToSpeakers(View view, object parameter)
         {
             // The tapped cell's binding context is a ScheduleItemViewModel; its Detail is what the
             // speaker list is opened for.
-            viewModel.NavigateToSpeakers(((ScheduleItemViewModel)arg1.BindingContext).Detail);
+            viewModel.NavigateToSpeakers(((ScheduleItemViewModel)view.BindingContext).Detail);
         }
 
         void OnReadyForLoad.navigate(ContentPage page)

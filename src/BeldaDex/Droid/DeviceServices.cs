@@ -27,7 +27,7 @@ namespace BeldaDex.Droid
             {
                 var clipboard = (Android.Content.ClipboardManager)Xamarin.Forms.Forms.Context.GetSystemService(Android.Content.Context.ClipboardService);
                 var clipData = ClipData.NewPlainText("xxx_title", text);
-                clipboard.PrimaryClip = (clipData);
+                clipboard.PrimaryClip = clipData;
             }
         }
 
@@ -83,7 +83,7 @@ namespace BeldaDex.Droid
         public bool PreviewFile(string name)
         {
             var file = DownloadedPath(name);
-            var uriFile = Android.Support.V4.Content.FileProvider.GetUriForFile(global::Android.App.Application.Context, "com.galdalor.beldadex.fileprovider", new Java.IO.File(file));
+            var fileUri = Android.Support.V4.Content.FileProvider.GetUriForFile(global::Android.App.Application.Context, "com.galdalor.beldadex.fileprovider", new Java.IO.File(file));
             string mimeType = "";
             string extension = Path.GetExtension(file);
 
@@ -112,13 +112,13 @@ namespace BeldaDex.Droid
                     break;
             }
 
-            Intent promptInstall = new Intent(Intent.ActionView).SetDataAndType(uriFile, mimeType);
+            Intent viewIntent = new Intent(Intent.ActionView).SetDataAndType(fileUri, mimeType);
 
-            promptInstall.SetFlags(ActivityFlags.NewTask | ActivityFlags.ClearWhenTaskReset | ActivityFlags.GrantReadUriPermission);
+            viewIntent.SetFlags(ActivityFlags.NewTask | ActivityFlags.ClearWhenTaskReset | ActivityFlags.GrantReadUriPermission);
 
             try
             {
-                global::Android.App.Application.Context.StartActivity(promptInstall);
+                global::Android.App.Application.Context.StartActivity(viewIntent);
                 return true;
             }
             catch (System.Exception)
@@ -134,20 +134,20 @@ namespace BeldaDex.Droid
 
         public void loadCustomTab(string url)
         {
-            var mgr = new Android.Support.CustomTabs.CustomTabsActivityManager(MainActivity.Instance);
+            var manager = new Android.Support.CustomTabs.CustomTabsActivityManager(MainActivity.Instance);
 
-            var builder = new Android.Support.CustomTabs.CustomTabsIntent.Builder(mgr.Session);
+            var builder = new Android.Support.CustomTabs.CustomTabsIntent.Builder(manager.Session);
             builder.SetToolbarColor(Android.Graphics.Color.Argb(255, 51, 51, 51));
             builder.EnableUrlBarHiding();
             builder.SetShowTitle(false);
             var intent = builder.Build();
 
-            mgr.CustomTabsServiceConnected += (a, b) =>
+            manager.CustomTabsServiceConnected += (sender, e) =>
             {
-                mgr.LaunchUrl(url, intent);
+                manager.LaunchUrl(url, intent);
             };
 
-            mgr.BindService(null);
+            manager.BindService(null);
         }
     }
 }
