@@ -21,8 +21,8 @@ namespace Norvezo
 
         public AboutViewModel()
         {
-            NorveZoDAO _eventDao = new NorveZoDAO(this);
-            Task.Run(() => _eventDao.LoadDetail(App.Event?.Id ?? 0));
+            NorveZoDAO eventDao = new NorveZoDAO(this);
+            Task.Run(() => eventDao.LoadDetail(App.Event?.Id ?? 0));
             SignupCommand = new Command(() =>
             {
                 App.AppNavigation.PushAsync(
@@ -46,10 +46,10 @@ namespace Norvezo
             Event = detail;
             OnPropertyChanged(nameof(Event.About));
             OnPropertyChanged(nameof(Event.LogoUriString));
-            OnPropertyChanged(nameof(AllowSubscrition));
+            OnPropertyChanged(nameof(AllowSubscription));
         }
 
-        public bool AllowSubscrition
+        public bool AllowSubscription
         {
             get
             {

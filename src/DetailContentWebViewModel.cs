@@ -36,29 +36,29 @@ namespace Norvezo
 
         public void LoadUrl()
         {
-            string _url = "";
+            string url = "";
 
             switch (_path)
             {
                 case LIVE:
-                    _url = _event?.LiveUrlString;
+                    url = _event?.LiveUrlString;
                     break;
                 case REGISTRATION:
-                    _url = _event?.RegistrationUrlString;
+                    url = _event?.RegistrationUrlString;
                     break;
                 case CROWDFUNDING:
-                    _url = _event?.CrowdfundingUrlString;
+                    url = _event?.CrowdfundingUrlString;
                     break;
                 default:
-                    _url = _path;
+                    url = _path;
                     break;
             }
 
-            if (!string.IsNullOrWhiteSpace(_url))
+            if (!string.IsNullOrWhiteSpace(url))
             {
                 // The event's detail comes twice (stored, then from the server): the page it
                 // already shows is not loaded again, so the spinner is not turned on again.
-                IsLoading = _url != Url;
+                IsLoading = url != Url;
                 bool hasInternet = Norvezo.App.HasInternetConnection;
                 if (!hasInternet)
                 {
@@ -69,7 +69,7 @@ namespace Norvezo
                 else
                 {
                     Console.WriteLine("Internet works");
-                    Url = _url;
+                    Url = url;
                     IsOffline = false;
                 }
             }

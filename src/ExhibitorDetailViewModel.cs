@@ -15,15 +15,15 @@ namespace Norvezo
         {
             this.detail = detail;
             ShowOnMapCommand = new Command(() => ShowOnMap());
-            NorveZoDAO _eventDao = new NorveZoDAO(this);
-            Event e = _eventDao.GetLocalDetail<Norvezo.Model.Event>(_eventId);
-            MapaInterativo = string.IsNullOrEmpty(e.MapURL);
+            NorveZoDAO eventDao = new NorveZoDAO(this);
+            Event exhibitorEvent = eventDao.GetLocalDetail<Norvezo.Model.Event>(_eventId);
+            MapaInterativo = string.IsNullOrEmpty(exhibitorEvent.MapURL);
         }
 
         void ShowOnMap()
         {
-            var mapaView = new MapView(Detail.BoothId);
-            App.AppNavigation.PushAsync(mapaView);
+            var mapView = new MapView(Detail.BoothId);
+            App.AppNavigation.PushAsync(mapView);
         }
 
         public void OnDataRetrieved(IEnumerable<Event> data)

@@ -106,7 +106,7 @@ namespace Norvezo
             }
         }
 
-        private void ViewDetail(Partner _selectedExhibitor)
+        private void ViewDetail(Partner exhibitor)
         {
             if (SelectedItem == null)
             {
@@ -141,12 +141,12 @@ namespace Norvezo
 
             // The DAO may return partners that are not exhibitors or belong to other events, so
             // both are filtered here before sorting.
-            var data2 = data.Where(x => x.IsExhibitor && x.EventId == _eventId).OrderBy(x => x.Name).ToList();
+            var exhibitors = data.Where(x => x.IsExhibitor && x.EventId == _eventId).OrderBy(x => x.Name).ToList();
 
             // Both properties share one list instance; filtering always builds a new list, so
             // AllExhibitors is never altered by search.
-            Exhibitors = data2;
-            AllExhibitors = data2;
+            Exhibitors = exhibitors;
+            AllExhibitors = exhibitors;
         }
 
         public void OnDetailRetrieved(Partner detail)
@@ -167,9 +167,9 @@ namespace Norvezo
             if (!string.IsNullOrEmpty(Search))
             {
                 // Accents are stripped and case lowered on both sides, so "Café" matches "cafe".
-                var s = FieldValidationUtil.RemoverAcentos(Search).ToLower();
+                var search = FieldValidationUtil.RemoverAcentos(Search).ToLower();
 
-                Exhibitors = AllExhibitors.Where(c => FieldValidationUtil.RemoverAcentos(c.Name).ToLower().Contains(s)).ToList();
+                Exhibitors = AllExhibitors.Where(c => FieldValidationUtil.RemoverAcentos(c.Name).ToLower().Contains(search)).ToList();
             }
             else
             {

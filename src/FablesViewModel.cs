@@ -39,16 +39,16 @@ namespace Norvezo
             });
         }
 
-        private ObservableCollection<Fable> _fable;
+        private ObservableCollection<Fable> _fables;
         public ObservableCollection<Fable> Fables
         {
             get
             {
-                return _fable ?? (_fable = new ObservableCollection<Fable>());
+                return _fables ?? (_fables = new ObservableCollection<Fable>());
             }
             set
             {
-                SetProperty(ref _fable, value);
+                SetProperty(ref _fables, value);
             }
 
         }
@@ -68,9 +68,9 @@ namespace Norvezo
                 IsOffline = false;
                 // A new collection replaces the old one, so a retry never appends duplicates.
                 Fables = new ObservableCollection<Fable>();
-                foreach (Fable _selectedFable in data)
+                foreach (Fable fable in data)
                 {
-                    Fables.Add(_selectedFable);
+                    Fables.Add(fable);
                 }
 
 

@@ -104,8 +104,8 @@ namespace Norvezo
             // Posts without a link are ignored, but the selection is still cleared.
             if (!string.IsNullOrEmpty(SelectedPost.Link))
             {
-                var _detailContentWeb = new DetailContentWebView(SelectedPost.Link, "Facebook", 0);
-                App.AppNavigation.PushAsync(_detailContentWeb);
+                var detailPage = new DetailContentWebView(SelectedPost.Link, "Facebook", 0);
+                App.AppNavigation.PushAsync(detailPage);
             }
 
             SelectedPost = null;

@@ -173,8 +173,8 @@ namespace Norvezo
             
             DownloadsCommand = new Command(() =>
             {
-                DownloadsView downloadsViw = new DownloadsView(_eventId);
-                listener.Navigate(downloadsViw);
+                DownloadsView downloadsView = new DownloadsView(_eventId);
+                listener.Navigate(downloadsView);
             });
 
             PatrocinadoresCommand = new Command(() =>
@@ -265,11 +265,9 @@ namespace Norvezo
 
         async void GoTo()
         {
-            string goTo;
             // The chosen button label is returned. Cancelling returns "Cancelar", and dismissing
             // may return null, and neither matches a prefix below, so nothing is opened.
-            var select = await Application.Current.MainPage.DisplayActionSheet("", "Cancelar", null, "Patrocinadores", "Expositores", "Participantes", "Downloads");
-            goTo = select;
+            var goTo = await Application.Current.MainPage.DisplayActionSheet("", "Cancelar", null, "Patrocinadores", "Expositores", "Participantes", "Downloads");
             if (!string.IsNullOrEmpty(goTo))
             {
                 // Matching is done on the upper-cased prefix of the label, so these strings must
@@ -782,21 +780,21 @@ namespace Norvezo
                 //Adiciona na lista SCHEDULEFULL
                 for (int i = 0; i < data.Count(); i++)
                 {
-                    ScheduleItem s = data.ElementAt(i);
+                    ScheduleItem item = data.ElementAt(i);
                     // The last item counts as on from its start until 3 hours later. For example,
                     // it starts at 14:00 and it is now 16:30, so it is on; at 17:30 it is not.
                     if (i == data.Count() - 1)
                     {
-                        s.IsOn = s.ScheduleDate < DateTime.Now && !(DateTime.Now.Subtract(s.ScheduleDate).TotalHours > 3);
+                        item.IsOn = item.ScheduleDate < DateTime.Now && !(DateTime.Now.Subtract(item.ScheduleDate).TotalHours > 3);
                     }
-                    else if (s.ScheduleDate <= DateTime.Now)
+                    else if (item.ScheduleDate <= DateTime.Now)
                     {
                         // A started item counts as on while the next item has not yet started. For
                         // example, with items at 10:00 and 11:00 and the time now 10:20, the 10:00
                         // item is on. At 11:05 it is off. The input is taken to be in date order.
-                        s.IsOn = s.ScheduleDate < data.ElementAt(i + 1).ScheduleDate && data.ElementAt(i + 1).ScheduleDate > DateTime.Now;
+                        item.IsOn = item.ScheduleDate < data.ElementAt(i + 1).ScheduleDate && data.ElementAt(i + 1).ScheduleDate > DateTime.Now;
                     }
-                    ScheduleFull.Add(s);
+                    ScheduleFull.Add(item);
                 }
                 // dates is non-empty here because data had items, so First is defined. The first
                 // day in date order is shown.
@@ -811,12 +809,12 @@ namespace Norvezo
         
         public void  FilterSchedule(string filter)
         {
-            IOrderedEnumerable<ScheduleItem> orderedDates =
+            IOrderedEnumerable<ScheduleItem> dayItems =
                     ScheduleFull.Where(x => x.WeekDay == filter).OrderBy(o => o.ScheduleDate);
                 ScheduleFiltered.Clear();
-                foreach (var s in orderedDates)
+                foreach (var item in dayItems)
                 {
-                    ScheduleFiltered.Add(s);
+                    ScheduleFiltered.Add(item);
                 }
                 OnPropertyChanged(nameof(GroupedEvents));
         }

@@ -68,7 +68,7 @@ namespace Norvezo
             }
         }
 
-        private void GoToInsight(Insight _selectedInsight)
+        private void GoToInsight(Insight insight)
         {
             if (SelectedItem == null)
             {

@@ -16,8 +16,7 @@ namespace Norvezo
 		Participant _user;
 
         /// <summary>
-        /// These ids match item.MenuId from the event data; several are also reused as Order values
-        /// below.
+        /// These ids match item.MenuId from the event data.
         /// </summary>
         const int MENU_SCHEDULE = 1;
         const int MENU_SPEAKERS = 2;
@@ -40,17 +39,17 @@ namespace Norvezo
 
             // Menu updates arrive as messages from HomeViewModel; Unsubscribe must be called to
             // release this instance from MessagingCenter.
-            MessagingCenter.Subscribe<HomeViewModel, Event>(this, "EVENT_LOADED", (sender, e) =>
+            MessagingCenter.Subscribe<HomeViewModel, Event>(this, "EVENT_LOADED", (sender, loadedEvent) =>
             {
                 Device.BeginInvokeOnMainThread(() => {
-                    LoadMenu(e);
+                    LoadMenu(loadedEvent);
                 });
             });
 
-            MessagingCenter.Subscribe<HomeViewModel, IEnumerable<Download>>(this, "DOWNLOADS_LOADED", (sender, e) =>
+            MessagingCenter.Subscribe<HomeViewModel, IEnumerable<Download>>(this, "DOWNLOADS_LOADED", (sender, downloads) =>
             {
                 Device.BeginInvokeOnMainThread(() => {
-                    LoadDownloads(e);
+                    LoadDownloads(downloads);
                 });
             });
 		}
@@ -61,22 +60,22 @@ namespace Norvezo
             MessagingCenter.Unsubscribe<HomeViewModel, IEnumerable<Download>>(this, "DOWNLOADS_LOADED");
         }
 
-        private void LoadDownloads(IEnumerable<Download> e)
+        private void LoadDownloads(IEnumerable<Download> downloads)
         {
-            if (e == null)
+            if (downloads == null)
             {
                 return;
             }
 
             // Adds a Downloads entry when any download is open to everyone, even if the event menu
             // did not turn it on.
-            if (e.Where(x => x.AvailableAll == true).Count() > 0)
+            if (downloads.Where(x => x.AvailableAll == true).Count() > 0)
             {
                 // Skips the add when LoadMenu already placed a Downloads entry, so it never shows
                 // twice.
                 if (CurrentMenuItems.Where(x => x.Target == typeof(DownloadsView)).Count() == 0)
                 {
-                    CurrentMenuItems.Add(new MenuItem { MenuTitle = "Downloads", Target = typeof(DownloadsView), MenuIconResource = "ic_download_white", Order = MENU_SOCIAL_FEED, Args = new object[] { e.First().EventId } });
+                    CurrentMenuItems.Add(new MenuItem { MenuTitle = "Downloads", Target = typeof(DownloadsView), MenuIconResource = "ic_download_white", Order = 12, Args = new object[] { downloads.First().EventId } });
 
                     // A new collection is assigned because ObservableCollection cannot sort in
                     // place; the view rebinds through SetProperty.
@@ -85,9 +84,8 @@ namespace Norvezo
             }
         }
 
-        private void LoadMenu(Event e)
+        private void LoadMenu(Event selectedEvent)
         {
-            var selectedEvent = e;
             var menu = selectedEvent.MenuItems;
 
             // Clearing first lets repeated EVENT_LOADED messages rebuild the menu without
@@ -141,7 +139,7 @@ namespace Norvezo
                         {                            
                             // Order 12 places Downloads after the map at 10 and before the social
                             // feed at 13.
-                            CurrentMenuItems.Add(new MenuItem { MenuTitle = string.IsNullOrEmpty(item.MenuTitle) ? "Downloads" : item.MenuTitle, Target = typeof(DownloadsView), MenuIconResource = "ic_download_white", Order = MENU_SOCIAL_FEED, Args = new object[] { selectedEvent.Id } });
+                            CurrentMenuItems.Add(new MenuItem { MenuTitle = string.IsNullOrEmpty(item.MenuTitle) ? "Downloads" : item.MenuTitle, Target = typeof(DownloadsView), MenuIconResource = "ic_download_white", Order = 12, Args = new object[] { selectedEvent.Id } });
                         }
                         break;
                     case MENU_MAPA:                        
@@ -149,14 +147,14 @@ namespace Norvezo
                         {
                             // The map URL is passed as the page argument, so the entry is skipped
                             // without one.
-                            CurrentMenuItems.Add(new MenuItem { MenuTitle = string.IsNullOrEmpty(item.MenuTitle) ? "Mapa do Evento" : item.MenuTitle, Target = typeof(ImageWebView), MenuIconResource = "ic_map_white", Order = MENU_MAPA, Args = new object[] { selectedEvent.MapURL } });
+                            CurrentMenuItems.Add(new MenuItem { MenuTitle = string.IsNullOrEmpty(item.MenuTitle) ? "Mapa do Evento" : item.MenuTitle, Target = typeof(ImageWebView), MenuIconResource = "ic_map_white", Order = 10, Args = new object[] { selectedEvent.MapURL } });
                         }
                         break;
                     case MENU_QUESTIONS:
                         CurrentMenuItems.Add(new MenuItem { MenuTitle = string.IsNullOrEmpty(item.MenuTitle) ? "Pergunte aos Palestrantes" : item.MenuTitle, Target = typeof(NewQuestionView), MenuIconResource = "ic_conversation_white", Order = 5, Args = new object[] { selectedEvent.Id } });
                         break;
                     case MENU_SOCIAL_FEED:
-                        CurrentMenuItems.Add(new MenuItem { MenuTitle = string.IsNullOrEmpty(item.MenuTitle) ? "Redes Sociais" : item.MenuTitle, Target = typeof(FeedView), MenuIconResource = "ic_menu", Order = MENU_SURVEYS });
+                        CurrentMenuItems.Add(new MenuItem { MenuTitle = string.IsNullOrEmpty(item.MenuTitle) ? "Redes Sociais" : item.MenuTitle, Target = typeof(FeedView), MenuIconResource = "ic_menu", Order = 13 });
                         break;
                     case MENU_SURVEYS:
                         CurrentMenuItems.Add(new MenuItem { MenuTitle = string.IsNullOrEmpty(item.MenuTitle) ? "Pesquisas" : item.MenuTitle, Target = typeof(SurveysView), MenuIconResource = "ic_assignment_white", Order = 14, Args = new object[] { selectedEvent.Id } });
@@ -169,7 +167,7 @@ namespace Norvezo
             if (!string.IsNullOrEmpty(selectedEvent.RegistrationUrlString))
             {
                 // The page receives the "REGISTRATION_URL" key, the title and the event as arguments.
-                CurrentMenuItems.Add(new MenuItem { MenuTitle = "Inscrições", Target = typeof(DetailContentWebView), MenuIconResource = "ic_subscribe_white", Args = new object[] { "REGISTRATION_URL", "Inscrições", selectedEvent.Id }, Order = 15 });
+                CurrentMenuItems.Add(new MenuItem { MenuTitle = "Inscrições", Target = typeof(DetailContentWebView), MenuIconResource = "ic_subscribe_white", Args = new object[] { DetailContentWebViewModel.REGISTRATION, "Inscrições", selectedEvent.Id }, Order = 15 });
             }
 
             // Orders 98 to 100 keep Messages, event selection and logout at the end of the menu.

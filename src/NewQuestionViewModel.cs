@@ -189,19 +189,19 @@ namespace Norvezo
 
             IsLoading = true;
 
-            var q = new Question();
-            q.QuestionText = QuestionText;
-            q.ParticipantId = Settings.CurrentParticipant;
-            q.ScheduleItemId = SelectedSchedule.Id;
+            var question = new Question();
+            question.QuestionText = QuestionText;
+            question.ParticipantId = Settings.CurrentParticipant;
+            question.ScheduleItemId = SelectedSchedule.Id;
             // In specific mode SelectedItem is the constructor speaker, so no speaker check is
             // needed there.
-            q.SpeakerId = SelectedItem.Id;
+            question.SpeakerId = SelectedItem.Id;
 
             var questionDao = new QuestionDAO(this);
 
             Task.Run(() =>
             {
-                return questionDao.SendQuestion(q);
+                return questionDao.SendQuestion(question);
             });
         }
 

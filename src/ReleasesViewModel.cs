@@ -15,14 +15,14 @@ namespace Norvezo
 	/// </summary>
 	public class ReleasesViewModel:BaseViewModel,IAsyncDataListener<ScheduleItem>
 	{
-		private readonly EventScheduleDAO _eventDao;
+		private readonly EventScheduleDAO _scheduleDao;
 		private readonly int _eventId;
         [XmlIgnore]
         public ICommand TryAgain { get;private set; }
-		public ReleasesViewModel(int _eventId)
+		public ReleasesViewModel(int eventId)
 		{
-			_eventDao = new EventScheduleDAO(this);
-			this._eventId = _eventId;
+			_scheduleDao = new EventScheduleDAO(this);
+			_eventId = eventId;
 
             TryAgain = new Command(()=> {
             	IsOffline = false;
@@ -50,7 +50,7 @@ namespace Norvezo
 			StartLoading();
 
 			// Loading runs off the UI thread; results arrive later through OnDataRetrieved.
-			Task.Run(() => _eventDao.LoadDataByEvent(_eventId));
+			Task.Run(() => _scheduleDao.LoadDataByEvent(_eventId));
 		}
 
 		public ObservableCollection<Grouping<string, ScheduleItem>> GroupedEvents
@@ -59,13 +59,13 @@ namespace Norvezo
 			{
 				// Sorting before grouping keeps groups in date order, since GroupBy keeps the
 				// order in which keys first appear.
-				var someGroup = Events.OrderBy(schedule => schedule.ScheduleDate)
+				var groups = Events.OrderBy(schedule => schedule.ScheduleDate)
                               .GroupBy(schedule => schedule.ScheduleDateString)
                               .Select(scheduleGroup => new
                                    Grouping<string, ScheduleItem>(scheduleGroup.Key, scheduleGroup));
 
 
-				return new ObservableCollection<Grouping<string, ScheduleItem>>(someGroup);
+				return new ObservableCollection<Grouping<string, ScheduleItem>>(groups);
 			}
 		}
 		
@@ -80,14 +80,14 @@ namespace Norvezo
 			set
 			{
 				SetProperty(ref _selectedEvent, value);
-				GoToReleasePage();
+				ClearSelection();
 			}
 		}
 
 		/// <summary>
 		/// Only clears the selection, so the same item can be tapped again; no page is pushed.
 		/// </summary>
-		void GoToReleasePage ()
+		void ClearSelection ()
 		{
 			if (SelectedEvent == null) return;
 

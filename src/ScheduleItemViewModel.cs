@@ -328,15 +328,15 @@ namespace Norvezo
         {
             get
             {
-                var s = "";
+                var names = "";
                 if(Detail.Speakers != null && Detail.Speakers.Count > 0)
                 {
                     foreach (var speaker in Detail.Speakers)
                     {
-                        s += speaker.Name + "\n";
+                        names += speaker.Name + "\n";
                     }
                 }
-                return s;
+                return names;
             }
         }
 

@@ -89,13 +89,13 @@ namespace Norvezo
 			get
 			{
 				// Ordena e agrupa os eventos por data
-				var someGroup = Events.OrderBy(schedule => schedule.ScheduleDate)
+				var groups = Events.OrderBy(schedule => schedule.ScheduleDate)
                               .GroupBy(schedule => schedule.ScheduleDateString)
                               .Select(scheduleGroup => new
                                    Grouping<string, ScheduleItem>(scheduleGroup.Key, scheduleGroup));
 
 
-				return new ObservableCollection<Grouping<string, ScheduleItem>>(someGroup);
+				return new ObservableCollection<Grouping<string, ScheduleItem>>(groups);
 			}
 		}
 		

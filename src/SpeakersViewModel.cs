@@ -18,7 +18,7 @@ namespace Norvezo
 			Speakers = speakers;
 
 			// The command parameter must be a string; another type throws on the cast.
-			NewQuestionCommand = new Command((a) => SendQuestion((string)a));		
+			NewQuestionCommand = new Command((id) => SendQuestion((string)id));		
 		}
 
 		public IList<Speaker> Speakers { 

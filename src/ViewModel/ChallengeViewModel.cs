@@ -66,12 +66,10 @@ namespace Norvezo.ViewModel
             {
                 if(isNewUser)
                 {
-                    var sessionToken = await loginDao.CompleteCustomerCreation(token, code, customer);
-                    return sessionToken;
+                    return await loginDao.CompleteCustomerCreation(token, code, customer);
                 } else
                 {
-                    var sessionToken = await loginDao.CompleteLogin(token, code, customer);
-                    return sessionToken;
+                    return await loginDao.CompleteLogin(token, code, customer);
                 }
             }).ContinueWith(sessionTokenTask =>
             {

@@ -20,7 +20,7 @@ namespace Norvezo.ViewModel
         {
             eventDao = new NorveZoDAO(this);
             // Event stays null until OnDetailRetrieved runs; until then the commands do nothing.
-            Task.Run(() => eventDao.LoadDetail(Convert.ToInt32(_eventId)));
+            Task.Run(() => eventDao.LoadDetail(_eventId));
             ShareCommand = new Command(() =>
             {
                 DependencyService.Get<IDeviceServices>().DoShare(Event?.Location);

@@ -101,7 +101,7 @@ namespace Norvezo.ViewModel
             Device.BeginInvokeOnMainThread(() =>
             {
                 System.Console.WriteLine("OPEN " + download.Path);
-                bool success = DependencyService.Get<IDeviceServices>().PreviewFile(download.Path);
+                DependencyService.Get<IDeviceServices>().PreviewFile(download.Path);
             });
         }
 

@@ -106,14 +106,14 @@ namespace Norvezo.ViewModel
             get
             {
                 // Each read rebuilds the groups and looks up event titles from local data.
-                var eventos = _scheduleDao.GetLocalData<Model.Event>();
+                var localEvents = _scheduleDao.GetLocalData<Model.Event>();
                 foreach (var item in Events)
                 {
                     try
                     {
                         // A session whose event is missing keeps its old EventTitle. The failed
                         // lookup is only logged.
-                        item.EventTitle = eventos.Where(x => x.Id == item.EventObjectId).First().Name;
+                        item.EventTitle = localEvents.Where(x => x.Id == item.EventObjectId).First().Name;
                     }
                     catch (Exception ex)
                     {

@@ -76,7 +76,7 @@ namespace Norvezo.ViewModel
 
         public string DateNowString
         {
-            get { return DateTime.Now.ToString("dd/MM/yyyy HH:mm"); }
+            get { return DateTime.Now.ToString(App.FORMAT_DATETIME_STRING); }
         }
 
         public MessageSpeakerViewModel(ScheduleItem _item, Speaker speaker)

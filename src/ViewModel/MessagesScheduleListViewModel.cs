@@ -90,8 +90,8 @@ namespace Norvezo.ViewModel
             if (Selected == null) return;
 
 
-			var task = new MessagesSpeakerListView(Selected);
-			_listener.Navigate(task);
+			var page = new MessagesSpeakerListView(Selected);
+			_listener.Navigate(page);
             // Selection is cleared after navigating so that picking the same item again still
             // raises a change.
             Selected = null;

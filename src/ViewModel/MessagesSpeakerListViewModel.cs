@@ -92,8 +92,8 @@ namespace Norvezo.ViewModel
         {
             if (Selected == null) return;
 
-            var task = new MessageSpeakerView(_item, Selected);
-            _listener.Navigate(task);
+            var page = new MessageSpeakerView(_item, Selected);
+            _listener.Navigate(page);
             // Resetting Selected lets the same speaker be picked again after returning.
             Selected = null;
 			IsLoading = false;
@@ -105,9 +105,9 @@ namespace Norvezo.ViewModel
 			{
 				Speakers = AllSpeakers;
 			}
-            // GroupedEvents is computed from Speakers, so the view must be told to rebuild the
+            // GroupedSpeakers is computed from Speakers, so the view must be told to rebuild the
             // groups whenever Speakers changes.
-            OnPropertyChanged("GroupedEvents");
+            OnPropertyChanged("GroupedSpeakers");
 
 		}
 
@@ -122,7 +122,7 @@ namespace Norvezo.ViewModel
 			{
 				Speakers = AllSpeakers;
 			}
-            OnPropertyChanged("GroupedEvents");
+            OnPropertyChanged("GroupedSpeakers");
 
         }
 
@@ -135,7 +135,7 @@ namespace Norvezo.ViewModel
                 // one row for each such pair, e.g. "Panel - 4 - 12".
                 Speakers = data.DistinctBy(x => x.ActivityName + " - " + x.EventId + " - " + x.Id).ToList();
                 AllSpeakers = data.DistinctBy(x => x.ActivityName + " - " + x.EventId + " - " + x.Id).ToList();
-                OnPropertyChanged("GroupedEvents");
+                OnPropertyChanged("GroupedSpeakers");
                 StopLoading();
             }
         }
@@ -145,7 +145,7 @@ namespace Norvezo.ViewModel
 
         }
 
-        public ObservableCollection<Grouping<string, Speaker>> GroupedEvents
+        public ObservableCollection<Grouping<string, Speaker>> GroupedSpeakers
         {
             get
             {

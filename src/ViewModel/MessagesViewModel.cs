@@ -36,9 +36,9 @@ namespace Norvezo.ViewModel
             MessageDAO dao = new MessageDAO(this, _eventId);
             // Only messages whose Viewed is explicitly false are updated; a null Viewed is
             // skipped.
-            foreach (var m in Messages.Where(m => m.Viewed != null && !m.Viewed.Value))
+            foreach (var message in Messages.Where(m => m.Viewed != null && !m.Viewed.Value))
             {
-                Task.Run(() => dao.Update(m.Id, this));
+                Task.Run(() => dao.Update(message.Id, this));
             }
 
             Empty = Messages.Count == 0;

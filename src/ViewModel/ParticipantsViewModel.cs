@@ -96,10 +96,10 @@ namespace Norvezo.ViewModel
         {
             get
             {
-                var sorted = from participants in Participants
-                            group participants by participants.Initial into participantsGroup
+                var groups = from participant in Participants
+                            group participant by participant.Initial into participantsGroup
                             select new Grouping<string, Participant>(participantsGroup.Key, participantsGroup);
-                return new ObservableCollection<Grouping<string, Participant>>(sorted);
+                return new ObservableCollection<Grouping<string, Participant>>(groups);
             }
         }
 

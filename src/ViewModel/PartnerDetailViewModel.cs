@@ -28,10 +28,10 @@ namespace Norvezo.ViewModel
             CheckinCommand = new Command(() => listener.Navigate(new ScannerView(_eventId)));
             _eventDao = new NorveZoDAO(this);
 
-            Event evnt = _eventDao.GetLocalDetail<Event>(detail.EventId);
+            Event partnerEvent = _eventDao.GetLocalDetail<Event>(detail.EventId);
 
             // The partner shows on the map only when it has a booth and the event has no map URL.
-            IsOnMap = !string.IsNullOrEmpty(Detail.BoothId) && string.IsNullOrEmpty(evnt.MapURL);
+            IsOnMap = !string.IsNullOrEmpty(Detail.BoothId) && string.IsNullOrEmpty(partnerEvent.MapURL);
             _partnersDao = new PartnersDAO(this);
 
             // Check-in applies only to exhibitors. CanCheckin and DidCheckin are plain properties,

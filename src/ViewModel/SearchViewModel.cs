@@ -41,15 +41,15 @@ namespace Norvezo.ViewModel
         {
             // Local events are shown as "Eventos" results when the filter is empty.
             Result.Clear();
-            foreach (Event e in list)
+            foreach (Event localEvent in list)
             {
                 Result.Add(new SearchResult()
                 {
-                    Id = e.Id,
+                    Id = localEvent.Id,
                     Type = "Eventos",
-                    Description = e.About,
-                    ImageURL = e.ImageUrl,
-                    Title = e.Name
+                    Description = localEvent.About,
+                    ImageURL = localEvent.ImageUrl,
+                    Title = localEvent.Name
                 });
             }
             OnPropertyChanged("GroupedResults");
@@ -164,9 +164,9 @@ namespace Norvezo.ViewModel
             Device.BeginInvokeOnMainThread(() =>
             {
                 Result.Clear();
-                foreach (SearchResult d in data)
+                foreach (SearchResult result in data)
                 {
-                    Result.Add(d);
+                    Result.Add(result);
                 }
                 OnPropertyChanged("GroupedResults");
             });

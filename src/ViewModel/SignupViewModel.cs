@@ -96,7 +96,7 @@ namespace Norvezo.ViewModel
             var birthDate = DateTime.Now;
             // Only the exact "dd/MM/yyyy" form parses, e.g. "07/03/1990"; any other entry, e.g.
             // "70/31/990", is reported and the customer is not sent.
-            try { birthDate = DateTime.ParseExact(Birthdate, "dd/MM/yyyy", CultureInfo.InvariantCulture); }
+            try { birthDate = DateTime.ParseExact(Birthdate, App.FORMAT_DATE, CultureInfo.InvariantCulture); }
             catch (Exception)
             {
                 if (!string.IsNullOrEmpty(Birthdate))
@@ -130,24 +130,20 @@ namespace Norvezo.ViewModel
                 var loginDAO = new LoginDAO();
 
                 StartLoading();
-                Task.Run(async () =>
-                {
-                    var creationToken = await loginDAO.StartCustomerCreation(customer.PhoneNumber, Email);
-                    return creationToken;
-                })
-                .ContinueWith((creationToken) =>
+                Task.Run(() => loginDAO.StartCustomerCreation(customer.PhoneNumber, Email))
+                .ContinueWith((creationTask) =>
                 {
                     StopLoading();
 
                     // A faulted task is checked first because reading Result on it would throw
                     // again inside this continuation.
-                    if (creationToken.Exception == null && !string.IsNullOrEmpty(creationToken.Result))
+                    if (creationTask.Exception == null && !string.IsNullOrEmpty(creationTask.Result))
                     {
                         // The continuation runs off the UI thread, so navigation is marshalled to
                         // the main thread.
                         Device.BeginInvokeOnMainThread(() =>
                         {
-                            Application.Current.MainPage.Navigation.PushAsync(new ChallengeView(customer, creationToken.Result, true));
+                            Application.Current.MainPage.Navigation.PushAsync(new ChallengeView(customer, creationTask.Result, true));
                         });
                     }
                     else
@@ -155,9 +151,9 @@ namespace Norvezo.ViewModel
                         var reason = "Verifique suas informações e tente novamente";
                         // When the call threw, its first inner exception message replaces the
                         // generic text shown to the user.
-                        if (creationToken.Exception?.InnerExceptions != null && creationToken.Exception.InnerExceptions.Count > 0)
+                        if (creationTask.Exception?.InnerExceptions != null && creationTask.Exception.InnerExceptions.Count > 0)
                         {
-                            reason = creationToken.Exception.InnerExceptions[0].Message;
+                            reason = creationTask.Exception.InnerExceptions[0].Message;
                         }
                         // The view subscribes to "ERRO" on this view model type to show the
                         // reason.

@@ -103,8 +103,8 @@ namespace Norvezo.ViewModel
                 // Sorted by class position and then name before grouping, so groups appear in
                 // position order and members alphabetically. Every partner needs a non-null
                 // SponsorClass here.
-                var groups = from sponsors in Sponsors.OrderBy(sponsors => sponsors.SponsorClass.Position).ThenBy(sponsors => sponsors.Name)
-                             group sponsors by sponsors.SponsorClass.Description into sponsorsGroup
+                var groups = from sponsor in Sponsors.OrderBy(sponsor => sponsor.SponsorClass.Position).ThenBy(sponsor => sponsor.Name)
+                             group sponsor by sponsor.SponsorClass.Description into sponsorsGroup
                              select new Grouping<string, Partner>(sponsorsGroup.Key, sponsorsGroup);
                 // A new collection is built on each read; the view gets fresh groups every time
                 // the property is raised.

@@ -40,7 +40,7 @@ namespace Norvezo.Tests
             var speakers = launcher.RunOnUi(() => (MessagesSpeakerListViewModel)launcher.Current.BindingContext);
             launcher.RunOnUi(() => { speakers.StartLoading(); speakers.OnDataRetrieved(new List<Speaker>()); });
             Assert.False(speakers.IsLoading);
-            Assert.Empty(speakers.GroupedEvents);
+            Assert.Empty(speakers.GroupedSpeakers);
         }
 
         [Fact]
