@@ -82,18 +82,18 @@ namespace Norvezo.Stubs.Server
                 s.ActivitiesOut(s.Activities.Where(a => s.Favorites.TryGetValue(c, out var f) && f.Contains((int)a["ActivityId"])), c)));
 
             api.MapGet("/panelist/{id:int}", (HttpContext ctx, int id) => Api(ctx, s, c => Maybe(s.ById(s.Panelists, "PanelistId", id), Store.Clean)));
-            api.MapGet("/event/{enventId:int}/panelists", (HttpContext ctx, int enventId, string q) =>
-                Api(ctx, s, c => new JArray(s.PanelistsOfEvent(enventId).Where(p => Store.Matches(p["Name"], q)))));
+            api.MapGet("/event/{eventId:int}/panelists", (HttpContext ctx, int eventId, string q) =>
+                Api(ctx, s, c => new JArray(s.PanelistsOfEvent(eventId).Where(p => Store.Matches(p["Name"], q)))));
             api.MapGet("/activity/{activityId:int}/panelists", (HttpContext ctx, int activityId) => Api(ctx, s, c =>
                 Maybe(s.ById(s.Activities, "ActivityId", activityId), a => s.ActivityOut(a, c)["Panelists"])));
 
             api.MapGet("/partner/{id:int}", (HttpContext ctx, int id) => Api(ctx, s, c => Maybe(s.ById(s.Partners, "PartnerId", id), p => s.PartnerOut(p, c))));
-            api.MapGet("/event/{enventId:int}/partners", (HttpContext ctx, int enventId, string q) => Api(ctx, s, c => new JObject
+            api.MapGet("/event/{eventId:int}/partners", (HttpContext ctx, int eventId, string q) => Api(ctx, s, c => new JObject
             {
-                ["Items"] = new JArray(s.Partners.Where(p => (int)p["EventId"] == enventId && Store.Matches(p["Name"], q)).Select(p => s.PartnerOut(p, c))),
+                ["Items"] = new JArray(s.Partners.Where(p => (int)p["EventId"] == eventId && Store.Matches(p["Name"], q)).Select(p => s.PartnerOut(p, c))),
                 ["Pages"] = 1
             }));
-            api.MapGet("/partner/{partnerId:int}/checkin/{enventId:int}", (HttpContext ctx, int partnerId, int enventId) => Api(ctx, s, c =>
+            api.MapGet("/partner/{partnerId:int}/checkin/{eventId:int}", (HttpContext ctx, int partnerId, int eventId) => Api(ctx, s, c =>
             {
                 var partner = s.ById(s.Partners, "PartnerId", partnerId);
                 if (partner == null)
