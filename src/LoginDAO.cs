@@ -42,9 +42,7 @@ namespace Norvezo
 				identifier = "55" + identifier;
 			}
 
-			LoginResponse loginResponse = await loginRest.StartLogin (identifier, m_requiredAccountData);
-
-            return loginResponse;
+			return await loginRest.StartLogin (identifier, m_requiredAccountData);
         }
 
         public async Task<string> CompleteLogin(string loginToken, string challenge, Customer customer)
